@@ -540,7 +540,7 @@ namespace Pankapu
 		{
 			DespawnStartEvent spawnEndEvent = args.Event as DespawnStartEvent;
 
-			if (spawnEndEvent.Target == Actor && spawnEndEvent.DespawnType == EActorDespawnType.Death)
+			if (spawnEndEvent.Target == Actor && spawnEndEvent.DespawnType == EDespawnType.Death)
 			{
 				// Death blocks other animations until DespawnEnd releases it at Display priority.
 				BlockingAnimationCount++;

@@ -78,7 +78,7 @@ namespace Pankapu
 		{
 			DespawnStartEvent spawnEndEvent = args.Event as DespawnStartEvent;
 
-			if (spawnEndEvent.Target == Actor && spawnEndEvent.DespawnType == EActorDespawnType.Death)
+			if (spawnEndEvent.Target == Actor && spawnEndEvent.DespawnType == EDespawnType.Death)
 			{
 				// Only death hides the shadow; other despawns leave it active.
 				gameObject.SetActive(false);

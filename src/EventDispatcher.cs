@@ -117,7 +117,8 @@ namespace Pankapu
 			Validator,				// Accepts the events, may not modify anything, something occurs in response
 			Indicator,				// Can only observe, something may occur in response (display...)
 			Display,				// Deepest level display... used to suppress by behind element if needed.
-			Condition				// Purely as a prompt for AI. Useful for writing custom conditions
+			Condition,				// Purely as a prompt for AI. Useful for writing custom conditions
+			GameFlow				// Changes of the game's flow, once every other level has reacted
 		}
 		#endregion
 

@@ -88,7 +88,7 @@ namespace Pankapu
 					{
 						// Instant, so a true result runs the actions and resets at once; a false
 						// one changes nothing.
-						IsFulfilled = Pankapu.Comparison<int>.Compare(e.NewValue, Comparison, CompareWith);
+						IsFulfilled = Pankapu.Helper.Comparison<int>.Compare(e.NewValue, Comparison, CompareWith);
 					}
 					break;
 			}

@@ -325,7 +325,7 @@ namespace Pankapu
             var ev = args.Event as LevelEndEvent;
             switch (ev.Reason)
             {
-                case ELevelEndReason.PlayerDead:
+                case ELevelEndReason.Death:
                     // On death, progress since the last checkpoint is discarded by restoring a
                     // copy of the checkpoint.
                     CurrentData = GameDataManager.Singleton.CheckpointData.Clone() as GameDataManager.GameData;

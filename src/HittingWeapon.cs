@@ -235,7 +235,7 @@ namespace Pankapu
         /// <param name="target">The target.</param>
         /// <param name="collider">The collider.</param>
         /// <param name="obstacle">The game object which has been hit.</param>
-        protected void Hit(EWeaponHitType weaponHitType, GameElement target, Collider2D collider, GameObject obstacle)
+        protected void Hit(EWeaponHitType weaponHitType, GameElement target, Collider2D collider, GameObject obstacle = null)
         {
             new WeaponHitAction()
             {

@@ -47,7 +47,7 @@ namespace Pankapu
                         {
                             ActorCollider actor_collider = collider.GetComponent<ActorCollider>();
 
-                            if (actor_collider.MovableActor && actor_collider.MovableActor.Behaviour.Type == ActorMovementBehaviour.GravityType && !actor_collider.MovableActor.IsGrounded)
+                            if (actor_collider.MovableActor && actor_collider.MovableActor.Behaviour.Type == AbstractActorMovementBehaviour.EType.Gravity && !actor_collider.MovableActor.IsGrounded)
                             {
                                 GravityActorMovementBehaviour behaviour = actor_collider.MovableActor.Behaviour as GravityActorMovementBehaviour;
                                 // Only actors that are falling or at rest are snapped onto the
@@ -68,7 +68,7 @@ namespace Pankapu
                 {
                     Actor actor = m_actors[i];
                     MovableActor movable_actor = actor as MovableActor;
-                    if (movable_actor && movable_actor.Behaviour.Type == ActorMovementBehaviour.GravityType)
+                    if (movable_actor && movable_actor.Behaviour.Type == AbstractActorMovementBehaviour.EType.Gravity)
                     {
                         GravityActorMovementBehaviour behaviour = movable_actor.Behaviour as GravityActorMovementBehaviour;
                         // Horizontal carry goes through the actor's own collision check so walls

@@ -478,7 +478,7 @@ namespace Pankapu
 							{
 								ActorCollider actor_collider = collider.GetComponent<ActorCollider>();
 								if (actor_collider.MovableActor 
-								    && actor_collider.MovableActor.Behaviour.Type == ActorMovementBehaviour.GravityType
+								    && actor_collider.MovableActor.Behaviour.Type == AbstractActorMovementBehaviour.EType.Gravity
 								    && actor_collider.MovableActor.Ground == null)
 								{
 									GravityActorMovementBehaviour behaviour = actor_collider.MovableActor.Behaviour as GravityActorMovementBehaviour;

@@ -91,7 +91,7 @@ namespace Pankapu
 
 	public class GameObjectPool : ObjectPool<GameObject>
 	{
-        public GameObjectPool(GameObject pooledObject, int baseSize, bool allowGrow, Transform parent = null) : base(pooledObject, baseSize, allowGrow, parent)
+        public GameObjectPool(GameObject pooledObject, int baseSize, bool allowGrow = true, Transform parent = null) : base(pooledObject, baseSize, allowGrow, parent)
         {
 
         }
@@ -114,7 +114,7 @@ namespace Pankapu
 
 	public class MonoBehaviourPool<T> : ObjectPool<T> where T : MonoBehaviour 
 	{
-		public MonoBehaviourPool(T pooledObject, int baseSize, bool allowGrow, Transform parent = null) : base(pooledObject, baseSize, allowGrow, parent)
+		public MonoBehaviourPool(T pooledObject, int baseSize = 1, bool allowGrow = true, Transform parent = null) : base(pooledObject, baseSize, allowGrow, parent)
 		{
 
 		}

@@ -1,0 +1,56 @@
+namespace Pankapu
+{
+	/// <summary>
+	/// Type of an action.
+	/// </summary>
+	public enum EActionType
+	{
+		ActorHit,
+		ActorHitInvulnerability,
+		AegisChange,
+		AegisUnlock,
+		Attack,
+		AttackPreparation,
+		Block,
+		BraveryCrystalDestructor,
+		BurnInfoChange,
+		BurnState,
+		CameraMode,
+		CheckpointActivate,
+		ComboChange,
+		ComboMaxChange,
+		DialogOpen,
+		Despawn,
+		Dizziness,
+		DizzinessInvulnerability,
+		Dodge,
+		FeatureChange,
+		FeatureMaxValueChange,
+		GameElementDisable,
+		GameElementEnable,
+		GroundChange,
+		JumpEnd,
+		JumpStart,
+		LevelChange,
+		LevelEnd,
+		LevelStart,
+		LifePointsLossInvulnerability,
+		LockAegisChange,
+		LockAttack,
+		LockAttackPreparation,
+		LockBlock,
+		LockJump,
+		LockMovement,
+		Loot,
+		Movement,
+		MudjinCountChange,
+		Orientation,
+		Pause,
+		SetMusic,
+		Spawn,
+		State,
+		WeaponActivation,
+		WeaponHit,
+		WeaponHitInvulnerability
+	}
+}

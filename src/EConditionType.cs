@@ -1,0 +1,14 @@
+namespace Pankapu
+{
+	/// <summary>
+	/// Type of a condition.
+	/// </summary>
+	public enum EConditionType
+	{
+		ConditionGroup,
+		FeatureChanged,
+		IsAttacking,
+		IsPreparingAttack,
+		Loot
+	}
+}

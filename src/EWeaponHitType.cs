@@ -1,0 +1,13 @@
+namespace Pankapu
+{
+	/// <summary>
+	/// Kind of thing a weapon hits.
+	/// </summary>
+	public enum EWeaponHitType
+	{
+		Actor,
+		HitableObstacle,
+		Obstacle,
+		Projectile
+	}
+}

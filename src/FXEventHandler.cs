@@ -1,0 +1,7 @@
+namespace Pankapu
+{
+	/// <summary>
+	/// Signature of the events a BaseFX raises while it plays.
+	/// </summary>
+	public delegate void FXEventHandler(BaseFX sender, BaseFX.FXEventArgs args);
+}

@@ -1,0 +1,15 @@
+using Pankapu;
+
+
+namespace Pankapu
+{
+	/// <summary>
+	/// Start of the level.
+	/// </summary>
+	public class LevelStartEvent : AbstractEvent
+	{
+		public LevelStartEvent() : base(EEventType.LevelStart)
+		{
+		}
+	}
+}

@@ -1,0 +1,47 @@
+// Stand-in for the Unity engine (UnityEngine): audio clips and sources that remember their state and play nothing.
+namespace UnityEngine
+{
+	/// <summary>
+	/// A blank sound, known only by its name.
+	/// </summary>
+	public class AudioClip : Object
+	{
+	}
+
+	/// <summary>
+	/// Remembers clip, volume, loop and play state. Clips have no length: a looping source plays
+	/// until Stop, a one-shot source counts as playing only during the frame it was started in.
+	/// </summary>
+	public class AudioSource : Behaviour
+	{
+		private bool m_playing;
+		private int m_startFrame;
+
+		public AudioClip clip { get; set; }
+
+		public float volume { get; set; } = 1f;
+
+		public bool loop { get; set; }
+
+		public bool isPlaying
+		{
+			get { return m_playing && (loop || Time.frameCount == m_startFrame); }
+		}
+
+		public void Play()
+		{
+			m_playing = true;
+			m_startFrame = Time.frameCount;
+		}
+
+		public void PlayDelayed(float delay)
+		{
+			Play();
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+		}
+	}
+}
