@@ -142,6 +142,7 @@ namespace Pankapu
 				m_velocity.x = SpeedFactor * Actor.Speed;
 			}
 
+			float previousVerticalSpeed = m_velocity.y;
 			if (overriding && !m_overrideGravity)
 			{
 				m_velocity.y = 0.0f;
@@ -152,8 +153,9 @@ namespace Pankapu
 				m_velocity.y = Mathf.Max(m_velocity.y - gravity * deltaTime, -MaxFallSpeed);
 			}
 
-			// Sideways first, stopped at walls.
-			Vector3 move = m_velocity * deltaTime;
+			// The vertical move uses the mean speed over the step, so a held jump peaks at
+			// JumpHeight whatever the frame rate. Sideways first, stopped at walls.
+			Vector3 move = new Vector3(m_velocity.x, (previousVerticalSpeed + m_velocity.y) / 2.0f, 0.0f) * deltaTime;
 			CheckCollisions(ref move);
 			m_velocity.x = move.x / deltaTime;
 			Actor.Position += new Vector3(move.x, 0.0f, 0.0f);

@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using EngineHost;
+using Pankapu;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+	/// <summary>
+	/// Runs the game on the engine stand-in: registers the scenes, loads the first one, turns
+	/// typed commands into input and frames, and prints what the game does, each line prefixed
+	/// with the frame number.
+	/// </summary>
+	public class Runner : IDisposable
+	{
+		private readonly TextWriter m_output;
+		private readonly Action<string> m_log, m_url, m_scene;
+		private bool m_quitPrinted;
+
+		public Runner(TextWriter output)
+		{
+			m_output = output;
+			Host.Reset();
+			Scenes.RegisterAll();
+			m_log = message => Print("log " + message);
+			m_url = url => Print("url " + url);
+			m_scene = name => Print("scene " + name);
+			Host.Log += m_log;
+			Host.UrlOpened += m_url;
+			Host.SceneLoaded += m_scene;
+			foreach (EEventType type in Enum.GetValues(typeof(EEventType)))
+				EventDispatcher.Singleton.addEventHandler(type, EventDispatcher.EPriority.Modifier, OnEvent);
+		}
+
+		public void Dispose()
+		{
+			Host.Log -= m_log;
+			Host.UrlOpened -= m_url;
+			Host.SceneLoaded -= m_scene;
+			foreach (EEventType type in Enum.GetValues(typeof(EEventType)))
+				EventDispatcher.Singleton.removeEventHandler(type, EventDispatcher.EPriority.Modifier, OnEvent);
+		}
+
+		public void Start(string scene)
+		{
+			Host.LoadScene(scene);
+		}
+
+		/// <summary>Runs one command line; false once the program should end.</summary>
+		public bool Execute(string line)
+		{
+			string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				return true;
+			string arg = words.Length > 1 ? words[1] : null;
+			switch (words[0].ToLowerInvariant())
+			{
+			case "press": Host.SetButton(arg, true); Frames(1); Host.SetButton(arg, false); Frames(1); break;
+			case "hold": Host.SetButton(arg, true); break;
+			case "release": Host.SetButton(arg, false); break;
+			case "axis": Host.SetAxis(arg, Number(words[2])); break;
+			case "key": KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true); Host.SetKey(key, true); Frames(1); Host.SetKey(key, false); Frames(1); break;
+			case "keydown": Host.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true), true); break;
+			case "keyup": Host.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true), false); break;
+			case "click": Host.SetMouse(new Vector3(Number(arg), Number(words[2]), 0)); Host.SetMouseButton(0, true); Frames(1); Host.SetMouseButton(0, false); Frames(1); break;
+			case "ui": Ui.Send(words[1], words[2]); Frames(1); break;
+			case "wait": Frames(arg == null ? 1 : int.Parse(arg)); break;
+			case "show": Show(); break;
+			case "quit": return false;
+			default: Print("unknown command: " + line); break;
+			}
+			return !Host.QuitRequested;
+		}
+
+		public void Frames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				Host.Frame();
+				if (Host.QuitRequested && !m_quitPrinted)
+				{
+					m_quitPrinted = true;
+					Print("quit");
+				}
+			}
+		}
+
+		private static float Number(string word)
+		{
+			return float.Parse(word, CultureInfo.InvariantCulture);
+		}
+
+		private void Print(string line)
+		{
+			m_output.WriteLine("[" + Time.frameCount + "] " + line);
+		}
+
+		private void OnEvent(PankapuEventArgs args)
+		{
+			List<string> names = new List<string>();
+			foreach (PropertyInfo property in args.Event.GetType().GetProperties())
+			{
+				object value = property.GetValue(args.Event);
+				IEnumerable values = value is IEnumerable && !(value is string) ? (IEnumerable)value : new[] { value };
+				foreach (object item in values)
+				{
+					UnityEngine.Object obj = item as UnityEngine.Object;
+					if (obj != null)
+						names.Add(property.Name + "=" + obj.name);
+				}
+			}
+			Print("event " + args.Event.Type + (names.Count > 0 ? " " + string.Join(" ", names) : ""));
+		}
+
+		/// <summary>What a person would see: each active object, its position, texts, colours and animation.</summary>
+		private void Show()
+		{
+			foreach (Transform transform in UnityEngine.Object.FindObjectsOfType<Transform>())
+			{
+				Vector3 p = transform.position;
+				string line = "  " + transform.gameObject.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", p.x, p.y);
+				foreach (Graphic graphic in transform.GetComponents<Graphic>())
+				{
+					if (!graphic.enabled)
+						continue;
+					Text text = graphic as Text;
+					line += text != null ? " text \"" + text.text + "\"" : " " + graphic.GetType().Name;
+					line += string.Format(CultureInfo.InvariantCulture, " colour ({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", graphic.color.r, graphic.color.g, graphic.color.b, graphic.color.a);
+				}
+				SkeletonAnimation skeleton = transform.GetComponent<SkeletonAnimation>();
+				if (skeleton != null && skeleton.state != null && skeleton.state.GetCurrent(0) != null)
+					line += " animation " + skeleton.state.GetCurrent(0).Animation.Name;
+				m_output.WriteLine(line);
+			}
+		}
+	}
+}
