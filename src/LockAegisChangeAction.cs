@@ -5,54 +5,27 @@ namespace Pankapu
 	/// <summary>
 	/// While running, the targets cannot change aegis.
 	/// </summary>
-	public class LockAegisChangeAction : AbstractAction<Actor>
+	public class LockAegisChangeAction : LockAction
 	{
 		public LockAegisChangeAction (params Actor[] targets) : base(targets)
 		{
 		}
 		
-		//////////
-		// GENERAL
-		//////////
 		public override EActionType Type {
 			get {
 				return EActionType.LockAegisChange;
 			}
 		}
 		
-		public override bool IsInstant {
+		protected override EEventType LockedEventType {
 			get {
-				return false;
+				return EEventType.AegisChangeStart;
 			}
 		}
 		
-		//////////
-		// START
-		//////////
-		protected override void StartImpl ()
+		protected override bool Locks (AbstractEvent e)
 		{
-			base.StartImpl ();
-			
-			EventDispatcher.Singleton.addEventHandler (EEventType.AegisChangeStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnAegisChangeStartEventHandler));
-		}
-		
-		//////////
-		// STOP
-		//////////
-		protected override void StopImpl ()
-		{
-			base.StopImpl ();
-			
-			EventDispatcher.Singleton.removeEventHandler (EEventType.AegisChangeStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnAegisChangeStartEventHandler));
-		}
-		
-		private void OnAegisChangeStartEventHandler (PankapuEventArgs args)
-		{
-			AegisChangeStartEvent abstractEvent = args.Event as AegisChangeStartEvent;
-			
-			if (Targets.Contains (abstractEvent.Target)) {
-				abstractEvent.IsCancelled = true;
-			}
+			return Targets.Contains ((e as AegisChangeStartEvent).Target);
 		}
 	}
 }

@@ -5,55 +5,30 @@ namespace Pankapu
 	/// <summary>
 	/// While running, the targets cannot attack with a weapon that can be locked by an attack.
 	/// </summary>
-	public class LockAttackAction : AbstractAction<Actor>
+	public class LockAttackAction : LockAction
 	{
 		public LockAttackAction (params Actor[] targets) : base(targets)
 		{
 		}
 		
-		//////////
-		// GENERAL
-		//////////
 		public override EActionType Type {
 			get {
 				return EActionType.LockAttack;
 			}
 		}
 		
-		public override bool IsInstant {
+		protected override EEventType LockedEventType {
 			get {
-				return false;
+				return EEventType.AttackStart;
 			}
 		}
 		
-		//////////
-		// START
-		//////////
-		protected override void StartImpl ()
+		protected override bool Locks (AbstractEvent e)
 		{
-			base.StartImpl ();
-			
-			EventDispatcher.Singleton.addEventHandler (EEventType.AttackStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnAttackStartEventHandler));
-		}
-		
-		//////////
-		// STOP
-		//////////
-		protected override void StopImpl ()
-		{
-			base.StopImpl ();
-			
-			EventDispatcher.Singleton.removeEventHandler (EEventType.AttackStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnAttackStartEventHandler));
-		}
-		
-		private void OnAttackStartEventHandler (PankapuEventArgs args)
-		{
-			AttackStartEvent abstractEvent = args.Event as AttackStartEvent;
+			AbstractWeapon weapon = (e as AttackStartEvent).Weapon;
 			
 			// Weapons not lockable by an attack (AttackLockableByAttack off) can still attack.
-			if (Targets.Contains (abstractEvent.Weapon.Owner) && abstractEvent.Weapon.AttackLockableByAttack) {
-				abstractEvent.IsCancelled = true;
-			}
+			return Targets.Contains (weapon.Owner) && weapon.AttackLockableByAttack;
 		}
 	}
 }

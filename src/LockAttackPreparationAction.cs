@@ -5,54 +5,27 @@ namespace Pankapu
 	/// <summary>
 	/// While running, the targets cannot prepare an attack.
 	/// </summary>
-	public class LockAttackPreparationAction : AbstractAction<Actor>
+	public class LockAttackPreparationAction : LockAction
 	{
 		public LockAttackPreparationAction (params Actor[] targets) : base(targets)
 		{
 		}
 		
-		//////////
-		// GENERAL
-		//////////
 		public override EActionType Type {
 			get {
 				return EActionType.LockAttackPreparation;
 			}
 		}
 		
-		public override bool IsInstant {
+		protected override EEventType LockedEventType {
 			get {
-				return false;
+				return EEventType.AttackPreparationStart;
 			}
 		}
 		
-		//////////
-		// START
-		//////////
-		protected override void StartImpl ()
+		protected override bool Locks (AbstractEvent e)
 		{
-			base.StartImpl ();
-			
-			EventDispatcher.Singleton.addEventHandler (EEventType.AttackPreparationStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnAttackPreparationStartEventHandler));
-		}
-		
-		//////////
-		// STOP
-		//////////
-		protected override void StopImpl ()
-		{
-			base.StopImpl ();
-			
-			EventDispatcher.Singleton.removeEventHandler (EEventType.AttackPreparationStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnAttackPreparationStartEventHandler));
-		}
-		
-		private void OnAttackPreparationStartEventHandler (PankapuEventArgs args)
-		{
-			AttackPreparationStartEvent abstractEvent = args.Event as AttackPreparationStartEvent;
-			
-			if (Targets.Contains (abstractEvent.Weapon.Owner)) {
-				abstractEvent.IsCancelled = true;
-			}
+			return Targets.Contains ((e as AttackPreparationStartEvent).Weapon.Owner);
 		}
 	}
 }

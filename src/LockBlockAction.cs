@@ -5,54 +5,27 @@ namespace Pankapu
 	/// <summary>
 	/// While running, the targets cannot block.
 	/// </summary>
-	public class LockBlockAction : AbstractAction<Actor>
+	public class LockBlockAction : LockAction
 	{
 		public LockBlockAction (params Actor[] targets) : base(targets)
 		{
 		}
 		
-		//////////
-		// GENERAL
-		//////////
 		public override EActionType Type {
 			get {
 				return EActionType.LockBlock;
 			}
 		}
 		
-		public override bool IsInstant {
+		protected override EEventType LockedEventType {
 			get {
-				return false;
+				return EEventType.BlockStart;
 			}
 		}
 		
-		//////////
-		// START
-		//////////
-		protected override void StartImpl ()
+		protected override bool Locks (AbstractEvent e)
 		{
-			base.StartImpl ();
-			
-			EventDispatcher.Singleton.addEventHandler (EEventType.BlockStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnBlockStartEventHandler));
-		}
-		
-		//////////
-		// STOP
-		//////////
-		protected override void StopImpl ()
-		{
-			base.StopImpl ();
-			
-			EventDispatcher.Singleton.removeEventHandler (EEventType.BlockStart, EventDispatcher.EPriority.Validator, new PankapuEventHandler (OnBlockStartEventHandler));
-		}
-		
-		private void OnBlockStartEventHandler (PankapuEventArgs args)
-		{
-			BlockStartEvent abstractEvent = args.Event as BlockStartEvent;
-			
-			if (Targets.Contains (abstractEvent.Actor)) {
-				abstractEvent.IsCancelled = true;
-			}
+			return Targets.Contains ((e as BlockStartEvent).Actor);
 		}
 	}
 }
