@@ -70,6 +70,7 @@ namespace Example
 			case "keyup": Host.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true), false); break;
 			case "click": Host.SetMouse(new Vector3(Number(arg), Number(words[2]), 0)); Host.SetMouseButton(0, true); Frames(1); Host.SetMouseButton(0, false); Frames(1); break;
 			case "ui": Ui.Send(words[1], words[2]); Frames(1); break;
+			case "type": Type(arg, string.Join(" ", words, 2, words.Length - 2)); Frames(1); break;
 			case "wait": Frames(arg == null ? 1 : int.Parse(arg)); break;
 			case "show": Show(); break;
 			case "quit": return false;
@@ -89,6 +90,14 @@ namespace Example
 					Print("quit");
 				}
 			}
+		}
+
+		/// <summary>What the keyboard would do in the named InputField: its text becomes the typed text.</summary>
+		private static void Type(string fieldName, string text)
+		{
+			foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+				if (field.gameObject.name == fieldName)
+					field.text = text;
 		}
 
 		private static float Number(string word)

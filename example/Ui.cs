@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Example
 {
 	/// <summary>
-	/// The UI events a scene wires (a button's click, an EventTrigger's pointer enter), as the
-	/// engine's event system would call them; the `ui click NAME` and `ui hover NAME` commands.
+	/// The UI events a scene wires (a button's click, an EventTrigger's pointer enter, an animation
+	/// or trigger event calling a method), as the engine would call them; the `ui EVENT NAME` commands.
 	/// </summary>
 	public static class Ui
 	{

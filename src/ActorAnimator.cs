@@ -502,7 +502,7 @@ namespace Pankapu
 			EventDispatcher.EPriority step = args.Priority;
 			// The handler is registered at the Display priority only; other priorities are
 			// ignored.
-			if (step != EventDispatcher.EPriority.Display)
+			if (step != EventDispatcher.EPriority.Display || Skeleton == null)
 			{
 				return;
 			}
@@ -514,7 +514,7 @@ namespace Pankapu
 		private void OnPauseEndEventHandler(PankapuEventArgs args)
 		{
 			EventDispatcher.EPriority step = args.Priority;
-			if (step != EventDispatcher.EPriority.Display)
+			if (step != EventDispatcher.EPriority.Display || Skeleton == null)
 			{
 				return;
 			}

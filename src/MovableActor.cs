@@ -97,9 +97,9 @@ protected void ApplyLethalObstacleDamages()
 	// Apply damages
 	FeatureChangeAction action = new FeatureChangeAction(this);
 	action.FeatureType = EFeatureType.LifePoints;
-	action.Operation = EOperationType.Add;
+	action.Operation = m_lethalOsbtacle.CauseDeath ? EOperationType.Divide : EOperationType.Add;
 	// Negative modifier turns the obstacle's damage into a life-point loss.
-	action.BaseModifier = -m_lethalOsbtacle.DamagesPerHit;
+	action.BaseModifier = m_lethalOsbtacle.CauseDeath ? 0 : -m_lethalOsbtacle.DamagesPerHit;
 	action.Source = m_lethalOsbtacle;
 	action.Reason = EFeatureChangeReason.ObstacleHit;
 	action.Start();

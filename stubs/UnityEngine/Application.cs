@@ -105,6 +105,8 @@ namespace UnityEngine
 			Lifecycle.DestroyRoots(false);
 			s_loadedLevelName = name;
 			s_scenes[name]();
+			// What the scene destroyed while waking up (e.g. a duplicate singleton) is gone before its first frame.
+			Lifecycle.DestroyPending();
 			Host.OnSceneLoaded(name);
 		}
 

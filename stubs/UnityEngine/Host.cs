@@ -158,6 +158,8 @@ namespace EngineHost
 		/// </summary>
 		public static void Reset()
 		{
+			// The previous run ends as play ends: OnApplicationQuit first, then every object goes.
+			Messages.SendToAll("OnApplicationQuit");
 			Lifecycle.s_pendingDestroy.Clear();
 			for (int pass = 0; pass < 3 && GameObject.s_all.Count > 0; pass++)
 			{

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using EngineHost;
+using Pankapu;
+using UnityEngine;
+
+namespace Example
+{
+	/// <summary>
+	/// A level scene while it is being built (see Scenes.Level.cs): what the base holds and what
+	/// the other parts (combat, enemies, loot, story, HUD, pause, effects, machines) join to.
+	/// Everything is inactive until the level is complete; then the roots are activated in the
+	/// order they were added and the level root last, so every Awake finds its fields set.
+	/// </summary>
+	public class LevelParts
+	{
+		#region Layers
+
+		/// <summary>Solid ground (GravityActorMovementBehaviour.GroundMask, ray casts).</summary>
+		public const int GroundLayer = 8;
+
+		/// <summary>Solid walls; in the movement's GroundMask too.</summary>
+		public const int WallLayer = 9;
+
+		/// <summary>The player's body and ActorCollider; left out of the ground mask.</summary>
+		public const int PlayerLayer = 10;
+
+		/// <summary>Ground and wall layers: what actors stand on and are stopped by.</summary>
+		public static LayerMask SolidMask
+		{
+			get { return (1 << GroundLayer) | (1 << WallLayer); }
+		}
+
+		#endregion
+
+		#region Parts
+
+		/// <summary>Name of the scene being built.</summary>
+		public string Name;
+
+		/// <summary>Scene the EndPoint leads to.</summary>
+		public string NextLevel;
+
+		/// <summary>Parent of the level's objects (player, ground, checkpoints, camera...).</summary>
+		public GameObject Root;
+
+		public GameManager GameManager;
+		public InGameDialogManager Dialogs;
+		public CameraFade Fade;
+		public Pankapu.HUD.HUD Hud;
+		public SoundFXPlayer SoundFX;
+		public GameCamera Camera;
+
+		public Player Player;
+		public PlayerController Controller;
+		public PlayerAnimator Animator;
+		public GravityActorMovementBehaviour Movement;
+		public Aegis Bravery;
+		public Aegis Ardour;
+
+		public Checkpoint[] Checkpoints;
+		public EndPoint EndPoint;
+
+		private readonly List<GameObject> m_roots = new List<GameObject>();
+
+		#endregion
+
+		#region Building
+
+		/// <summary>
+		/// A root object of its own (singletons kept across loads), built inactive: setup adds its
+		/// components and children; it is activated with the level, after the roots added before it.
+		/// </summary>
+		public GameObject AddRoot(string name, Action<GameObject> setup)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			setup(go);
+			m_roots.Add(go);
+			return go;
+		}
+
+		/// <summary>
+		/// An object of the level at a world position, under Root (or parent); setup adds its
+		/// components. It wakes up when the level is activated.
+		/// </summary>
+		public GameObject Add(string name, Vector3 position, Action<GameObject> setup, Transform parent = null)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent != null ? parent : Root.transform;
+			go.transform.position = position;
+			setup(go);
+			return go;
+		}
+
+		/// <summary>A solid box on a layer (GroundLayer or WallLayer) covering area.</summary>
+		public GameObject AddSolid(string name, Rect area, int layer)
+		{
+			return Add(name, new Vector3(area.x + area.width / 2f, area.y + area.height / 2f, 0f), go =>
+			{
+				go.layer = layer;
+				go.AddComponent<BoxCollider2D>().size = new Vector2(area.width, area.height);
+			});
+		}
+
+		/// <summary>Activates the roots, then the level root.</summary>
+		internal void Activate()
+		{
+			foreach (GameObject root in m_roots)
+			{
+				root.SetActive(true);
+			}
+			Root.SetActive(true);
+		}
+
+		#endregion
+
+		#region Assets
+
+		private static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
+
+		/// <summary>
+		/// The prefab of that name, built once by build (an asset: no messages, kept across loads,
+		/// rebuilt after an engine reset); Instantiate it for live copies.
+		/// </summary>
+		public static GameObject Prefab(string name, Action<GameObject> build)
+		{
+			GameObject prefab;
+			if (!s_prefabs.TryGetValue(name, out prefab) || prefab == null)
+			{
+				prefab = Host.CreatePrefab(name);
+				build(prefab);
+				s_prefabs[name] = prefab;
+			}
+			return prefab;
+		}
+
+		/// <summary>The placeholder skeleton shipped as Resources/Spine/&lt;name&gt;.json.</summary>
+		public static Spine.SkeletonData Skeleton(string name)
+		{
+			return Spine.SkeletonData.FromJson(File.ReadAllText(Path.Combine(Host.ResourcesPath, "Spine", name + ".json")));
+		}
+
+		/// <summary>A blank sound clip.</summary>
+		public static AudioClip Clip(string name)
+		{
+			return new AudioClip { name = name };
+		}
+
+		/// <summary>Sets a private [SerializeField] field, as the scene's serialized data would.</summary>
+		public static void SetSerialized(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		}
+
+		#endregion
+	}
+}
