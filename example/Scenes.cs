@@ -17,11 +17,14 @@ namespace Example
 			Ui.Clear();
 			RegisterFrontEnd();
 			RegisterLevels();
+			RegisterEnemyLevels();
 		}
 
 		static partial void RegisterFrontEnd();
 
 		static partial void RegisterLevels();
+
+		static partial void RegisterEnemyLevels();
 
 		/// <summary>A GameObject whose components get their fields before Awake, as a scene gives them.</summary>
 		public static GameObject Build(string name, Action<GameObject> setup, Transform parent = null)
