@@ -38,8 +38,12 @@ namespace Example
 				EventDispatcher.Singleton.addEventHandler(type, EventDispatcher.EPriority.Modifier, OnEvent);
 		}
 
+		/// <summary>The end of play: the game's running actions end, then every object is destroyed.</summary>
 		public void Dispose()
 		{
+			foreach (IAbstractAction action in ActionManager.Singleton.ThrowedActions.ToArray())
+				action.Stop();
+			Host.Reset();
 			Host.Log -= m_log;
 			Host.UrlOpened -= m_url;
 			Host.SceneLoaded -= m_scene;
@@ -147,6 +151,8 @@ namespace Example
 					line += " animation " + skeleton.state.GetCurrent(0).Animation.Name;
 				m_output.WriteLine(line);
 			}
+			foreach (string label in Host.GuiLabels)
+				m_output.WriteLine("  gui \"" + label + "\"");
 		}
 	}
 }

@@ -114,12 +114,14 @@ namespace Pankapu
 		{
 			EventDispatcher.Singleton.addEventHandler(EEventType.JumpStart, EventDispatcher.EPriority.Indicator, OnJumpStartEventHandler);
 			EventDispatcher.Singleton.addEventHandler(EEventType.MovementEnd, EventDispatcher.EPriority.Condition, OnMovementEndEventHandler);
+			EventDispatcher.Singleton.addEventHandler(EEventType.DizzinessStart, EventDispatcher.EPriority.Indicator, OnDizzinessStartEventHandler);
 		}
 
 		private void OnDisable()
 		{
 			EventDispatcher.Singleton.removeEventHandler(EEventType.JumpStart, EventDispatcher.EPriority.Indicator, OnJumpStartEventHandler);
 			EventDispatcher.Singleton.removeEventHandler(EEventType.MovementEnd, EventDispatcher.EPriority.Condition, OnMovementEndEventHandler);
+			EventDispatcher.Singleton.removeEventHandler(EEventType.DizzinessStart, EventDispatcher.EPriority.Indicator, OnDizzinessStartEventHandler);
 		}
 
 		//=============================
@@ -305,6 +307,19 @@ namespace Pankapu
 			// Controllers set the factor only while moving, so an end of movement stops the actor.
 			if (evt.Target == Actor)
 				SpeedFactor = 0.0f;
+		}
+
+		private void OnDizzinessStartEventHandler(PankapuEventArgs args)
+		{
+			DizzinnessStartEvent evt = args.Event as DizzinnessStartEvent;
+
+			// A push-back moves the actor away from the source, decelerating to 0, so it covers
+			// PushBackDistance in PushBackDuration.
+			if (evt.Actor == Actor && evt.CausePushBack)
+			{
+				float direction = Actor.Position.x < evt.Source.Position.x ? -1.0f : 1.0f;
+				StartOverrideHorizontalMovement(direction * 2.0f * evt.PushBackDistance / evt.PushBackDuration, evt.PushBackDuration, true, true);
+			}
 		}
 	}
 }

@@ -418,7 +418,7 @@ namespace Pankapu
                                         UnityEngine.Random.value < sad.Chances)
                                     {
                                         StateAction stateAction = sad.CreateAction(this.Owner) as StateAction;
-                                        stateAction.Targets.Add(actor);
+                                        stateAction.Targets = new List<GameElement> { actor };
                                         stateAction.Start();
                                     }
                                 }

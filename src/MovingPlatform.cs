@@ -190,6 +190,7 @@ namespace Pankapu
                 // m_positionTimer.
                 if (m_pauseTimer >= m_pauseDuration)
                 {
+                    m_positionTimer -= m_duration + m_pauseDuration;
                     SelectNextEdge();
                 }
 

@@ -88,6 +88,7 @@ namespace Pankapu
                         // new track would not fade in.
                         this.PlayMusic(m_nextAudioClip);
                         m_nextAudioClip = null;
+                        MusicAudioSource.volume = 0.0f;
                         this.FadeIn();
                     }
                     else

@@ -91,6 +91,7 @@ namespace Pankapu
 			}
 			else if( SelectedButton == QuitButton )
 			{
+				UnitySingleton<PauseMenu>.Singleton.Close();
 				UnityEngine.Application.LoadLevel( "MainScreen_Kickstarter" );
 			}
 		}

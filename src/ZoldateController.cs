@@ -218,6 +218,7 @@ public override void Run()
 
 						// Go back to platform
 						finalSpeedFactor *= -1;
+						LookingToTheRight = !LookingToTheRight;
 					}
 				}
 				

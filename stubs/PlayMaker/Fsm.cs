@@ -47,11 +47,45 @@ namespace HutongGames.PlayMaker
 			m_startState = name;
 		}
 
+		/// <summary>
+		/// Name of the state the machine is in; null before Start and after Stop.
+		/// </summary>
+		internal string ActiveStateName
+		{
+			get
+			{
+				foreach (KeyValuePair<string, State> state in m_states)
+				{
+					if (state.Value == m_current)
+					{
+						return state.Key;
+					}
+				}
+				return null;
+			}
+		}
+
 		internal void Start()
 		{
 			if (m_startState != null)
 			{
 				ChangeState(m_states[m_startState]);
+			}
+		}
+
+		/// <summary>
+		/// Leaves the current state (its actions get OnExit) and runs no more.
+		/// </summary>
+		internal void Stop()
+		{
+			State previous = m_current;
+			m_current = null;
+			if (previous != null)
+			{
+				for (int i = 0; i < previous.m_actions.Length; i++)
+				{
+					previous.m_actions[i].OnExit();
+				}
 			}
 		}
 
@@ -98,15 +132,7 @@ namespace HutongGames.PlayMaker
 
 		private void ChangeState(State state)
 		{
-			State previous = m_current;
-			m_current = null;
-			if (previous != null)
-			{
-				for (int i = 0; i < previous.m_actions.Length; i++)
-				{
-					previous.m_actions[i].OnExit();
-				}
-			}
+			Stop();
 
 			m_current = state;
 			for (int i = 0; i < state.m_actions.Length; i++)

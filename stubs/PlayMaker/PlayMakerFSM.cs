@@ -32,6 +32,14 @@ public class PlayMakerFSM : MonoBehaviour
 		Fsm.AddTransition(from, eventName, to);
 	}
 
+	/// <summary>
+	/// Name of the state the machine is in.
+	/// </summary>
+	public string ActiveStateName
+	{
+		get { return Fsm.ActiveStateName; }
+	}
+
 	public void SetStartState(string name)
 	{
 		Fsm.SetStartState(name);
@@ -45,5 +53,13 @@ public class PlayMakerFSM : MonoBehaviour
 	void Update()
 	{
 		Fsm.Update();
+	}
+
+	/// <summary>
+	/// A machine destroyed with its scene leaves its state, so its actions let go of the game's events.
+	/// </summary>
+	void OnDestroy()
+	{
+		Fsm.Stop();
 	}
 }

@@ -4,7 +4,8 @@ using System.Text.Json;
 
 namespace Spine
 {
-	public class SkeletonData
+	// An engine object (as the asset holding it is), so copies of a prefab share it.
+	public class SkeletonData : UnityEngine.Object
 	{
 		internal readonly List<Animation> m_animations = new List<Animation>();
 		internal readonly List<string> m_slotNames = new List<string>();

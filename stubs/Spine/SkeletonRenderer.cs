@@ -5,6 +5,8 @@ public class SkeletonRenderer : MonoBehaviour
 {
 	public Spine.Skeleton skeleton;
 
+	// Kept by Instantiate, as a prefab keeps its skeleton data asset.
+	[SerializeField]
 	private Spine.SkeletonData m_skeletonData;
 
 	/// <summary>

@@ -4,8 +4,16 @@ namespace UnityEngine.UI
 	public class Text : Graphic
 	{
 		private TextGenerator m_textGenerator;
+		private string m_text = "";
 
-		public string text { get; set; } = "";
+		/// <summary>
+		/// A null text is kept as "".
+		/// </summary>
+		public string text
+		{
+			get { return m_text; }
+			set { m_text = value ?? ""; }
+		}
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
 		public FontStyle fontStyle { get; set; }

@@ -288,6 +288,10 @@ namespace UnityEngine
 		{
 			foreach (Component component in go.m_components.ToArray())
 			{
+				if (component is Animator)
+				{
+					((Animator)component).Rebind();
+				}
 				MonoBehaviour behaviour = component as MonoBehaviour;
 				if (behaviour == null)
 				{

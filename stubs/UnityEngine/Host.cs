@@ -23,6 +23,12 @@ namespace EngineHost
 		/// <summary>Raised after a scene was built, with its name.</summary>
 		public static event Action<string> SceneLoaded;
 
+		/// <summary>The texts the scripts' OnGUI drew in the last frame.</summary>
+		public static System.Collections.Generic.IReadOnlyList<string> GuiLabels
+		{
+			get { return GUI.s_labels; }
+		}
+
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
 
@@ -101,6 +107,9 @@ namespace EngineHost
 				Scheduler.RunInvocations();
 				Scheduler.RunCoroutines();
 				Messages.RunUpdate("LateUpdate");
+				Messages.RunPreCull();
+				GUI.s_labels.Clear();
+				Messages.RunUpdate("OnGUI");
 				Scheduler.RunEndOfFrame();
 				Lifecycle.DestroyPending();
 				Application.ApplyPendingLoads();

@@ -126,6 +126,28 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// The cameras render: OnPreCull to the started, enabled behaviours on each active and
+		/// enabled camera's object (nothing is drawn, so OnRenderImage has no image to get).
+		/// </summary>
+		internal static void RunPreCull()
+		{
+			foreach (Camera camera in Object.FindAllLive<Camera>())
+			{
+				if (!camera.isActiveAndEnabled)
+				{
+					continue;
+				}
+				foreach (MonoBehaviour behaviour in camera.GetComponents<MonoBehaviour>())
+				{
+					if (behaviour.m_started && behaviour.m_isEnabled && !behaviour.m_destroyed)
+					{
+						Send(behaviour, "OnPreCull");
+					}
+				}
+			}
+		}
+
 		/// <summary>A message to every awakened behaviour on an active object (OnApplicationQuit).</summary>
 		internal static void SendToAll(string methodName)
 		{

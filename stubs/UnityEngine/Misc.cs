@@ -4,9 +4,10 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Remembers its bool parameters and the last state it was told to play; nothing animates.
+	/// Remembers its bool parameters and the last state it was told to play; the states of its
+	/// placeholder controller play in time (see Animation.cs).
 	/// </summary>
-	public class Animator : Behaviour
+	public partial class Animator : Behaviour
 	{
 		private readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
 
@@ -18,11 +19,13 @@ namespace UnityEngine
 		public void Play(string stateName)
 		{
 			lastPlayedState = stateName;
+			EnterState(stateName);
 		}
 
 		public void SetBool(string name, bool value)
 		{
 			m_bools[name] = value;
+			OnBoolSet(name, value);
 		}
 
 		public bool GetBool(string name)
@@ -71,12 +74,15 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Draws nothing.
+	/// Draws nothing; remembers the texts of the frame's OnGUI (Host.GuiLabels).
 	/// </summary>
 	public static class GUI
 	{
+		internal static readonly List<string> s_labels = new List<string>();
+
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
+			s_labels.Add(text);
 		}
 	}
 

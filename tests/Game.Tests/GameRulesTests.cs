@@ -17,9 +17,9 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
-			Host.Reset();
 			foreach (IAbstractAction action in ActionManager.Singleton.ThrowedActions.ToArray())
 				action.Stop();
+			Host.Reset();
 		}
 
 		/// <summary>An enemy spawned into the game the way ActorActivator spawns one.</summary>

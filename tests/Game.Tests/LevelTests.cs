@@ -33,8 +33,6 @@ namespace Game.Tests
 		{
 			EventDispatcher.Singleton.removeEventHandler(EEventType.JumpStart, Priority.Indicator, OnJumpStart);
 			m_runner.Dispose();
-			// No live level is left listening to the game's events.
-			EngineHost.Host.Reset();
 		}
 
 		private void OnJumpStart(PankapuEventArgs args)

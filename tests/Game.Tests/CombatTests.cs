@@ -1,0 +1,594 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Example;
+using Pankapu;
+using UnityEngine;
+using Xunit;
+using Priority = Pankapu.EventDispatcher.EPriority;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The player fights in a level run from the start (the example's level scene, typed input),
+	/// on the training ground high above it (see CombatParts): block, dodge, sword combo, sword
+	/// throw, charged explosion, bow, aegis switch and unlock, weapon hits, body contact,
+	/// hazards and Bravery crystals.
+	/// </summary>
+	public class CombatTests : IDisposable
+	{
+		private readonly StringWriter m_output = new StringWriter();
+		private readonly Runner m_runner;
+		private readonly List<WeaponHitEvent> m_hits = new List<WeaponHitEvent>();
+
+		public CombatTests()
+		{
+			m_runner = new Runner(m_output);
+			GameDataManager.Singleton.NewGame();
+			Loading.LevelToLoad = null;
+			// The weapon hits that went through (refused ones stop before Indicator).
+			EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, Priority.Indicator, OnWeaponHit);
+		}
+
+		public void Dispose()
+		{
+			EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, Priority.Indicator, OnWeaponHit);
+			m_runner.Dispose();
+		}
+
+		private void OnWeaponHit(PankapuEventArgs args)
+		{
+			m_hits.Add((WeaponHitEvent)args.Event);
+		}
+
+		private void Run(params string[] lines)
+		{
+			foreach (string line in lines)
+				m_runner.Execute(line);
+		}
+
+		/// <summary>Frames until the condition holds (at most limit).</summary>
+		private void RunUntil(Func<bool> condition, int limit = 600)
+		{
+			for (int i = 0; i < limit && !condition(); i++)
+				m_runner.Frames(1);
+			Assert.True(condition(), "not reached in " + limit + " frames");
+		}
+
+		private int Count(string text)
+		{
+			string output = m_output.ToString();
+			int count = 0;
+			for (int i = output.IndexOf(text); i >= 0; i = output.IndexOf(text, i + 1))
+				count++;
+			return count;
+		}
+
+		#region Scene
+
+		private static Player Player
+		{
+			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
+		}
+
+		private static PlayerAnimator Display
+		{
+			get { return UnityEngine.Object.FindObjectOfType<PlayerAnimator>(); }
+		}
+
+		private static int LifePoints
+		{
+			get { return Player.LifePointsFeature.Value; }
+		}
+
+		private static int ActionPoints
+		{
+			get { return Player.ActionPointsFeature.Value; }
+		}
+
+		private static Aegis Bravery
+		{
+			get { return Player.GetAegisByType(EAegisType.Bravery); }
+		}
+
+		private static Aegis Ardour
+		{
+			get { return Player.GetAegisByType(EAegisType.Ardour); }
+		}
+
+		/// <summary>The target enemy of the training ground.</summary>
+		private static Gelath Target
+		{
+			get { return UnityEngine.Object.FindObjectOfType<Gelath>(); }
+		}
+
+		private static MeleeWeapon Bite
+		{
+			get { return Target.GetComponentsInChildren<MeleeWeapon>(true)[0]; }
+		}
+
+		private static T Named<T>(string name) where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
+		}
+
+		private static bool SoundPlayed(string clip)
+		{
+			return SoundFXPlayer.Singleton.AudioSources.Any(source => source.clip != null && source.clip.name == clip);
+		}
+
+		/// <summary>Loads the level and runs until the player is in game and controllable.</summary>
+		private void StartLevel()
+		{
+			m_runner.Start("Ch1_00_intro");
+			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
+			m_runner.Frames(1);
+		}
+
+		/// <summary>
+		/// Puts the player (in game) on the training ground's floor at x and runs until the target
+		/// is in game (its activator wakes it once the camera is there).
+		/// </summary>
+		private void EnterArena(float x)
+		{
+			Player.Position = new Vector3(x, CombatParts.ArenaTop, 0f);
+			RunUntil(() => Player.IsGrounded && Player.Ground.name == "ArenaFloor" && Target != null && Target.IsInGame);
+			m_runner.Frames(1);
+		}
+
+		/// <summary>Unlocks Ardour through its action data, then switches to it with NextAegis and waits for the change to end.</summary>
+		private void TakeArdour()
+		{
+			new UnlockAegisActionData { Aegis = EAegisType.Ardour }.CreateAction(Player).Start();
+			Run("press NextAegis", "wait 25");
+			Assert.Same(Ardour, Player.CurrentAegis);
+		}
+
+		private static void SetActionPoints(int value)
+		{
+			new FeatureChangeAction(Player) { FeatureType = EFeatureType.ActionPoints, Operation = EOperationType.Set, BaseModifier = value }.Start();
+		}
+
+		private void AssertNoError()
+		{
+			Assert.DoesNotContain("Exception", m_output.ToString());
+		}
+
+		#endregion
+
+		#region Jobs
+
+		[Fact]
+		public void BlockingBravery_StopsHitsFromTheFacedSide()
+		{
+			StartLevel();
+			Run("hold Block", "wait 2");
+			Assert.True(Player.IsBlocking);
+			Assert.Equal("OK_block", Display.BraveryBody.AnimationName);
+			Run("axis Horizontal 1", "wait 5");
+			Assert.False(Player.IsMoving);
+			Assert.Equal(0f, Player.Position.x, 3);
+			Run("axis Horizontal 0");
+
+			// Blocking toward the target: its body and its bite do nothing.
+			EnterArena(2.2f);
+			Run("wait 10");
+			Assert.Contains("event ActorHit Actors=Pankapu Actors=TargetGelath", m_output.ToString());
+			Bite.Use();
+			Run("wait 2");
+			Assert.True(m_hits.Single(hit => hit.Weapon == Bite).IsBlocked);
+			Assert.Equal("OK_block_hit", Display.BraveryBody.AnimationName);
+			Assert.True(SoundPlayed("BlockHit"));
+			Assert.Equal(300, LifePoints);
+			Assert.True(Player.IsBlocking);
+			Bite.EndAttack();
+			AssertNoError();
+		}
+
+		[Fact]
+		public void BlockIsRefusedInTheAir()
+		{
+			StartLevel();
+			Run("hold Jump", "wait 5", "hold Block", "wait 2");
+			Assert.False(Player.IsGrounded);
+			Assert.False(Player.IsBlocking);
+			RunUntil(() => Player.IsBlocking);
+			Assert.True(Player.IsGrounded);
+		}
+
+		[Fact]
+		public void ArdourDodge_PushesBackUntilItsAnimationEnds()
+		{
+			StartLevel();
+			TakeArdour();
+			float start = Player.Position.x;
+			Run("press Block");
+			Assert.Contains("event DodgeStart Actor=Pankapu", m_output.ToString());
+			Assert.Equal("OK_dodge", Display.ArdourBody.AnimationName);
+			RunUntil(() => m_output.ToString().Contains("event DodgeEnd Actor=Pankapu"), 30);
+			Assert.InRange(start - Player.Position.x, 1.6f, 2f);
+			Assert.True(SoundPlayed("Dodge"));
+			Run("wait 5");
+			Assert.Equal(1, Count("event DodgeStart"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void BraverySwordCombo_ChainsInsideTheWindowAndHitsWhileTheColliderIsActive()
+		{
+			StartLevel();
+			EnterArena(1.5f);
+			ComboWeapon sword = Bravery.BaseWeapon;
+			Run("press BaseAttack");
+			Assert.True(sword.IsAttacking);
+			Assert.Equal("OK_attack_01", Display.BraveryBody.AnimationName);
+			Assert.False(sword.GetComponent<Collider2D>().enabled);
+			RunUntil(() => sword.GetComponent<Collider2D>().enabled, 10);
+			Run("wait 1");
+			Assert.Equal(90, Target.LifePointsFeature.Value);
+			Assert.True(SoundPlayed("Sword1"));
+
+			Run("wait 4", "press BaseAttack");
+			Assert.Equal(1, sword.CurrentComboIndex);
+			Assert.Contains("event ComboChange Weapon=Sword", m_output.ToString());
+			Assert.Equal("OK_attack_02", Display.BraveryBody.AnimationName);
+			RunUntil(() => Target.LifePointsFeature.Value < 90, 15);
+			Assert.Equal(70, Target.LifePointsFeature.Value);
+
+			RunUntil(() => !sword.IsAttacking, 40);
+			Assert.Equal(0, sword.CurrentComboIndex);
+			Assert.Equal(2, Count("event AttackEnd Weapon=Sword"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void BraverySwordThrow_FliesOutAndBack()
+		{
+			StartLevel();
+			EnterArena(-1f);
+			BraverySwordThrow swordThrow = (BraverySwordThrow)Bravery.SpecialWeapon;
+			float rest = swordThrow.LocalPosition.x;
+			Run("press SpecialAttack");
+			Assert.True(swordThrow.IsAttacking);
+			Assert.Equal("OK_specialAttack", Display.BraveryBody.AnimationName);
+			Assert.Equal(70, ActionPoints);
+			Assert.False(swordThrow.Renderers[0].enabled);
+
+			float farthest = 0f;
+			RunUntil(() => { farthest = Mathf.Max(farthest, swordThrow.LocalPosition.x - rest); return !swordThrow.IsAttacking; }, 90);
+			Assert.InRange(farthest, 5.9f, 6f);
+			Assert.Equal(rest, swordThrow.LocalPosition.x, 1);
+			Assert.False(swordThrow.Renderers[0].enabled);
+			Assert.Equal(80, Target.LifePointsFeature.Value);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void BraveryChargedExplosion_PreparesExplodesAndThrowsFireballs()
+		{
+			StartLevel();
+			EnterArena(1.5f);
+			BraveryExplosion explosion = (BraveryExplosion)Bravery.ChargedSpecialWeapon;
+			Run("hold SpecialAttack", "wait 22");
+			Assert.True(explosion.IsPreparing);
+			Assert.Equal("OK_specialAttack_charge_01_startup", Display.BraveryBody.AnimationName);
+			Assert.True(explosion.ConcentrateFX.activeSelf);
+			Assert.True(SoundPlayed("ExplosionChargeLoop"));
+
+			RunUntil(() => explosion.IsAttacking, 70);
+			Assert.Equal("OK_specialAttack_charge_03_release", Display.BraveryBody.AnimationName);
+			Assert.True(explosion.ExplosionFX.activeSelf);
+			Assert.Equal(50, ActionPoints);
+			Run("wait 2", "release SpecialAttack");
+			Assert.Equal(60, Target.LifePointsFeature.Value);
+			Assert.True(explosion.IsAttacking);
+
+			RunUntil(() => !explosion.IsAttacking, 40);
+			Assert.False(explosion.ExplosionFX.activeSelf);
+			Assert.InRange(Target.Position.x - CombatParts.TargetX, 2f, 2.3f);
+			Assert.Equal(3, Count("event AttackStart Weapon=FireballSatelliteFXItem(Clone)"));
+
+			// The fireballs orbit the player: walked up to the target, they burst on it.
+			Run("axis Horizontal 1", "wait 12", "axis Horizontal 0");
+			RunUntil(() => Target.LifePointsFeature.Value == 30, 120);
+			Assert.Equal(3, Count("event AttackEnd Weapon=FireballSatelliteFXItem(Clone)"));
+			Run("wait 2");
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<FireballSatelliteFXItem>());
+			AssertNoError();
+		}
+
+		[Fact]
+		public void BraveryChargedExplosion_ReleasedBeforeChargedIsCancelled()
+		{
+			StartLevel();
+			BraveryExplosion explosion = (BraveryExplosion)Bravery.ChargedSpecialWeapon;
+			Run("hold SpecialAttack", "wait 40");
+			Assert.True(explosion.IsPreparing);
+			Run("release SpecialAttack", "wait 2");
+			Assert.False(explosion.IsPreparing);
+			Assert.False(explosion.ConcentrateFX.activeSelf);
+			Run("wait 60");
+			Assert.False(explosion.IsAttacking);
+			Assert.DoesNotContain("event AttackStart Weapon=Explosion", m_output.ToString());
+			Assert.Equal(100, ActionPoints);
+			Assert.Equal("OK_static", Display.BraveryBody.AnimationName);
+		}
+
+		[Fact]
+		public void ArdourBow_AimsAtTheNearestOpponentInViewAndHitsOncePerComboStep()
+		{
+			StartLevel();
+			TakeArdour();
+			EnterArena(-2f);
+			ArdourBow bow = (ArdourBow)Ardour.BaseWeapon;
+			RunUntil(() => bow.NearestOpponent == Target, 5);
+			Assert.True(bow.Targeting.activeSelf);
+			Assert.Equal(Target.GetComponentsInChildren<ActorCollider>(true)[0].Collider.bounds.center.x, bow.Targeting.transform.position.x, 2);
+
+			Run("press BaseAttack");
+			RunUntil(() => Target.LifePointsFeature.Value < 100, 10);
+			Assert.Equal(95, Target.LifePointsFeature.Value);
+			Run("wait 5", "press BaseAttack");
+			Assert.Equal(1, bow.CurrentComboIndex);
+			RunUntil(() => Target.LifePointsFeature.Value < 95, 15);
+			Assert.Equal(90, Target.LifePointsFeature.Value);
+			RunUntil(() => Target.LifePointsFeature.Value < 90, 10);
+			Assert.Equal(85, Target.LifePointsFeature.Value);
+			Assert.Equal(3, Count("event LifePointsChange Target=TargetGelath Source=Pankapu Weapon=Bow"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void AegisSwitch_IsRefusedForALockedAegisAndAllowedOnceItIsUnlocked()
+		{
+			StartLevel();
+			Run("press NextAegis", "wait 10");
+			Assert.Same(Bravery, Player.CurrentAegis);
+			Assert.DoesNotContain("event AegisChangeApply", m_output.ToString());
+
+			new UnlockAegisActionData { Aegis = EAegisType.Ardour }.CreateAction(Player).Start();
+			Assert.Contains("event AegisUnlock", m_output.ToString());
+			Assert.True(Ardour.IsUnlocked);
+
+			// A switch while charging cancels the charge.
+			BraveryExplosion explosion = (BraveryExplosion)Bravery.ChargedSpecialWeapon;
+			Run("hold SpecialAttack", "wait 25");
+			Assert.True(explosion.IsPreparing);
+			Run("press NextAegis", "release SpecialAttack");
+			Assert.False(explosion.IsPreparing);
+			Assert.Contains("log COMBO SWITCH between Bravery and Ardour", m_output.ToString());
+			Assert.Same(Bravery, Player.CurrentAegis);
+			Assert.True(Display.ArdourSwitch.activeSelf);
+			Assert.True(SoundPlayed("AegisSwitch"));
+			RunUntil(() => Player.CurrentAegis == Ardour, 10);
+			Assert.True(Display.ArdourBody.gameObject.activeSelf);
+			Assert.False(Display.BraveryBody.gameObject.activeSelf);
+			Run("wait 20");
+			Assert.Contains("event AegisChangeEnd", m_output.ToString());
+
+			// The axes switch once per push.
+			Run("axis PreviousAegis 1", "wait 30");
+			Assert.Same(Bravery, Player.CurrentAegis);
+			Run("wait 30");
+			Assert.Same(Bravery, Player.CurrentAegis);
+			Run("axis PreviousAegis 0", "axis NextAegis -1", "wait 30", "axis NextAegis 0");
+			Assert.Same(Ardour, Player.CurrentAegis);
+			Assert.Equal(3, Count("event AegisChangeApply"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void WeaponHit_DamagesMakeDizzyPushBackAndGiveActionPoints()
+		{
+			StartLevel();
+			EnterArena(1.5f);
+			SetActionPoints(50);
+			Run("press BaseAttack");
+			RunUntil(() => Target.LifePointsFeature.Value < 100, 10);
+			Assert.Equal(90, Target.LifePointsFeature.Value);
+			Assert.True(Target.IsDizzy);
+			Assert.Equal(55, ActionPoints);
+
+			// The second strike: the aegis's 20 damage points.
+			Run("wait 5", "press BaseAttack");
+			RunUntil(() => Target.LifePointsFeature.Value < 90, 15);
+			Assert.Equal(70, Target.LifePointsFeature.Value);
+			Assert.Equal(60, ActionPoints);
+
+			// The bite's 40 damages are capped at 25 on the player, who is pushed back.
+			RunUntil(() => !Bravery.BaseWeapon.IsAttacking && !Target.IsDizzy);
+			float x = Player.Position.x;
+			Bite.Use();
+			RunUntil(() => LifePoints < 300, 5);
+			Assert.Equal(275, LifePoints);
+			Assert.True(Player.IsDizzy);
+			Assert.Equal("OK_hit", Display.BraveryBody.AnimationName);
+			Run("wait 15");
+			Assert.InRange(x - Player.Position.x, 1.5f, 1.7f);
+			Bite.EndAttack();
+			AssertNoError();
+		}
+
+		[Fact]
+		public void WeaponHit_BurnsTheTargetAfterABurnInfoChange()
+		{
+			StartLevel();
+			EnterArena(1.5f);
+			Run("press BaseAttack", "wait 30");
+			Assert.Equal(90, Target.LifePointsFeature.Value);
+			Assert.False(Target.IsBurning);
+
+			new BurnInfoChangeActionData { DamagesModifier = 5, DamagesIntervalModifier = 0.5f, DurationModifier = 2f, ChancesModifier = 1f }.CreateAction(Player).Start();
+			RunUntil(() => !Bravery.BaseWeapon.IsAttacking);
+			Run("wait 10", "press BaseAttack");
+			RunUntil(() => Target.IsBurning, 10);
+			Assert.Equal(80, Target.LifePointsFeature.Value);
+			Assert.False(Player.IsBurning);
+			Assert.True(Target.GetComponentsInChildren<BurnFX>(true)[0].GetComponent<ParticleSystem>().isPlaying);
+
+			RunUntil(() => !Target.IsBurning, 150);
+			Assert.Equal(60, Target.LifePointsFeature.Value);
+			Assert.False(Target.GetComponentsInChildren<BurnFX>(true)[0].GetComponent<ParticleSystem>().isPlaying);
+			Assert.Equal(300, LifePoints);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void BodyContact_DamagesMakesDizzyThenGivesInvulnerability()
+		{
+			StartLevel();
+			EnterArena(0f);
+			Run("axis Horizontal 1");
+			RunUntil(() => LifePoints < 300, 30);
+			Run("axis Horizontal 0");
+			Assert.Equal(275, LifePoints);
+			Assert.True(Player.IsDizzy);
+			Assert.Equal("OK_hit", Display.BraveryBody.AnimationName);
+			Assert.True(SoundPlayed("Hurt"));
+			Assert.Equal(1, Count("event LifePointsChange Target=Pankapu Source=TargetGelath"));
+
+			// Still touching: no damage while invulnerable (0.6 s), then again.
+			Run("wait 30");
+			Assert.Equal(275, LifePoints);
+			RunUntil(() => LifePoints < 275, 10);
+			Assert.Equal(250, LifePoints);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void Hazards_BrambleFallingBlocksAndSpikesHurt()
+		{
+			StartLevel();
+			EnterArena(CombatParts.BrambleX - 2f);
+			Run("axis Horizontal 1");
+			RunUntil(() => LifePoints < 300, 30);
+			Run("axis Horizontal 0");
+			Assert.Equal(275, LifePoints);
+			Assert.True(Player.IsDizzy);
+			Run("wait 55");
+			Assert.Equal(275, LifePoints);
+			RunUntil(() => LifePoints < 275, 10);
+			Assert.Equal(250, LifePoints);
+
+			EnterArena(CombatParts.FallingBlocksX);
+			RunUntil(() => LifePoints < 250, 130);
+			Assert.Equal(225, LifePoints);
+
+			EnterArena(CombatParts.SpikesX);
+			RunUntil(() => LifePoints < 225, 200);
+			Assert.Equal(200, LifePoints);
+			Assert.Equal("Spike_static_on", Named<SpawningSpikes>("Spikes").Body.AnimationName);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void LightActivator_LightsTheLightForItsTimer()
+		{
+			StartLevel();
+			EnterArena(CombatParts.LightX - 2f);
+			ActivableLight light = Named<ActivableLight>("Light");
+			Assert.Equal(1f, light.transform.localScale.x);
+			Run("axis Horizontal 1", "wait 12", "axis Horizontal 0");
+			Assert.True(light.LightIsOn);
+			Assert.Equal("LightActivatorEnabled", Named<LightActivator>("LightActivator").Animator.lastPlayedState);
+			Run("wait 40");
+			Assert.Equal(4f, light.transform.localScale.x);
+			RunUntil(() => !light.LightIsOn, 200);
+			Run("wait 70");
+			Assert.Equal(1f, light.transform.localScale.x);
+		}
+
+		[Fact]
+		public void BraveryCrystal_BreaksOnlyToACrystalDestructor()
+		{
+			StartLevel();
+			EnterArena(CombatParts.CrystalX + 1.5f);
+			BraveryCrystal crystal = Named<BraveryCrystal>("BraveryCrystal");
+			Run("axis Horizontal -1", "wait 5", "axis Horizontal 0");
+			Assert.InRange(Player.Position.x, CombatParts.CrystalX + 0.85f, CombatParts.CrystalX + 0.95f);
+
+			// The sword is no destructor: its hit is blocked.
+			Run("press BaseAttack", "wait 30");
+			Assert.True(m_hits.Single(hit => hit.Target == crystal).IsBlocked);
+			Assert.True(crystal.Collider.enabled);
+
+			// The explosion is one.
+			Run("hold SpecialAttack");
+			RunUntil(() => !crystal.Collider.enabled, 120);
+			Run("release SpecialAttack");
+			Assert.True(SoundPlayed("CrystalExplosion"));
+			Run("wait 2");
+			Assert.False(crystal.gameObject.activeSelf);
+			RunUntil(() => !Bravery.ChargedSpecialWeapon.IsAttacking);
+
+			// Once the destructor power is gained, the sword breaks them too.
+			StartLevel();
+			new BraveryCrystalDestructorActionData().CreateAction(Player).Start();
+			EnterArena(CombatParts.CrystalX + 1.5f);
+			crystal = Named<BraveryCrystal>("BraveryCrystal");
+			Run("axis Horizontal -1", "wait 5", "axis Horizontal 0", "press BaseAttack");
+			RunUntil(() => !crystal.Collider.enabled, 20);
+			AssertNoError();
+		}
+
+		#endregion
+
+		#region Rules
+
+		[Fact]
+		public void BlockFromBehindIsNotBlocked()
+		{
+			StartLevel();
+			Run("hold Block", "wait 2");
+			EnterArena(2.2f);
+			Run("wait 5");
+			Assert.Equal(300, LifePoints);
+
+			// Turned away while blocking, the target's body and bite come from behind.
+			Run("axis Horizontal -1", "wait 2", "axis Horizontal 0");
+			Assert.False(Player.LookingToTheRight);
+			Assert.True(Player.IsBlocking);
+			Assert.Equal(275, LifePoints);
+		}
+
+		[Fact]
+		public void AComboPastMaxComboIsRefused()
+		{
+			StartLevel();
+			EnterArena(1.5f);
+			ComboWeapon sword = Bravery.BaseWeapon;
+			Assert.Equal(2, sword.MaxCombo);
+			Run("press BaseAttack", "wait 8", "press BaseAttack", "wait 8", "press BaseAttack");
+			Assert.Equal(1, sword.CurrentComboIndex);
+			Assert.Equal(2, Count("event AttackStart Weapon=Sword"));
+
+			// A max combo raise opens the third strike: 1.5 times the damage points, and a push-back.
+			RunUntil(() => !sword.IsAttacking);
+			new ComboMaxChangeActionData { AegisType = EAegisType.Bravery, Operation = EOperationType.Add, Modifier = 1 }.CreateAction(Player).Start();
+			Assert.Equal(3, sword.MaxCombo);
+			Run("wait 30", "press BaseAttack", "wait 8", "press BaseAttack", "wait 8", "press BaseAttack");
+			Assert.Equal(2, sword.CurrentComboIndex);
+			RunUntil(() => !sword.IsAttacking);
+			Assert.Equal(70 - 10 - 20 - 30, Target.LifePointsFeature.Value);
+			Assert.InRange(Target.Position.x - CombatParts.TargetX, 1.5f, 1.7f);
+		}
+
+		[Fact]
+		public void AnAttackWithoutItsActionPointsIsRefused()
+		{
+			StartLevel();
+			SetActionPoints(20);
+			Run("press SpecialAttack");
+			Assert.False(Bravery.SpecialWeapon.IsAttacking);
+			Assert.Equal(20, ActionPoints);
+
+			SetActionPoints(30);
+			Run("wait 2", "press SpecialAttack");
+			Assert.True(Bravery.SpecialWeapon.IsAttacking);
+			Assert.Equal(0, ActionPoints);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,485 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Example;
+using Pankapu;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Loot, platforms and water (jobs 41-47), in the example's level: the moving platform by the
+	/// wall lifts the player to the sky walk, where the loot hangs (one jumps to take it) and the
+	/// breaking, spring and mushroom platforms and the water pool are.
+	/// </summary>
+	public class LootTests : IDisposable
+	{
+		/// <summary>Animyth_Ardour_1: (100 + Ardour) * 100 + 1.</summary>
+		private const int ArdourAnimythID = 10201;
+
+		private readonly StringWriter m_output = new StringWriter();
+		private readonly Runner m_runner;
+
+		public LootTests()
+		{
+			m_runner = new Runner(m_output);
+			GameDataManager.Singleton.NewGame();
+			DataLoader.DebugMode = false;
+			Loading.LevelToLoad = null;
+		}
+
+		public void Dispose()
+		{
+			m_runner.Dispose();
+		}
+
+		#region Helpers
+
+		private void Run(params string[] lines)
+		{
+			foreach (string line in lines)
+				m_runner.Execute(line);
+		}
+
+		/// <summary>Frames until the condition holds (at most limit).</summary>
+		private void RunUntil(Func<bool> condition, int limit = 600)
+		{
+			for (int i = 0; i < limit && !condition(); i++)
+				m_runner.Frames(1);
+			Assert.True(condition(), "not reached in " + limit + " frames");
+		}
+
+		private static Player Player
+		{
+			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
+		}
+
+		private static T Find<T>() where T : Component
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		private static GameObject Named(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(go => go.name == name);
+		}
+
+		/// <summary>The component of the active object of that name.</summary>
+		private static T Named<T>(string name) where T : Component
+		{
+			return Named(name).GetComponent<T>();
+		}
+
+		private static bool StandsOn(Component ground)
+		{
+			return Player.Ground == ground.gameObject;
+		}
+
+		private int Count(string text)
+		{
+			return Regex.Matches(m_output.ToString(), Regex.Escape(text)).Count;
+		}
+
+		private void AssertNoError()
+		{
+			Assert.DoesNotContain("Exception", m_output.ToString());
+		}
+
+		/// <summary>Loads the level and runs until the player is in game and controllable.</summary>
+		private void StartLevel(string level = "Ch1_00_intro")
+		{
+			m_runner.Start(level);
+			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
+			m_runner.Frames(1);
+		}
+
+		/// <summary>Runs left to the wall and jumps onto the moving platform, which starts.</summary>
+		private void BoardTheMovingPlatform()
+		{
+			MovingPlatform platform = Named<MovingPlatform>("MovingPlatform");
+			Run("axis Horizontal -1");
+			RunUntil(() => Player.GetComponent<GravityActorMovementBehaviour>().CollisionAtLeft);
+			Run("axis Horizontal 0", "hold Jump");
+			RunUntil(() => StandsOn(platform));
+			Run("release Jump");
+		}
+
+		/// <summary>Rides the moving platform up to the sky walk and steps onto it.</summary>
+		private void RideUp()
+		{
+			BoardTheMovingPlatform();
+			RunUntil(() => Named<MovingPlatform>("MovingPlatform").Position.y == 12.3f);
+			WalkTo(-1.5f);
+		}
+
+		/// <summary>Runs to x (stopping within a frame's run past it).</summary>
+		private void WalkTo(float x)
+		{
+			float direction = Math.Sign(x - Player.Position.x);
+			Run("axis Horizontal " + direction);
+			RunUntil(() => (Player.Position.x - x) * direction >= 0f);
+			Run("axis Horizontal 0");
+		}
+
+		/// <summary>Runs right until standing on that ground, and stops there.</summary>
+		private void WalkOnto(Component ground)
+		{
+			Run("axis Horizontal 1");
+			RunUntil(() => StandsOn(ground));
+			Run("axis Horizontal 0");
+		}
+
+		/// <summary>A short hop in place (the loot hangs within its reach).</summary>
+		private void Hop()
+		{
+			Run("press Jump");
+			RunUntil(() => Player.IsGrounded);
+		}
+
+		#endregion
+
+		#region Loot (jobs 41-43)
+
+		[Fact]
+		public void AMudjinCaughtIsRecordedForItsChapterAndCountedOnTheHud()
+		{
+			StartLevel();
+			MudjinLoot mudjin = Named<MudjinLoot>("Mudjin_1_3");
+			Text counter = Named("MudjinCount").GetComponent<Text>();
+			Assert.Equal("00", counter.text);
+
+			RideUp();
+			WalkTo(LootParts.MudjinX);
+			Run("press Jump");
+			Assert.Contains("event Loot Loot=Mudjin_1_3 Looter=Pankapu", m_output.ToString());
+			Assert.Contains("event MudjinCountChange", m_output.ToString());
+			Assert.Equal(new[] { 3 }, GameDataManager.Singleton.CurrentData.MudjinsCaught[0]);
+			Assert.False(mudjin.Body.activeSelf);
+			// Gone once its loot FX is over.
+			RunUntil(() => !mudjin.gameObject.activeSelf, 5);
+
+			// The counter changes when its count-up clip reaches its event.
+			Animator animator = Named<MudjinContainer>("MudjinContainer").Animator;
+			Assert.True(animator.GetBool("updateNeeded"));
+			Assert.Equal("00", counter.text);
+			RunUntil(() => counter.text == "01", 40);
+			Assert.False(animator.GetBool("updateNeeded"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void AnAnimythCaughtRunsItsUpgradesAndTheNextLevelStartReplaysThem()
+		{
+			StartLevel();
+			AnimythLoot animyth = Named<AnimythLoot>("Animyth_Ardour_1");
+			Assert.False(Player.GetAegisByType(EAegisType.Ardour).IsUnlocked);
+			Assert.Equal(300, Player.LifePointsFeature.MaxValue);
+
+			RideUp();
+			WalkTo(LootParts.AnimythX);
+			Run("press Jump");
+			Assert.Contains("event Loot Loot=Animyth_Ardour_1 Looter=Pankapu", m_output.ToString());
+			Assert.Contains(ArdourAnimythID, GameDataManager.Singleton.CurrentData.CaughtAnimyths);
+			Assert.True(Player.GetAegisByType(EAegisType.Ardour).IsUnlocked);
+			Assert.Equal(400, Player.LifePointsFeature.MaxValue);
+			Assert.False(animyth.gameObject.activeSelf);
+
+			StartLevel("CrystalForest_PGW");
+			Assert.True(Player.GetAegisByType(EAegisType.Ardour).IsUnlocked);
+			Assert.Equal(400, Player.LifePointsFeature.MaxValue);
+			Assert.Null(Named("Animyth_Ardour_1"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void ALifeOrbRestoresLife()
+		{
+			GameDataManager.Singleton.CurrentData.LifePoints = 200;
+			StartLevel();
+			FeatureLoot orb = Named<FeatureLoot>("LifeOrb");
+			Assert.Equal(200, Player.LifePointsFeature.Value);
+
+			RideUp();
+			WalkTo(LootParts.LifeOrbX);
+			Run("press Jump");
+			Assert.Contains("event LifePointsChange Target=Pankapu Source=LifeOrb", m_output.ToString());
+			// +10, counted in the player's whole units of 25.
+			Assert.Equal(225, Player.LifePointsFeature.Value);
+			Assert.True(Find<PlayerAnimator>().OrbLifeTakenFX.activeSelf);
+			Assert.False(orb.gameObject.activeSelf);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void ALootIsTakenOnceAndItsLifeStopsAtTheMaximum()
+		{
+			GameDataManager.Singleton.CurrentData.LifePoints = 290;
+			StartLevel();
+			RideUp();
+			WalkTo(LootParts.LifeOrbX);
+			Hop();
+			Assert.Equal(300, Player.LifePointsFeature.Value);
+
+			Hop();
+			WalkTo(LootParts.MudjinX);
+			Hop();
+			Hop();
+			Assert.Equal(1, Count("event Loot Loot=LifeOrb"));
+			Assert.Equal(1, Count("event Loot Loot=Mudjin_1_3"));
+			Assert.Single(GameDataManager.Singleton.CurrentData.MudjinsCaught[0]);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void ACaughtMudjinIsRememberedByChapter()
+		{
+			StartLevel();
+			RideUp();
+			WalkTo(LootParts.MudjinX);
+			Hop();
+
+			// Chapter 1's mudjin 3 is gone from its level from then on; the counter starts at 1.
+			StartLevel();
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<MudjinLoot>(), mudjin => mudjin.name == "Mudjin_1_3");
+			Assert.Equal("01", Named("MudjinCount").GetComponent<Text>().text);
+
+			// Mudjin 3 of chapter 2 is another one.
+			StartLevel("CrystalForest_PGW");
+			Assert.NotNull(Named<MudjinLoot>("Mudjin_2_3"));
+			Assert.False(GameDataManager.Singleton.HasCaughtMudjin(2, 3));
+			AssertNoError();
+		}
+
+		#endregion
+
+		#region Platforms (jobs 44-46)
+
+		[Fact]
+		public void TheMovingPlatformCarriesItsRiderAlongItsPathAndGoesBackToRestOnceLeft()
+		{
+			StartLevel();
+			MovingPlatform platform = Named<MovingPlatform>("MovingPlatform");
+			SpriteRenderer sprite = platform.GetComponent<SpriteRenderer>();
+			Assert.False(platform.IsActive);
+
+			BoardTheMovingPlatform();
+			Assert.True(platform.IsActive);
+			Run("wait 30");
+			Assert.InRange(platform.Position.y, 3.5f, 5f);
+			Assert.Equal(platform.Position.y + 0.1f, Player.Position.y, 3);
+
+			// It waits 2 s at the top.
+			RunUntil(() => platform.Position.y == 12.3f);
+			Run("wait 60");
+			Assert.Equal(12.3f, platform.Position.y);
+			Assert.Equal(12.4f, Player.Position.y, 3);
+
+			WalkTo(-1.5f);
+			Assert.Equal("SkyGround", Player.Ground.name);
+
+			// Then it goes down along its path (no jump), with nobody on it.
+			RunUntil(() => platform.Position.y < 12.3f);
+			Assert.InRange(platform.Position.y, 12f, 12.3f);
+			Run("wait 30");
+			Assert.InRange(platform.Position.y, 9.5f, 11f);
+
+			// Left 5 s, it blinks its last 3 s, then is back at rest, waiting.
+			RunUntil(() => !sprite.enabled);
+			RunUntil(() => !platform.IsActive, 300);
+			Assert.True(sprite.enabled);
+			// (The reset frame still moves it one step on from its start.)
+			float rest = platform.Position.y;
+			Assert.Equal(-3f, platform.Position.x);
+			Assert.InRange(rest, 2.3f, 2.38f);
+			Run("wait 30");
+			Assert.Equal(rest, platform.Position.y);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void ABreakingPlatformFadesOutInASecondDropsItsRiderAndComesBack()
+		{
+			StartLevel();
+			BreakingPlatform platform = Named<BreakingPlatform>("BreakingPlatform");
+			RideUp();
+			WalkOnto(platform);
+			int landing = Time.frameCount;
+			WalkTo(platform.Position.x);
+
+			Run("wait 24");
+			Assert.InRange(platform.SpriteRenderer.color.a, 0.4f, 0.6f);
+			Assert.True(StandsOn(platform));
+
+			RunUntil(() => !platform.Collider.enabled);
+			int broken = Time.frameCount;
+			Assert.InRange(broken - landing, 59, 62);
+			Assert.False(platform.SpriteRenderer.enabled);
+			Run("wait 1");
+			Assert.False(Player.IsGrounded);
+			RunUntil(() => Player.IsGrounded);
+			Assert.Equal("Ground", Player.Ground.name);
+
+			// Back 5 s after breaking, opaque.
+			RunUntil(() => platform.Collider.enabled, 400);
+			Assert.InRange(Time.frameCount - broken, 295, 310);
+			Assert.True(platform.SpriteRenderer.enabled);
+			Assert.Equal(1f, platform.SpriteRenderer.color.a);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void AnInstantBreakingPlatformBreaksAsSoonAsTheAegisThatBreaksThemIsTakenOnIt()
+		{
+			// The Ardour animyth caught earlier: its unlock is replayed at the level start.
+			GameDataManager.Singleton.CurrentData.CaughtAnimyths.Add(ArdourAnimythID);
+			StartLevel();
+			InstantBreakingPlatform platform = Named<InstantBreakingPlatform>("InstantBreakingPlatform");
+			Collider2D collider = platform.GroundColliders[0];
+			RideUp();
+			WalkOnto(platform);
+			WalkTo(platform.Position.x);
+
+			// Bravery does not break it.
+			Run("wait 60");
+			Assert.True(collider.enabled);
+			Assert.True(StandsOn(platform));
+
+			Run("press NextAegis");
+			RunUntil(() => !collider.enabled, 30);
+			int broken = Time.frameCount;
+			Assert.Same(Player.GetAegisByType(EAegisType.Ardour), Player.CurrentAegis);
+			Assert.False(platform.SpriteRenderer.enabled);
+			Assert.False(Player.IsGrounded);
+			RunUntil(() => Player.IsGrounded);
+			Assert.Equal("Ground", Player.Ground.name);
+
+			RunUntil(() => collider.enabled, 400);
+			Assert.InRange(Time.frameCount - broken, 290, 305);
+			Assert.True(platform.SpriteRenderer.enabled);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheSpringBobsAtRestAndDipsUnderALandingCarryingItsRider()
+		{
+			StartLevel();
+			SpringPlatform spring = Named<SpringPlatform>("SpringPlatform");
+			float rest = spring.transform.position.y;
+			float low = rest, high = rest;
+			for (int i = 0; i < 240; i++)
+			{
+				Run("wait 1");
+				low = Mathf.Min(low, spring.Position.y);
+				high = Mathf.Max(high, spring.Position.y);
+			}
+			Assert.InRange(high - low, 0.04f, 0.21f);
+
+			RideUp();
+			// Where it was when landed on: the dip goes from there, and it settles there.
+			float before = 0f;
+			Run("axis Horizontal 1");
+			RunUntil(() => { bool landed = StandsOn(spring); if (!landed) before = spring.Position.y; return landed; });
+			Run("axis Horizontal 0");
+			low = before;
+			for (int i = 0; i < 30; i++)
+			{
+				Run("wait 1");
+				Assert.Equal(spring.Position.y + 0.1f, Player.Position.y, 2);
+				low = Mathf.Min(low, spring.Position.y);
+			}
+			Assert.InRange(before - low, 0.17f, 0.23f);
+
+			// The dip dies out, and the spring bobs again about where it was.
+			RunUntil(() => Mathf.Abs(spring.Position.y - before) < 0.001f, 60);
+			Run("wait 30");
+			Assert.InRange(spring.Position.y, before - 0.1f, before + 0.1f);
+			Assert.True(StandsOn(spring));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheMushroomDipsUnderALandingAndEmitsSporesWhileStoodOn()
+		{
+			StartLevel();
+			UnderTheRootsMushroomPlatform mushroom = Named<UnderTheRootsMushroomPlatform>("MushroomPlatform");
+			ParticleSystem spores = mushroom.SporesFX.GetComponent<ParticleSystem>();
+			Transform stem = mushroom.Stem;
+			RideUp();
+			WalkOnto(Named<SpringPlatform>("SpringPlatform"));
+			Run("axis Horizontal 1", "press Jump");
+			RunUntil(() => StandsOn(mushroom));
+			Run("axis Horizontal 0");
+			Assert.True(spores.isPlaying);
+			Assert.True(spores.enableEmission);
+
+			float low = mushroom.Position.y;
+			for (int i = 0; i < 20; i++)
+			{
+				Run("wait 1");
+				low = Mathf.Min(low, mushroom.Position.y);
+				// The stem stretches with the cap (3 high, from its rest height).
+				Assert.Equal(1f + (mushroom.Position.y - (PlatformParts.SkyTop - 0.35f)) / 3f, stem.localScale.y, 3);
+			}
+			// Down 0.08 and back where it was, and there it stays while stood on.
+			float landed = mushroom.Position.y;
+			Assert.InRange(landed - low, 0.079f, 0.081f);
+			Run("wait 30");
+			Assert.Equal(landed, mushroom.Position.y);
+			Assert.True(spores.enableEmission);
+
+			// Off it, the spores stop and the cap bobs again.
+			Run("axis Horizontal 1");
+			RunUntil(() => !StandsOn(mushroom));
+			Run("axis Horizontal 0");
+			Assert.False(spores.enableEmission);
+			float a = mushroom.Position.y;
+			Run("wait 60");
+			Assert.NotEqual(a, mushroom.Position.y);
+			AssertNoError();
+		}
+
+		#endregion
+
+		#region Water (job 47)
+
+		[Fact]
+		public void TheWaterSplashesWhereClickedAndTheLogRidesItsSurface()
+		{
+			StartLevel();
+			Water water = Named<Water>("Water");
+			Transform log = Named("FloatingLog").transform;
+			RideUp();
+			WalkOnto(Named<SpringPlatform>("SpringPlatform"));
+			Run("axis Horizontal 1", "press Jump");
+			RunUntil(() => Player.IsGrounded && Player.Ground.name == "PoolBottom");
+			Run("axis Horizontal 0", "wait 30");
+
+			// The log rides the background waves.
+			float low = float.MaxValue, high = float.MinValue;
+			for (int i = 0; i < 60; i++)
+			{
+				Run("wait 1");
+				low = Mathf.Min(low, log.localPosition.y);
+				high = Mathf.Max(high, log.localPosition.y);
+			}
+			Assert.Same(water.transform, log.parent);
+			Assert.True(high > low);
+			Assert.InRange(low, -0.3f, 0.3f);
+			Assert.InRange(high, -0.3f, 0.3f);
+
+			// A click on the surface where the log is pushes it down.
+			Vector3 viewport = Camera.main.WorldToViewportPoint(water.transform.position + new Vector3(5.2f, 0f, 0f));
+			Run(FormattableString.Invariant($"click {viewport.x * Screen.width} {viewport.y * Screen.height}"), "wait 5");
+			Assert.True(log.localPosition.y < -0.5f);
+			Vector3[] surface = water.GetComponent<MeshFilter>().mesh.vertices;
+			Assert.True(surface[4 * water.GetPointIndexByLocalPosition(5.2f)].y < -0.5f);
+			Assert.InRange(surface[4 * water.GetPointIndexByLocalPosition(1f)].y, -0.3f, 0.3f);
+			AssertNoError();
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,314 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using Pankapu;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// The level's PlayMaker machines (the example's scene data) running the game's conditions and
+	/// actions: the event each condition sends (the state its machine moves to), the game action
+	/// each action starts, the bridge finishing a state at once or when its action stops, and
+	/// StoryPlayMaker handing the dialog to its machine.
+	/// </summary>
+	public class MachineTests : IDisposable
+	{
+		private readonly StringWriter m_output = new StringWriter();
+		private readonly Runner m_runner;
+
+		public MachineTests()
+		{
+			m_runner = new Runner(m_output);
+			GameDataManager.Singleton.NewGame();
+			Loading.LevelToLoad = null;
+		}
+
+		public void Dispose()
+		{
+			m_runner.Dispose();
+		}
+
+		private void Run(params string[] lines)
+		{
+			foreach (string line in lines)
+				m_runner.Execute(line);
+		}
+
+		private void RunUntil(Func<bool> condition, int limit = 600)
+		{
+			for (int i = 0; i < limit && !condition(); i++)
+				m_runner.Frames(1);
+			Assert.True(condition(), "not reached in " + limit + " frames");
+		}
+
+		private static Player Player
+		{
+			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
+		}
+
+		private static GameCamera Camera
+		{
+			get { return UnityEngine.Object.FindObjectOfType<GameCamera>(); }
+		}
+
+		private static PlayMakerFSM Machine(string name)
+		{
+			return UnityEngine.Object.FindObjectsOfType<PlayMakerFSM>().Single(fsm => fsm.gameObject.name == name);
+		}
+
+		private static string State(string machine)
+		{
+			return Machine(machine).ActiveStateName;
+		}
+
+		private static InGameDialog Bubble
+		{
+			get { return UnityEngine.Object.FindObjectsOfType<InGameDialog>().Single(dialog => dialog.gameObject.name == "YardBubble"); }
+		}
+
+		/// <summary>Loads the level and runs until the player is in game and controllable.</summary>
+		private void StartLevel()
+		{
+			m_runner.Start("Ch1_00_intro");
+			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
+		}
+
+		/// <summary>
+		/// The level again, entered at a checkpoint: the level ends as an EndPoint ends it, and the
+		/// player comes back in at that entry point.
+		/// </summary>
+		private void EnterAt(string entryPoint)
+		{
+			StartLevel();
+			new LevelEndAction { NextScene = "Ch1_00_intro", EntryPoint = entryPoint, Reason = ELevelEndReason.EndReached }.Start();
+			RunUntil(() => m_output.ToString().Contains("scene Loading"));
+			RunUntil(() => Player != null && Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
+		}
+
+		/// <summary>Runs right until the player is past x, then stops.</summary>
+		private void WalkTo(float x)
+		{
+			Run("axis Horizontal 1");
+			RunUntil(() => Player.Position.x > x);
+			Run("axis Horizontal 0");
+		}
+
+		private void AssertNoError()
+		{
+			Assert.DoesNotContain("Exception", m_output.ToString());
+		}
+
+		#region Conditions
+
+		[Fact]
+		public void EntryPointConditionSendsFalseAtAFreshStartAndTrueWhenEnteringAtItsEntryPoint()
+		{
+			StartLevel();
+			Assert.Equal("EnteredElsewhere", State("EntryScript"));
+
+			EnterAt("Middle");
+			Assert.Equal("Middle", GameManager.Singleton.EntryPoint);
+			Assert.Equal("EnteredAtMiddle", State("EntryScript"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void HaveSeenDialogSendsTrueOnlyForADialogTheGameDataHolds()
+		{
+			StartLevel();
+			Assert.Equal("WaitDialog", State("StoryScript"));
+
+			GameDataManager.Singleton.CurrentData.DialogsSeen.Add(Scenes.StoryDialogID);
+			StartLevel();
+			Assert.Equal("DialogSeen", State("StoryScript"));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void SpawnEndedThenDeathEndedFollowThePlayerIntoThePit()
+		{
+			m_runner.Start("Ch1_00_intro");
+			Run("wait 2");
+			Assert.Equal("WaitSpawn", State("PlayerScript"));
+
+			RunUntil(() => Player.IsInGame);
+			Run("wait 1");
+			Assert.Equal("InGame", State("PlayerScript"));
+
+			// A despawn that is no death (the EndPoint's) would not do; the pit kills.
+			Run("axis Horizontal 1");
+			RunUntil(() => Player.IsDead);
+			Assert.Equal("InGame", State("PlayerScript"));
+			RunUntil(() => State("PlayerScript") == "Dead");
+			Assert.Contains("event DespawnEnd Target=Pankapu", m_output.ToString());
+			AssertNoError();
+		}
+
+		[Fact]
+		public void ActorTriggerEnterConditionFiresWhenThePlayersColliderTouchesTheZone()
+		{
+			EnterAt(Scenes.MachinesEntry);
+			Assert.Equal(Scenes.YardX, Player.Position.x, 3);
+			Run("wait 10");
+			Assert.Equal("WaitPlayer", State("ZoneScript"));
+
+			Run("axis Horizontal 1");
+			RunUntil(() => State("ZoneScript") != "WaitPlayer");
+			// Zone 1 wide at +4, player body 0.8 wide: they meet past +3.1.
+			Assert.InRange(Player.Position.x, Scenes.YardX + 3.1f, Scenes.YardX + 3.5f);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void PlaymakerLootConditionFiresWhenThePlayerTakesItsLoot()
+		{
+			EnterAt(Scenes.MachinesEntry);
+			Assert.Equal("WaitLoot", State("LootScript"));
+
+			WalkTo(Scenes.YardX + 8f);
+			Assert.Equal("WaitLoot", State("LootScript"));
+			Run("axis Horizontal 1");
+			RunUntil(() => State("LootScript") == "Done");
+			Assert.Contains("event Loot Loot=YardLifeOrb Looter=Pankapu", m_output.ToString());
+			AssertNoError();
+		}
+
+		[Fact]
+		public void BraveryCrystalDestroyedConditionCountsHitsNotCrystals()
+		{
+			EnterAt(Scenes.MachinesEntry);
+			// The crystal is solid: the player stops against it.
+			Run("axis Horizontal 1");
+			RunUntil(() => Player.Position.x > Scenes.YardX + 12f);
+			Run("wait 10", "axis Horizontal 0", "wait 2");
+			BraveryCrystal near = UnityEngine.Object.FindObjectsOfType<BraveryCrystal>().Single(c => c.gameObject.name == "YardCrystal");
+
+			Run("press BaseAttack");
+			RunUntil(() => m_output.ToString().Contains("event WeaponHit"));
+			Assert.Equal("WaitCrystals", State("CrystalScript"));
+
+			// The second hit on the same crystal makes two hits for two crystals.
+			Run("wait 10", "press BaseAttack");
+			RunUntil(() => State("CrystalScript") == "CrystalsHit");
+			// The sword breaks no crystal: both stand, the far one was never hit.
+			Assert.True(near.Collider.enabled);
+			Assert.True(near.gameObject.activeSelf);
+			AssertNoError();
+		}
+
+		#endregion
+
+		#region Actions and the bridge
+
+		[Fact]
+		public void InGameDialogSetTextShowsTheBubbleWithItsLocalizedLine()
+		{
+			EnterAt(Scenes.MachinesEntry);
+			Assert.False(Bubble.IsActive);
+
+			WalkTo(Scenes.YardX + 3.5f);
+			Assert.True(Bubble.IsActive);
+			Assert.Equal(ELocalizationGroup.Dialog_Chapter1, Bubble.LocalizationGroup);
+			Assert.Equal(Scenes.BubbleKey, Bubble.LocalizationKey);
+			Run("wait 40");
+			InGameDialogDisplay display = UnityEngine.Object.FindObjectOfType<InGameDialogDisplay>();
+			Assert.Equal(LocalizationManager.Singleton[ELocalizationGroup.Dialog_Chapter1, Scenes.BubbleKey], display.TextDisplay.text);
+			Assert.Equal(1f, display.TextDisplay.color.a);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void InGameDialogCloseHidesTheBubble()
+		{
+			EnterAt(Scenes.MachinesEntry);
+			WalkTo(Scenes.YardX + 3.5f);
+			Run("wait 40");
+			InGameDialogDisplay display = UnityEngine.Object.FindObjectOfType<InGameDialogDisplay>();
+
+			Run("axis Horizontal 1");
+			RunUntil(() => State("LootScript") == "Done");
+			Assert.False(Bubble.IsActive);
+			RunUntil(() => !display.gameObject.activeSelf);
+			Assert.Equal(0f, display.TextDisplay.color.a);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void CameraModeFixesTheCameraAndThenGivesItBackToThePlayer()
+		{
+			EnterAt(Scenes.MachinesEntry);
+			Assert.Equal(GameCamera.ECameraType.Centered, Camera.CameraType);
+
+			WalkTo(Scenes.YardX + 3.5f);
+			Assert.Equal(GameCamera.ECameraType.Fixed, Camera.CameraType);
+			Assert.Equal(new Vector2(Scenes.YardX + 8f, Scenes.YardY + 2f), Camera.FixedPosition);
+			Run("wait 60");
+			Assert.Equal(Scenes.YardX + 8f, Camera.transform.position.x, 1);
+
+			Run("axis Horizontal 1");
+			RunUntil(() => State("LootScript") == "Done");
+			Assert.Equal(GameCamera.ECameraType.Centered, Camera.CameraType);
+			Assert.Same(Player.gameObject, Camera.Target);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void AnInstantActionFinishesItsStateAtOnceALastingOneWhenItStops()
+		{
+			EnterAt(Scenes.MachinesEntry);
+			Run("axis Horizontal 1");
+			RunUntil(() => State("ZoneScript") != "WaitPlayer");
+			Run("axis Horizontal 0");
+			int entered = Time.frameCount;
+			int mark = m_output.ToString().Length;
+
+			// Speak and Look (instant actions) finished in the frame the zone was entered.
+			Assert.Equal("Protect", State("ZoneScript"));
+			Assert.Equal(GameCamera.ECameraType.Fixed, Camera.CameraType);
+			Assert.Contains("[" + (entered - 1) + "] event InvulnerabilityStart Target=Pankapu", m_output.ToString());
+
+			// The protection lasts a second (the body blinks meanwhile): its state waits for it to stop.
+			Spine.Skeleton body = UnityEngine.Object.FindObjectOfType<PlayerAnimator>().BraveryBody.Skeleton;
+			bool hidden = false, shown = false;
+			for (int i = 0; i < 50; i++)
+			{
+				m_runner.Frames(1);
+				hidden |= body.a == 0f;
+				shown |= body.a == 1f;
+			}
+			Assert.True(hidden && shown);
+			Assert.Equal("Protect", State("ZoneScript"));
+			Assert.DoesNotContain("event InvulnerabilityEnd", m_output.ToString().Substring(mark));
+			RunUntil(() => State("ZoneScript") == "Done");
+			Assert.Contains("event InvulnerabilityEnd Target=Pankapu", m_output.ToString().Substring(mark));
+			Assert.InRange(Time.frameCount - entered, 60, 63);
+			Assert.Equal(1f, body.a);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void StoryPlayMakerPassesTheDialogIDInAndSendsClosedWhenTheDialogCloses()
+		{
+			StartLevel();
+			Assert.Equal("WaitDialog", State("StoryScript"));
+
+			Run("key F1");
+			Assert.Contains("event DialogOpen", m_output.ToString());
+			Assert.Equal(Scenes.StoryDialogID, Machine("StoryScript").FsmVariables.GetFsmString("DialogID").Value);
+			Assert.Equal("WaitDialog", State("StoryScript"));
+
+			// Any key moves the dialog on, once its fades are done; the last line closes it.
+			for (int i = 0; i < 20 && State("StoryScript") == "WaitDialog"; i++)
+				Run("wait 30", "press Validate");
+			RunUntil(() => State("StoryScript") == "DialogSeen");
+			Assert.Contains("event DialogClosed", m_output.ToString());
+			Assert.True(GameDataManager.Singleton.HasSeenDialog(Scenes.StoryDialogID));
+			AssertNoError();
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,222 @@
+using System;
+using System.IO;
+using System.Linq;
+using EngineHost;
+using Example;
+using Pankapu;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// A level's story run from the start (the example's level scene, typed input): the full-screen
+	/// dialog the Sandbox's F1 opens, the sage's speech bubble, the music, the debug keys.
+	/// </summary>
+	public class StoryTests : IDisposable
+	{
+		private readonly StringWriter m_output = new StringWriter();
+		private readonly Runner m_runner;
+
+		public StoryTests()
+		{
+			m_runner = new Runner(m_output);
+			GameDataManager.Singleton.NewGame();
+			Loading.LevelToLoad = null;
+		}
+
+		public void Dispose()
+		{
+			m_runner.Dispose();
+		}
+
+		private void Run(params string[] lines)
+		{
+			foreach (string line in lines)
+				m_runner.Execute(line);
+		}
+
+		private void RunUntil(Func<bool> condition, int limit = 600)
+		{
+			for (int i = 0; i < limit && !condition(); i++)
+				m_runner.Frames(1);
+			Assert.True(condition(), "not reached in " + limit + " frames");
+		}
+
+		private static T Find<T>(string name) where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
+		}
+
+		private static GameCamera Camera
+		{
+			get { return UnityEngine.Object.FindObjectOfType<GameCamera>(); }
+		}
+
+		/// <summary>The speech bubble shown, if any.</summary>
+		private static InGameDialogDisplay Bubble
+		{
+			get { return UnityEngine.Object.FindObjectOfType<InGameDialogDisplay>(); }
+		}
+
+		private static Player Player
+		{
+			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
+		}
+
+		private void StartLevel()
+		{
+			m_runner.Start("Ch1_00_intro");
+			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
+			m_runner.Frames(1);
+		}
+
+		private void AssertNoError()
+		{
+			Assert.DoesNotContain("Exception", m_output.ToString());
+		}
+
+		#region Story dialog (job 48)
+
+		[Fact]
+		public void F1OpensTheDialogWhichPausesShowsEachLineAndClosesMarkedSeen()
+		{
+			StartLevel();
+			Run("key F1");
+			Assert.Contains("event DialogOpen", m_output.ToString());
+			Assert.True(GameManager.Singleton.IsPaused);
+			Assert.False(Pankapu.HUD.HUD.Singleton.IsVisible);
+			Assert.True(Camera.GetComponent<BlurOptimized>().enabled);
+
+			Text text = Find<Text>("DialogText");
+			RunUntil(() => text.text != "");
+			Assert.Equal("Welcome, traveller. The path ahead crosses a deep pit.", text.text);
+			Assert.Equal("Sage", Find<Text>("RightName").text);
+			Assert.True(Find<Animator>("RightName").GetBool("in"));
+			Assert.True(Find<Image>("LeftCharacter").enabled);
+			Assert.True(Find<Image>("Arrow").enabled);
+
+			Run("press Validate");
+			Assert.Equal("Then I will jump over it.", text.text);
+			Assert.Equal("Hero", Find<Text>("LeftName").text);
+			Assert.False(Find<Animator>("RightName").GetBool("in"));
+
+			Run("press Validate");
+			Assert.Equal("Jump well, and mind the edge.", text.text);
+			Assert.False(Find<Image>("Arrow").enabled);
+			Assert.DoesNotContain("event DialogClosed", m_output.ToString());
+
+			Run("press Validate");
+			RunUntil(() => m_output.ToString().Contains("event DialogClosed"));
+			Assert.Contains("DIALOG_01", GameDataManager.Singleton.CurrentData.DialogsSeen);
+			Assert.False(GameManager.Singleton.IsPaused);
+			Assert.True(Pankapu.HUD.HUD.Singleton.IsVisible);
+			Assert.False(Camera.GetComponent<BlurOptimized>().enabled);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<StoryDisplay>());
+			AssertNoError();
+		}
+
+		#endregion
+
+		#region Speech bubbles (job 49)
+
+		[Fact]
+		public void TheSageSpeaksABubbleOverItselfWhileThePlayerWalksBy()
+		{
+			StartLevel();
+			Run("axis Horizontal 1");
+			RunUntil(() => Bubble != null);
+			Assert.InRange(Player.Position.x, 2.5f, 4f);
+			Text text = Bubble.TextDisplay;
+			Assert.Equal("Hello there! Mind the pit ahead.", text.text);
+			Assert.Equal("FadeIn", Find<Animator>("CinematicBlackBars").lastPlayedState);
+			Assert.Equal(GameCamera.ECameraType.Forward, Camera.CameraType);
+
+			Run("wait 30");
+			Assert.Equal(1f, text.color.a);
+			Vector3 anchor = UnityEngine.Camera.main.WorldToViewportPoint(Find<InGameDialog>("BubbleAnchor").transform.position);
+			Assert.Equal((anchor.x - 0.5f) * 1920f, Bubble.RectTransform.anchoredPosition.x, 1);
+			Assert.Equal((anchor.y - 0.5f) * 1080f, Bubble.RectTransform.anchoredPosition.y, 1);
+
+			InGameDialogDisplay bubble = Bubble;
+			RunUntil(() => Player.Position.x > 8.5f);
+			Run("axis Horizontal 0", "wait 40");
+			Assert.False(bubble.gameObject.activeSelf);
+			Assert.Equal(0f, text.color.a);
+			Assert.Equal("FadeOut", Find<Animator>("CinematicBlackBars").lastPlayedState);
+			Assert.Equal(GameCamera.ECameraType.Centered, Camera.CameraType);
+			AssertNoError();
+		}
+
+		#endregion
+
+		#region Music and sounds (jobs 57, 58)
+
+		[Fact]
+		public void TheLevelPlaysItsMusicAndTheZoneBeforeThePitFadesToAnother()
+		{
+			StartLevel();
+			MusicPlayer music = MusicPlayer.Singleton;
+			Assert.Equal(Scenes.LevelMusic, music.MusicAudioSource.clip.name);
+			Assert.True(music.MusicAudioSource.isPlaying);
+			Assert.Equal(1f, music.MusicAudioSource.volume);
+
+			Run("axis Horizontal 1");
+			RunUntil(() => m_output.ToString().Contains("event SetMusic Clip=" + Scenes.PitMusic));
+			Run("axis Horizontal 0", "wait 30");
+			Assert.Equal(Scenes.LevelMusic, music.MusicAudioSource.clip.name);
+			Assert.InRange(music.MusicAudioSource.volume, 0.5f, 0.8f);
+
+			RunUntil(() => music.MusicAudioSource.clip.name == Scenes.PitMusic);
+			Assert.True(music.MusicAudioSource.volume < 0.1f);
+			RunUntil(() => music.MusicAudioSource.volume == 1f);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheGameEventsPlayTheirSoundsQuietly()
+		{
+			StartLevel();
+			Run("press BaseAttack");
+			Assert.Contains(SoundFXPlayer.Singleton.AudioSources, source => source.clip != null && source.clip.name == "Sword1" && source.volume == 0.1f);
+			Run("wait 30", "press Jump");
+			Assert.Contains(SoundFXPlayer.Singleton.AudioSources, source => source.clip != null && source.clip.name == "Jump");
+			AssertNoError();
+		}
+
+		#endregion
+
+		#region Debug keys (job 62)
+
+		[Fact]
+		public void GWithALeftClickDropsAGelathPairAtTheMouse()
+		{
+			StartLevel();
+			Gelath[] before = UnityEngine.Object.FindObjectsOfType<Gelath>();
+			Run("click 1200 540");
+			Assert.Equal(before, UnityEngine.Object.FindObjectsOfType<Gelath>());
+
+			Vector3 mouse = UnityEngine.Camera.main.ScreenToWorldPoint(new Vector3(1200f, 540f, 0f));
+			Run("keydown G", "click 1200 540", "keyup G");
+			Gelath[] gelaths = UnityEngine.Object.FindObjectsOfType<Gelath>().Except(before).ToArray();
+			Assert.Equal(2, gelaths.Length);
+			Assert.Contains(gelaths, g => g.Activator.SpawnType == ESpawnType.FromEnemy1);
+			Assert.Contains(gelaths, g => g.Activator.SpawnType == ESpawnType.FromEnemy2);
+			Assert.All(gelaths, g => Assert.Equal(mouse.x, g.Activator.SpawnPosition.x, 3));
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheFrameRateShowsAndTheCursorHidesInALevel()
+		{
+			StartLevel();
+			Assert.False(Cursor.visible);
+			Run("wait 60", "show");
+			Assert.Contains("  gui \"60 fps\"", m_output.ToString());
+		}
+
+		#endregion
+	}
+}
