@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Example;
 using Pankapu;
@@ -16,25 +14,20 @@ namespace Game.Tests
 	/// throw, charged explosion, bow, aegis switch and unlock, weapon hits, body contact,
 	/// hazards and Bravery crystals.
 	/// </summary>
-	public class CombatTests : IDisposable
+	public class CombatTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
 		private readonly List<WeaponHitEvent> m_hits = new List<WeaponHitEvent>();
 
 		public CombatTests()
 		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
 			// The weapon hits that went through (refused ones stop before Indicator).
 			EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, Priority.Indicator, OnWeaponHit);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, Priority.Indicator, OnWeaponHit);
-			m_runner.Dispose();
+			base.Dispose();
 		}
 
 		private void OnWeaponHit(PankapuEventArgs args)
@@ -42,40 +35,7 @@ namespace Game.Tests
 			m_hits.Add((WeaponHitEvent)args.Event);
 		}
 
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		/// <summary>Frames until the condition holds (at most limit).</summary>
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
-		private int Count(string text)
-		{
-			string output = m_output.ToString();
-			int count = 0;
-			for (int i = output.IndexOf(text); i >= 0; i = output.IndexOf(text, i + 1))
-				count++;
-			return count;
-		}
-
 		#region Scene
-
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
-		}
-
-		private static PlayerAnimator Display
-		{
-			get { return UnityEngine.Object.FindObjectOfType<PlayerAnimator>(); }
-		}
 
 		private static int LifePoints
 		{
@@ -108,24 +68,6 @@ namespace Game.Tests
 			get { return Target.GetComponentsInChildren<MeleeWeapon>(true)[0]; }
 		}
 
-		private static T Named<T>(string name) where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
-		}
-
-		private static bool SoundPlayed(string clip)
-		{
-			return SoundFXPlayer.Singleton.AudioSources.Any(source => source.clip != null && source.clip.name == clip);
-		}
-
-		/// <summary>Loads the level and runs until the player is in game and controllable.</summary>
-		private void StartLevel()
-		{
-			m_runner.Start("Ch1_00_intro");
-			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
-			m_runner.Frames(1);
-		}
-
 		/// <summary>
 		/// Puts the player (in game) on the training ground's floor at x and runs until the target
 		/// is in game (its activator wakes it once the camera is there).
@@ -148,11 +90,6 @@ namespace Game.Tests
 		private static void SetActionPoints(int value)
 		{
 			new FeatureChangeAction(Player) { FeatureType = EFeatureType.ActionPoints, Operation = EOperationType.Set, BaseModifier = value }.Start();
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
 		}
 
 		#endregion
@@ -478,7 +415,7 @@ namespace Game.Tests
 			EnterArena(CombatParts.SpikesX);
 			RunUntil(() => LifePoints < 225, 200);
 			Assert.Equal(200, LifePoints);
-			Assert.Equal("Spike_static_on", Named<SpawningSpikes>("Spikes").Body.AnimationName);
+			Assert.Equal("Spike_static_on", Find<SpawningSpikes>("Spikes").Body.AnimationName);
 			AssertNoError();
 		}
 
@@ -487,11 +424,11 @@ namespace Game.Tests
 		{
 			StartLevel();
 			EnterArena(CombatParts.LightX - 2f);
-			ActivableLight light = Named<ActivableLight>("Light");
+			ActivableLight light = Find<ActivableLight>("Light");
 			Assert.Equal(1f, light.transform.localScale.x);
 			Run("axis Horizontal 1", "wait 12", "axis Horizontal 0");
 			Assert.True(light.LightIsOn);
-			Assert.Equal("LightActivatorEnabled", Named<LightActivator>("LightActivator").Animator.lastPlayedState);
+			Assert.Equal("LightActivatorEnabled", Find<LightActivator>("LightActivator").Animator.lastPlayedState);
 			Run("wait 40");
 			Assert.Equal(4f, light.transform.localScale.x);
 			RunUntil(() => !light.LightIsOn, 200);
@@ -504,7 +441,7 @@ namespace Game.Tests
 		{
 			StartLevel();
 			EnterArena(CombatParts.CrystalX + 1.5f);
-			BraveryCrystal crystal = Named<BraveryCrystal>("BraveryCrystal");
+			BraveryCrystal crystal = Find<BraveryCrystal>("BraveryCrystal");
 			Run("axis Horizontal -1", "wait 5", "axis Horizontal 0");
 			Assert.InRange(Player.Position.x, CombatParts.CrystalX + 0.85f, CombatParts.CrystalX + 0.95f);
 
@@ -526,7 +463,7 @@ namespace Game.Tests
 			StartLevel();
 			new BraveryCrystalDestructorActionData().CreateAction(Player).Start();
 			EnterArena(CombatParts.CrystalX + 1.5f);
-			crystal = Named<BraveryCrystal>("BraveryCrystal");
+			crystal = Find<BraveryCrystal>("BraveryCrystal");
 			Run("axis Horizontal -1", "wait 5", "axis Horizontal 0", "press BaseAttack");
 			RunUntil(() => !crystal.Collider.enabled, 20);
 			AssertNoError();

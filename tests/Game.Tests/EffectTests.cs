@@ -1,10 +1,6 @@
-using System;
-using System.IO;
-using System.Linq;
 using Example;
 using Pankapu;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -14,58 +10,8 @@ namespace Game.Tests
 	/// shadow on the ground below the player, the parallax offset, the sky and the UI fitted to the
 	/// (letterboxed) screen, the darken and distortion cameras following the main camera.
 	/// </summary>
-	public class EffectTests : IDisposable
+	public class EffectTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
-
-		public EffectTests()
-		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
-		}
-
-		public void Dispose()
-		{
-			m_runner.Dispose();
-		}
-
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
-		}
-
-		private static T Find<T>(string name) where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Single(component => component.gameObject.name == name);
-		}
-
-		private void StartLevel()
-		{
-			m_runner.Start("Ch1_00_intro");
-			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
-			m_runner.Frames(1);
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
-		}
-
 		[Fact]
 		public void TheShadowStaysOnTheGroundBelowThePlayerAndShrinksWithHeight()
 		{

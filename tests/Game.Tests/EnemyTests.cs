@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Example;
 using Pankapu;
@@ -15,29 +14,24 @@ namespace Game.Tests
 	/// behaviour against the player (jobs 16, 32-40). The player is put in front of each enemy
 	/// (as walking there would) and acts through typed input.
 	/// </summary>
-	public class EnemyTests : IDisposable
+	public class EnemyTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
 		private readonly List<WeaponHitEvent> m_hits = new List<WeaponHitEvent>();
 		private readonly List<KeyValuePair<int, AbstractWeapon>> m_attacks = new List<KeyValuePair<int, AbstractWeapon>>();
 
 		public EnemyTests()
 		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
 			// The weapon hits that went through, blocked or not.
 			EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, Priority.Indicator, OnWeaponHit);
 			// The attacks that started, with their frame.
 			EventDispatcher.Singleton.addEventHandler(EEventType.AttackStart, Priority.Indicator, OnAttackStart);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, Priority.Indicator, OnWeaponHit);
 			EventDispatcher.Singleton.removeEventHandler(EEventType.AttackStart, Priority.Indicator, OnAttackStart);
-			m_runner.Dispose();
+			base.Dispose();
 		}
 
 		private void OnWeaponHit(PankapuEventArgs args)
@@ -58,20 +52,6 @@ namespace Game.Tests
 
 		#region Helpers
 
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		/// <summary>Frames until the condition holds (at most limit).</summary>
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
 		/// <summary>Runs frames, failing if the condition breaks in any of them.</summary>
 		private void RunWhile(Func<bool> condition, int frames)
 		{
@@ -82,46 +62,15 @@ namespace Game.Tests
 			}
 		}
 
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
-		}
-
-		private static T Find<T>(string name) where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
-		}
-
 		private static string BodyAnimation(Component actor)
 		{
 			return actor.transform.FindChild("Body").GetComponent<SkeletonAnimation>().AnimationName;
 		}
 
-		private int Count(string text)
-		{
-			string output = m_output.ToString();
-			int count = 0;
-			for (int i = output.IndexOf(text); i >= 0; i = output.IndexOf(text, i + 1))
-				count++;
-			return count;
-		}
-
-		private static bool SoundPlayed(string clip)
-		{
-			return SoundFXPlayer.Singleton.AudioSources.Any(source => source.clip != null && source.clip.name == clip);
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
-		}
-
 		/// <summary>Loads the scene and runs until the player is in game and controllable.</summary>
 		private void StartScene()
 		{
-			m_runner.Start(EnemyScene.Name);
-			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
-			m_runner.Frames(1);
+			StartLevel(EnemyScene.Name);
 		}
 
 		/// <summary>
@@ -192,7 +141,7 @@ namespace Game.Tests
 			StartScene();
 			// The GelathManager's debug drop (G with a left click): a pair from its pool.
 			PutPlayer(40f, 0f, true);
-			Vector3 viewport = Camera.main.WorldToViewportPoint(Player.Position + new Vector3(3f, 0f, 0f));
+			Vector3 viewport = UnityEngine.Camera.main.WorldToViewportPoint(Player.Position + new Vector3(3f, 0f, 0f));
 			Run("keydown G", "click " + viewport.x * Screen.width + " " + viewport.y * Screen.height, "keyup G");
 			Gelath[] pair = UnityEngine.Object.FindObjectsOfType<Gelath>().Where(g => g.name.StartsWith("Gelath(Clone)")).ToArray();
 			Assert.Equal(2, pair.Length);

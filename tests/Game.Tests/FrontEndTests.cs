@@ -13,38 +13,23 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The front end run from the start: title, controls, loading, end screens, skip prompt, language.</summary>
-	public class FrontEndTests : IDisposable
+	public class FrontEndTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
 		private readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "FrontEndTests-" + Guid.NewGuid().ToString("N"));
 
 		public FrontEndTests()
+			: base(false)
 		{
-			m_runner = new Runner(m_output);
 			Host.PersistentDataPath = m_dataPath;
 			// A fresh launch: the language is detected again at its first use.
 			typeof(LocalizationManager).GetField("s_singleton", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			m_runner.Dispose();
+			base.Dispose();
 			if (Directory.Exists(m_dataPath))
 				Directory.Delete(m_dataPath, true);
-		}
-
-		private bool Run(params string[] lines)
-		{
-			bool goOn = true;
-			foreach (string line in lines)
-				goOn = m_runner.Execute(line);
-			return goOn;
-		}
-
-		private static T Find<T>(string name) where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
 		}
 
 		private static string Selected(TitleMenu menu)

@@ -1,8 +1,5 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using Example;
 using Pankapu;
 using UnityEngine;
 using Xunit;
@@ -14,49 +11,25 @@ namespace Game.Tests
 	/// A level run from the start (the example's level scene, typed input): spawn, checkpoints,
 	/// death and respawn, level end; the player runs and jumps.
 	/// </summary>
-	public class LevelTests : IDisposable
+	public class LevelTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
 		private readonly List<JumpStartEvent> m_jumps = new List<JumpStartEvent>();
 
 		public LevelTests()
 		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
 			// The jumps that went through (cancelled ones stop before Indicator).
 			EventDispatcher.Singleton.addEventHandler(EEventType.JumpStart, Priority.Indicator, OnJumpStart);
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			EventDispatcher.Singleton.removeEventHandler(EEventType.JumpStart, Priority.Indicator, OnJumpStart);
-			m_runner.Dispose();
+			base.Dispose();
 		}
 
 		private void OnJumpStart(PankapuEventArgs args)
 		{
 			m_jumps.Add((JumpStartEvent)args.Event);
-		}
-
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		/// <summary>Frames until the condition holds (at most limit).</summary>
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
 		}
 
 		private static GravityActorMovementBehaviour Movement
@@ -69,33 +42,10 @@ namespace Game.Tests
 			return UnityEngine.Object.FindObjectsOfType<Checkpoint>().Single(c => c.Identifier == identifier);
 		}
 
-		private static PlayerAnimator Display
-		{
-			get { return UnityEngine.Object.FindObjectOfType<PlayerAnimator>(); }
-		}
-
 		/// <summary>The animation the player's body plays.</summary>
 		private static string BodyAnimation
 		{
 			get { return Display.BraveryBody.AnimationName; }
-		}
-
-		private static bool SoundPlayed(string clip)
-		{
-			return SoundFXPlayer.Singleton.AudioSources.Any(source => source.clip != null && source.clip.name == clip);
-		}
-
-		/// <summary>Loads the level and runs until the player is in game and controllable.</summary>
-		private void StartLevel()
-		{
-			m_runner.Start("Ch1_00_intro");
-			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
-			m_runner.Frames(1);
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
 		}
 
 		#region Level flow (jobs 12-15)

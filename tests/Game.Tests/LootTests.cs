@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Example;
 using Pankapu;
 using UnityEngine;
@@ -15,47 +13,18 @@ namespace Game.Tests
 	/// wall lifts the player to the sky walk, where the loot hangs (one jumps to take it) and the
 	/// breaking, spring and mushroom platforms and the water pool are.
 	/// </summary>
-	public class LootTests : IDisposable
+	public class LootTests : RunnerTest
 	{
 		/// <summary>Animyth_Ardour_1: (100 + Ardour) * 100 + 1.</summary>
 		private const int ArdourAnimythID = 10201;
 
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
 
 		public LootTests()
 		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
 			DataLoader.DebugMode = false;
-			Loading.LevelToLoad = null;
-		}
-
-		public void Dispose()
-		{
-			m_runner.Dispose();
 		}
 
 		#region Helpers
-
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		/// <summary>Frames until the condition holds (at most limit).</summary>
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
-		}
 
 		private static T Find<T>() where T : Component
 		{
@@ -76,24 +45,6 @@ namespace Game.Tests
 		private static bool StandsOn(Component ground)
 		{
 			return Player.Ground == ground.gameObject;
-		}
-
-		private int Count(string text)
-		{
-			return Regex.Matches(m_output.ToString(), Regex.Escape(text)).Count;
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
-		}
-
-		/// <summary>Loads the level and runs until the player is in game and controllable.</summary>
-		private void StartLevel(string level = "Ch1_00_intro")
-		{
-			m_runner.Start(level);
-			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
-			m_runner.Frames(1);
 		}
 
 		/// <summary>Runs left to the wall and jumps onto the moving platform, which starts.</summary>
@@ -471,7 +422,7 @@ namespace Game.Tests
 			Assert.InRange(high, -0.3f, 0.3f);
 
 			// A click on the surface where the log is pushes it down.
-			Vector3 viewport = Camera.main.WorldToViewportPoint(water.transform.position + new Vector3(5.2f, 0f, 0f));
+			Vector3 viewport = UnityEngine.Camera.main.WorldToViewportPoint(water.transform.position + new Vector3(5.2f, 0f, 0f));
 			Run(FormattableString.Invariant($"click {viewport.x * Screen.width} {viewport.y * Screen.height}"), "wait 5");
 			Assert.True(log.localPosition.y < -0.5f);
 			Vector3[] surface = water.GetComponent<MeshFilter>().mesh.vertices;

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Example;
 using Pankapu;
@@ -14,49 +12,11 @@ namespace Game.Tests
 	/// each action starts, the bridge finishing a state at once or when its action stops, and
 	/// StoryPlayMaker handing the dialog to its machine.
 	/// </summary>
-	public class MachineTests : IDisposable
+	public class MachineTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
-
-		public MachineTests()
-		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
-		}
-
-		public void Dispose()
-		{
-			m_runner.Dispose();
-		}
-
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
-		}
-
-		private static GameCamera Camera
-		{
-			get { return UnityEngine.Object.FindObjectOfType<GameCamera>(); }
-		}
-
 		private static PlayMakerFSM Machine(string name)
 		{
-			return UnityEngine.Object.FindObjectsOfType<PlayMakerFSM>().Single(fsm => fsm.gameObject.name == name);
+			return Find<PlayMakerFSM>(name);
 		}
 
 		private static string State(string machine)
@@ -66,10 +26,10 @@ namespace Game.Tests
 
 		private static InGameDialog Bubble
 		{
-			get { return UnityEngine.Object.FindObjectsOfType<InGameDialog>().Single(dialog => dialog.gameObject.name == "YardBubble"); }
+			get { return Find<InGameDialog>("YardBubble"); }
 		}
 
-		/// <summary>Loads the level and runs until the player is in game and controllable.</summary>
+		/// <summary>Loads the level and runs until the player is in game and controllable (no frame more).</summary>
 		private void StartLevel()
 		{
 			m_runner.Start("Ch1_00_intro");
@@ -94,11 +54,6 @@ namespace Game.Tests
 			Run("axis Horizontal 1");
 			RunUntil(() => Player.Position.x > x);
 			Run("axis Horizontal 0");
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
 		}
 
 		#region Conditions

@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using EngineHost;
 using Example;
 using Pankapu;
 using Pankapu.HUD;
@@ -15,51 +13,12 @@ namespace Game.Tests
 	/// What a level shows over its play, run from the start (the example's level scene, typed
 	/// input): the pause menu, the HUD, damage numbers, the camera, the fades.
 	/// </summary>
-	public class PauseHudTests : IDisposable
+	public class PauseHudTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
-
 		public PauseHudTests()
 		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
 			DataLoader.DebugMode = false;
 			ControlsScreen.GoBackToMainScreen = true;
-		}
-
-		public void Dispose()
-		{
-			m_runner.Dispose();
-		}
-
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
-		private static T Find<T>(string name) where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
-		}
-
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
-		}
-
-		private static GameCamera Camera
-		{
-			get { return UnityEngine.Object.FindObjectOfType<GameCamera>(); }
 		}
 
 		private static PauseMenu Menu
@@ -70,18 +29,6 @@ namespace Game.Tests
 		private static bool MenuShown
 		{
 			get { return Menu.Background.enabled && Menu.PauseMainMenu.gameObject.activeSelf; }
-		}
-
-		private void StartLevel()
-		{
-			m_runner.Start("Ch1_00_intro");
-			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
-			m_runner.Frames(1);
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
 		}
 
 		#region Pause (job 52)

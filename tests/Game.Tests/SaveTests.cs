@@ -2,30 +2,24 @@ using System;
 using System.IO;
 using System.Linq;
 using EngineHost;
-using Example;
 using Pankapu;
 using Xunit;
 
 namespace Game.Tests
 {
 	/// <summary>The save file (job 51): written under persistentDataPath, read back the same.</summary>
-	public class SaveTests : IDisposable
+	public class SaveTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
 		private readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "SaveTests-" + Guid.NewGuid().ToString("N"));
 
 		public SaveTests()
 		{
-			m_runner = new Runner(m_output);
 			Host.PersistentDataPath = m_dataPath;
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
-			m_runner.Dispose();
+			base.Dispose();
 			// A failed LoadSavedGame leaves no current data: later runs start a new game.
 			GameDataManager.Singleton.NewGame();
 			if (Directory.Exists(m_dataPath))

@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using EngineHost;
 using Example;
 using Pankapu;
 using UnityEngine;
@@ -15,67 +12,12 @@ namespace Game.Tests
 	/// A level's story run from the start (the example's level scene, typed input): the full-screen
 	/// dialog the Sandbox's F1 opens, the sage's speech bubble, the music, the debug keys.
 	/// </summary>
-	public class StoryTests : IDisposable
+	public class StoryTests : RunnerTest
 	{
-		private readonly StringWriter m_output = new StringWriter();
-		private readonly Runner m_runner;
-
-		public StoryTests()
-		{
-			m_runner = new Runner(m_output);
-			GameDataManager.Singleton.NewGame();
-			Loading.LevelToLoad = null;
-		}
-
-		public void Dispose()
-		{
-			m_runner.Dispose();
-		}
-
-		private void Run(params string[] lines)
-		{
-			foreach (string line in lines)
-				m_runner.Execute(line);
-		}
-
-		private void RunUntil(Func<bool> condition, int limit = 600)
-		{
-			for (int i = 0; i < limit && !condition(); i++)
-				m_runner.Frames(1);
-			Assert.True(condition(), "not reached in " + limit + " frames");
-		}
-
-		private static T Find<T>(string name) where T : Component
-		{
-			return UnityEngine.Object.FindObjectsOfType<T>().Single(c => c.gameObject.name == name);
-		}
-
-		private static GameCamera Camera
-		{
-			get { return UnityEngine.Object.FindObjectOfType<GameCamera>(); }
-		}
-
 		/// <summary>The speech bubble shown, if any.</summary>
 		private static InGameDialogDisplay Bubble
 		{
 			get { return UnityEngine.Object.FindObjectOfType<InGameDialogDisplay>(); }
-		}
-
-		private static Player Player
-		{
-			get { return UnityEngine.Object.FindObjectOfType<Player>(); }
-		}
-
-		private void StartLevel()
-		{
-			m_runner.Start("Ch1_00_intro");
-			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
-			m_runner.Frames(1);
-		}
-
-		private void AssertNoError()
-		{
-			Assert.DoesNotContain("Exception", m_output.ToString());
 		}
 
 		#region Story dialog (job 48)
