@@ -46,19 +46,18 @@ namespace Example
 		/// <summary>Parent of the level's objects (player, ground, checkpoints, camera...).</summary>
 		public GameObject Root;
 
-		public GameManager GameManager;
 		public InGameDialogManager Dialogs;
-		public CameraFade Fade;
 		public Pankapu.HUD.HUD Hud;
-		public SoundFXPlayer SoundFX;
 		public GameCamera Camera;
 
 		public Player Player;
-		public PlayerController Controller;
 		public PlayerAnimator Animator;
 		public GravityActorMovementBehaviour Movement;
 		public Aegis Bravery;
 		public Aegis Ardour;
+
+		/// <summary>The player's ActorCollider (what trigger zones' conditions look for).</summary>
+		public ActorCollider PlayerCollider;
 
 		public Checkpoint[] Checkpoints;
 		public EndPoint EndPoint;
@@ -105,6 +104,53 @@ namespace Example
 			});
 		}
 
+		/// <summary>A trigger box of width x height on the object, centred on it.</summary>
+		public static BoxCollider2D AddTrigger(GameObject go, float width, float height)
+		{
+			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(width, height);
+			box.isTrigger = true;
+			return box;
+		}
+
+		/// <summary>A trigger box of width x height standing on the object's position (its bottom edge there).</summary>
+		public static BoxCollider2D AddStandingTrigger(GameObject go, float width, float height)
+		{
+			BoxCollider2D box = AddTrigger(go, width, height);
+			box.offset = new Vector2(0f, height / 2f);
+			return box;
+		}
+
+		/// <summary>A sprite of width x height units on the object.</summary>
+		public static SpriteRenderer AddSprite(GameObject go, float width, float height)
+		{
+			SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
+			renderer.sprite = Host.CreateSprite(new Rect(0f, 0f, width * 100f, height * 100f));
+			return renderer;
+		}
+
+		/// <summary>Particles on the object, turning it off once played.</summary>
+		public static ParticleSystemController AddParticles(GameObject go)
+		{
+			ParticleSystemController controller = go.AddComponent<ParticleSystemController>();
+			controller.ParticleSystems = new[] { go.GetComponent<ParticleSystem>() };
+			return controller;
+		}
+
+		/// <summary>
+		/// An Animator on the object whose controller plays clips (the first is the entry state);
+		/// the bool parameter, if any, leads to trueState when it turns true.
+		/// </summary>
+		public static Animator AddAnimator(GameObject go, string parameter, string trueState, params AnimationClip[] clips)
+		{
+			RuntimeAnimatorController controller = new RuntimeAnimatorController { animationClips = clips };
+			if (parameter != null)
+				controller.boolTransitions.Add(parameter, trueState);
+			Animator animator = go.AddComponent<Animator>();
+			animator.runtimeAnimatorController = controller;
+			return animator;
+		}
+
 		/// <summary>Activates the roots, then the level root.</summary>
 		internal void Activate()
 		{
@@ -137,6 +183,14 @@ namespace Example
 			return prefab;
 		}
 
+		/// <summary>A child of a prefab under construction.</summary>
+		public static GameObject PrefabChild(GameObject prefab, string name)
+		{
+			GameObject child = Host.CreatePrefab(name);
+			child.transform.SetParent(prefab.transform, false);
+			return child;
+		}
+
 		/// <summary>The placeholder skeleton shipped as Resources/Spine/&lt;name&gt;.json.</summary>
 		public static Spine.SkeletonData Skeleton(string name)
 		{
@@ -147,6 +201,15 @@ namespace Example
 		public static AudioClip Clip(string name)
 		{
 			return new AudioClip { name = name };
+		}
+
+		/// <summary>An animation clip of length seconds (an Animator's state); eventAtEnd, if any, is called at its end.</summary>
+		public static AnimationClip Animation(string name, float length = 0f, bool loop = false, string eventAtEnd = null)
+		{
+			AnimationClip clip = new AnimationClip { name = name, length = length, isLooping = loop };
+			if (eventAtEnd != null)
+				clip.events = new[] { new AnimationEvent { functionName = eventAtEnd, time = length } };
+			return clip;
 		}
 
 		/// <summary>Sets a private [SerializeField] field, as the scene's serialized data would.</summary>

@@ -157,20 +157,18 @@ namespace Example
 		{
 			go.SetActive(false);
 			go.tag = "Weapon";
-			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-			box.size = new Vector2(0.6f, 0.6f);
-			box.isTrigger = true;
+			LevelParts.AddTrigger(go, 0.6f, 0.6f);
 			FireballSatelliteFXItem item = go.AddComponent<FireballSatelliteFXItem>();
 			item.Data = ScriptableObject.CreateInstance<ProjectileData>();
 			item.Data.AegisType = EAegisType.Bravery;
 			FreeOfLocks(item.Data);
 			item.Data.m_combos = new[] { new AttackInfo { Damages = 10, CauseDizziness = true } };
-			item.Pop = PrefabChild(go, "Pop");
-			GameObject loop = PrefabChild(go, "Loop");
+			item.Pop = LevelParts.PrefabChild(go, "Pop");
+			GameObject loop = LevelParts.PrefabChild(go, "Loop");
 			loop.AddComponent<ParticleSystem>();
 			loop.AddComponent<ParticleSystemRenderer>();
 			item.Loop = loop.AddComponent<FireballSatelliteFXItemLoop>();
-			item.Explosion = PrefabChild(go, "Explosion");
+			item.Explosion = LevelParts.PrefabChild(go, "Explosion");
 			item.Explosion.AddComponent<ParticleSystem>();
 		}
 
@@ -204,37 +202,8 @@ namespace Example
 		/// <summary>A weapon that runs beside the others: it locks nothing, nothing locks or interrupts it.</summary>
 		private static void FreeOfLocks(AbstractWeaponData data)
 		{
-			data.AttackLockAttack = false;
-			data.AttackLockAttackPreparation = false;
-			data.AttackLockBlock = false;
-			data.AttackLockDodge = false;
-			data.AttackLockJump = false;
-			data.AttackLockMovement = false;
-			data.AttackLockAegisChange = false;
+			LevelBase.LockNothing(data);
 			data.AttackLockableByAttack = false;
-			data.AttackInterruptedByAttack = false;
-			data.AttackInterruptedByAttackPreparation = false;
-			data.AttackInterruptedByBlock = false;
-			data.AttackInterruptedByDizziness = false;
-			data.AttackInterruptedByDodge = false;
-			data.AttackInterruptedByJump = false;
-			data.AttackInterruptedByMovement = false;
-		}
-
-		/// <summary>A child of a prefab under construction.</summary>
-		private static GameObject PrefabChild(GameObject prefab, string name)
-		{
-			GameObject child = Host.CreatePrefab(name);
-			child.transform.parent = prefab.transform;
-			return child;
-		}
-
-		/// <summary>Particles that turn themselves off once played.</summary>
-		private static ParticleSystemController Particles(GameObject go)
-		{
-			ParticleSystemController controller = go.AddComponent<ParticleSystemController>();
-			controller.ParticleSystems = new[] { go.GetComponent<ParticleSystem>() };
-			return controller;
 		}
 
 		#endregion
@@ -254,7 +223,7 @@ namespace Example
 				crystal.Collider = box;
 				crystal.Renderer = go.AddComponent<SpriteRenderer>();
 				crystal.ExplosionSound = LevelParts.Clip("CrystalExplosion");
-				crystal.Explosion = Particles(level.Add("Explosion", go.transform.position + new Vector3(0f, 1f, 0f), fx => fx.SetActive(false), go.transform));
+				crystal.Explosion = LevelParts.AddParticles(LevelBase.AddFX(level, go, "Explosion", new Vector3(0f, 1f, 0f)));
 			});
 		}
 
@@ -267,57 +236,23 @@ namespace Example
 		{
 			level.Add("TargetGelath", new Vector3(TargetX, ArenaTop, 0f), go =>
 			{
-				go.transform.localScale = new Vector3(-1f, 1f, 1f);
-				Gelath gelath = go.AddComponent<Gelath>();
-				BoxCollider2D box = go.GetComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 1f);
-				box.offset = new Vector2(0f, 0.5f);
-				go.GetComponent<Rigidbody2D>().isKinematic = true;
+				EnemyScene.FaceLeft(go);
+				Gelath gelath = LevelBase.AddActor<Gelath>(go, new Vector2(1f, 1f));
 				gelath.Data = ScriptableObject.CreateInstance<SimpleEnemyData>();
-				gelath.enabled = false;
-
-				GravityActorMovementBehaviour movement = go.AddComponent<GravityActorMovementBehaviour>();
-				movement.Actor = gelath;
-				movement.GroundMask = LevelParts.SolidMask;
-				movement.enabled = false;
-				gelath.Behaviour = movement;
-
-				SkeletonAnimation body = level.Add("Body", go.transform.position, child =>
-				{
-					child.AddComponent<SkeletonAnimation>().skeletonData = LevelParts.Skeleton("Gelath");
-					child.AddComponent<MeshRenderer>();
-				}, go.transform).GetComponent<SkeletonAnimation>();
+				GravityActorMovementBehaviour movement = LevelBase.AddGravity(go, gelath);
+				SkeletonAnimation body = LevelBase.AddBody(level, go, "Body", "Gelath");
 				GelathAnimator animator = go.AddComponent<GelathAnimator>();
 				animator.Actor = gelath;
 				animator.Behaviour = movement;
 				animator.Body = body;
-				animator.enabled = false;
+				LevelBase.AddActorCollider(level, go, gelath);
 
-				level.Add("ActorCollider", go.transform.position, child =>
-				{
-					child.tag = "ActorCollider";
-					BoxCollider2D trigger = child.AddComponent<BoxCollider2D>();
-					trigger.size = box.size;
-					trigger.offset = box.offset;
-					trigger.isTrigger = true;
-					child.AddComponent<ActorCollider>().Actor = gelath;
-				}, go.transform);
-
-				level.Add("Bite", go.transform.position, child =>
-				{
-					BoxCollider2D trigger = child.AddComponent<BoxCollider2D>();
-					trigger.size = new Vector2(3.4f, 1f);
-					trigger.offset = new Vector2(0f, 0.5f);
-					trigger.isTrigger = true;
-					MeleeWeapon bite = child.AddComponent<MeleeWeapon>();
-					bite.Owner = gelath;
-					bite.Skeleton = body;
-					bite.Data = LevelBase.NewWeaponData(EAegisType.None, 1);
-					bite.Data.ActivateOnAttackStart = true;
-					AttackInfo attack = Strike(bite.Data, 0, 40, 0);
-					attack.CausePushBack = true;
-					attack.PushBackDistance = 1.5f;
-				}, go.transform);
+				MeleeWeapon bite = LevelBase.AddMelee<MeleeWeapon>(level, go, "Bite", gelath, body, Vector2.zero, new Vector2(3.4f, 1f), LevelBase.NewWeaponData(EAegisType.None, 1));
+				bite.GetComponent<BoxCollider2D>().offset = new Vector2(0f, 0.5f);
+				bite.Data.ActivateOnAttackStart = true;
+				AttackInfo attack = Strike(bite.Data, 0, 40, 0);
+				attack.CausePushBack = true;
+				attack.PushBackDistance = 1.5f;
 
 				level.Add("BurnFX", go.transform.position, child =>
 				{
@@ -327,15 +262,10 @@ namespace Example
 					burn.AutoDisable = false;
 				}, go.transform);
 
-				ActorActivator activator = go.AddComponent<ActorActivator>();
-				activator.Transform = go.transform;
+				ActorActivator activator = EnemyScene.AddActivator(go, gelath, animator, movement, null);
 				activator.ActivationZone = new Rect(0f, 2f, 24f, 12f);
 				activator.DeactivationZone = new Rect(0f, 2f, 60f, 40f);
-				activator.Actors.Add(gelath);
-				activator.Animators.Add(animator);
-				activator.Behaviours.Add(movement);
 				activator.ActivateController = false;
-				gelath.Activator = activator;
 			});
 		}
 
@@ -344,10 +274,7 @@ namespace Example
 		{
 			level.Add("Bramble", new Vector3(BrambleX, ArenaTop, 0f), go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 1f);
-				box.offset = new Vector2(0f, 0.5f);
-				box.isTrigger = true;
+				LevelParts.AddStandingTrigger(go, 1f, 1f);
 				go.AddComponent<LethalObstacle>().DamagesPerHit = 25;
 			});
 		}
@@ -361,19 +288,12 @@ namespace Example
 			SpawningSpikes spikes = null;
 			level.Add("Spikes", new Vector3(SpikesX, ArenaTop, 0f), go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 0.8f);
-				box.offset = new Vector2(0f, 0.4f);
-				box.isTrigger = true;
+				BoxCollider2D box = LevelParts.AddStandingTrigger(go, 1f, 0.8f);
 				spikes = go.AddComponent<SpawningSpikes>();
 				spikes.Collider2D = box;
 				spikes.LethalObstacle = go.AddComponent<LethalObstacle>();
 				spikes.BeforeEnableDuration = 0.2f;
-				spikes.Body = level.Add("Body", go.transform.position, body =>
-				{
-					body.AddComponent<SkeletonAnimation>().skeletonData = LevelParts.Skeleton("Spikes");
-					body.AddComponent<MeshRenderer>();
-				}, go.transform).GetComponent<SkeletonAnimation>();
+				spikes.Body = LevelBase.AddBody(level, go, "Body", "Spikes");
 			});
 			level.Add("SpikesSequencer", new Vector3(SpikesX, ArenaTop, 0f), go =>
 			{
@@ -391,9 +311,7 @@ namespace Example
 		{
 			GameObject block = LevelParts.Prefab("MovingBlock", go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 1f);
-				box.isTrigger = true;
+				LevelParts.AddTrigger(go, 1f, 1f);
 				go.AddComponent<MovingBlock>().Damages = 25;
 				go.AddComponent<SpriteRenderer>();
 			});
@@ -419,10 +337,7 @@ namespace Example
 			});
 			level.Add("LightActivator", new Vector3(LightX, ArenaTop, 0f), go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 2f);
-				box.offset = new Vector2(0f, 1f);
-				box.isTrigger = true;
+				LevelParts.AddStandingTrigger(go, 1f, 2f);
 				LightActivator activator = go.AddComponent<LightActivator>();
 				activator.Light = light;
 				activator.Animator = go.AddComponent<Animator>();

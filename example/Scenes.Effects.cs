@@ -97,24 +97,13 @@ namespace Example
 		/// <summary>A particle effect prefab that disables itself once its particles are gone.</summary>
 		private static GameObject EffectPrefab(string name)
 		{
-			return LevelParts.Prefab(name, go => EffectController(go));
+			return LevelParts.Prefab(name, go => LevelParts.AddParticles(go));
 		}
 
 		/// <summary>An inactive particle effect under parent, switched on by its display.</summary>
 		private static GameObject EffectObject(LevelParts level, GameObject parent, string name)
 		{
-			return level.Add(name, parent.transform.position, go =>
-			{
-				go.SetActive(false);
-				EffectController(go);
-			}, parent.transform);
-		}
-
-		private static ParticleSystemController EffectController(GameObject go)
-		{
-			ParticleSystemController controller = go.AddComponent<ParticleSystemController>();
-			controller.ParticleSystems = go.GetComponentsInChildren<ParticleSystem>(true);
-			return controller;
+			return LevelParts.AddParticles(LevelBase.AddFX(level, parent, name, Vector3.zero)).gameObject;
 		}
 
 		/// <summary>
@@ -123,46 +112,29 @@ namespace Example
 		/// </summary>
 		private static void AddEffectsScenery(LevelParts level)
 		{
-			Transform camera = level.Camera.transform;
-
 			level.Add("Sky", new Vector3(0f, 0f, 50f), go =>
 			{
-				SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
-				renderer.sprite = Host.CreateSprite(new Rect(0f, 0f, 2048f, 1024f));
-				renderer.sortingOrder = -100;
-				FullscreenSprite sky = go.AddComponent<FullscreenSprite>();
-				sky.Renderer = renderer;
+				SpriteRenderer renderer = AddBackdrop(go, Host.CreateSprite(new Rect(0f, 0f, 2048f, 1024f)), -100);
+				go.AddComponent<FullscreenSprite>().Renderer = renderer;
 			});
 
 			level.Add("FarLayer", new Vector3(0f, 3f, 40f), go =>
 			{
-				SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
-				renderer.sprite = Host.CreateSprite(new Rect(0f, 0f, 4000f, 600f));
-				renderer.sortingOrder = -90;
-				Parallax parallax = go.AddComponent<Parallax>();
-				parallax.GameCamera = level.Camera;
-				parallax.GameCameraTransform = camera;
-				parallax.Transform = go.transform;
-				parallax.SpeedRatio = FarLayerSpeed;
+				AddBackdrop(go, Host.CreateSprite(new Rect(0f, 0f, 4000f, 600f)), -90);
+				AddParallax<Parallax>(level, go, FarLayerSpeed);
 			});
 
 			level.Add("Hills", new Vector3(-9.6f, 1f, 30f), go =>
 			{
-				SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
 				Sprite hill = Host.CreateSprite(new Rect(0f, 0f, 1920f, 400f));
-				renderer.sprite = hill;
-				renderer.sortingOrder = -80;
+				SpriteRenderer renderer = AddBackdrop(go, hill, -80);
 
 				// The editor's tiling tool laid the band out; the scene keeps its copies.
 				SpriteTiler tiler = go.AddComponent<SpriteTiler>();
 				LevelParts.SetSerialized(tiler, "m_tile", new Vector2(3f, 1f));
 				tiler.Refresh();
 
-				SpriteParallax parallax = go.AddComponent<SpriteParallax>();
-				parallax.GameCamera = level.Camera;
-				parallax.GameCameraTransform = camera;
-				parallax.Transform = go.transform;
-				parallax.SpeedRatio = new Vector2(0.5f, 1f);
+				SpriteParallax parallax = AddParallax<SpriteParallax>(level, go, new Vector2(0.5f, 1f));
 				parallax.Renderer = renderer;
 				Vector2 tile = hill.bounds.size;
 				LevelParts.SetSerialized(parallax, "m_spriteSize", tile);
@@ -213,12 +185,27 @@ namespace Example
 
 		private static GameObject TiledTreePiece(LevelParts level, GameObject tree, string name, Sprite sprite, Vector2 offset)
 		{
-			return level.Add(name, tree.transform.position + (Vector3)offset, go =>
-			{
-				SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
-				renderer.sprite = sprite;
-				renderer.sortingOrder = -70;
-			}, tree.transform);
+			return level.Add(name, tree.transform.position + (Vector3)offset, go => AddBackdrop(go, sprite, -70), tree.transform);
+		}
+
+		/// <summary>A sprite drawn behind the level (sorting order below 0).</summary>
+		private static SpriteRenderer AddBackdrop(GameObject go, Sprite sprite, int sortingOrder)
+		{
+			SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
+			renderer.sprite = sprite;
+			renderer.sortingOrder = sortingOrder;
+			return renderer;
+		}
+
+		/// <summary>A parallax layer following the level's camera at speed (1 moves with the world, 0 stays on screen).</summary>
+		private static T AddParallax<T>(LevelParts level, GameObject go, Vector2 speed) where T : Parallax
+		{
+			T parallax = go.AddComponent<T>();
+			parallax.GameCamera = level.Camera;
+			parallax.GameCameraTransform = level.Camera.transform;
+			parallax.Transform = go.transform;
+			parallax.SpeedRatio = speed;
+			return parallax;
 		}
 
 		/// <summary>The darken and distortion cameras, each drawing the frame through its shader where the main camera looks.</summary>

@@ -78,7 +78,7 @@ namespace Example
 		{
 			Host.AddLayer("Enemy", EnemyLayer);
 
-			level.AddRoot("GelathManager", go => go.AddComponent<GelathManager>().Actor = GelathPrefab(level).GetComponent<Gelath>());
+			AddGelathManager(level);
 			level.Add("Gelath", new Vector3(GelathX, 0f, 0f), go => BuildGelath(level, go));
 			level.Add("Gelato", new Vector3(GelatoX, 1f, 0f), go => BuildGelato(level, go));
 			level.Add("Zoldate", new Vector3(ZoldateX, 1f, 0f), go => BuildZoldate(level, go));
@@ -93,21 +93,15 @@ namespace Example
 
 		#region Parts every enemy has
 
-		/// <summary>The actor on the enemy's root, off until its activator wakes it; its box stands on the root.</summary>
+		/// <summary>The actor on the enemy's root, on the enemies' layer; its box stands on the root.</summary>
 		private static T AddActor<T>(GameObject go, Vector2 size) where T : Actor
 		{
 			go.layer = EnemyLayer;
-			T actor = go.AddComponent<T>();
-			BoxCollider2D box = go.GetComponent<BoxCollider2D>();
-			box.size = size;
-			box.offset = new Vector2(0f, size.y / 2f);
-			go.GetComponent<Rigidbody2D>().isKinematic = true;
-			actor.enabled = false;
-			return actor;
+			return LevelBase.AddActor<T>(go, size);
 		}
 
 		/// <summary>Turns the actor to the left (the player comes from there).</summary>
-		private static void FaceLeft(GameObject go)
+		internal static void FaceLeft(GameObject go)
 		{
 			go.transform.localScale = new Vector3(-1f, 1f, 1f);
 		}
@@ -120,57 +114,38 @@ namespace Example
 			return data;
 		}
 
-		private static GravityActorMovementBehaviour AddGravity(GameObject go, MovableActor actor)
-		{
-			GravityActorMovementBehaviour movement = go.AddComponent<GravityActorMovementBehaviour>();
-			movement.Actor = actor;
-			movement.GroundMask = LevelParts.SolidMask;
-			movement.enabled = false;
-			actor.Behaviour = movement;
-			return movement;
-		}
-
 		/// <summary>The Spine body, a child at the root.</summary>
 		private static SkeletonAnimation AddBody(LevelParts level, GameObject go, string skeleton)
 		{
-			return level.Add("Body", go.transform.position, body =>
-			{
-				body.AddComponent<SkeletonAnimation>().skeletonData = LevelParts.Skeleton(skeleton);
-				body.AddComponent<MeshRenderer>();
-			}, go.transform).GetComponent<SkeletonAnimation>();
-		}
-
-		/// <summary>The trigger box the player's weapons and body meet, as large as the actor's.</summary>
-		private static BoxCollider2D AddActorCollider(LevelParts level, GameObject go, Actor actor)
-		{
-			BoxCollider2D body = go.GetComponent<BoxCollider2D>();
-			return level.Add("ActorCollider", go.transform.position, child =>
-			{
-				child.layer = EnemyLayer;
-				child.tag = "ActorCollider";
-				BoxCollider2D box = child.AddComponent<BoxCollider2D>();
-				box.size = body.size;
-				box.offset = body.offset;
-				box.isTrigger = true;
-				child.AddComponent<ActorCollider>().Actor = actor;
-			}, go.transform).GetComponent<BoxCollider2D>();
-		}
-
-		private static void AddShadow(LevelParts level, GameObject go, Actor actor, GravityActorMovementBehaviour movement)
-		{
-			level.Add("Shadow", go.transform.position, child =>
-			{
-				ActorShadow shadow = child.AddComponent<ActorShadow>();
-				shadow.Actor = actor;
-				shadow.GravityBehaviour = movement;
-			}, go.transform);
+			return LevelBase.AddBody(level, go, "Body", skeleton);
 		}
 
 		/// <summary>
-		/// The ActorActivator on the root: it turns the actor's parts on when the camera's view
-		/// meets ActivationZone (around the actor), and off once it leaves DeactivationZone.
+		/// The parts every enemy ends with: its ActorCollider, a shadow when it walks under gravity,
+		/// and the activator waking it.
 		/// </summary>
-		private static ActorActivator AddActivator(GameObject go, Actor actor, ActorAnimator animator, AbstractActorMovementBehaviour movement, ActorController controller, bool warpToGround = true)
+		private static void FinishEnemy(LevelParts level, GameObject go, Actor actor, ActorAnimator animator, AbstractActorMovementBehaviour movement, ActorController controller, bool warpToGround = true)
+		{
+			LevelBase.AddActorCollider(level, go, actor);
+			GravityActorMovementBehaviour gravity = movement as GravityActorMovementBehaviour;
+			if (gravity != null)
+			{
+				level.Add("Shadow", go.transform.position, child =>
+				{
+					ActorShadow shadow = child.AddComponent<ActorShadow>();
+					shadow.Actor = actor;
+					shadow.GravityBehaviour = gravity;
+				}, go.transform);
+			}
+			AddActivator(go, actor, animator, movement, controller, warpToGround);
+		}
+
+		/// <summary>
+		/// The ActorActivator on the root: it turns the actor's parts on (all off until then) when
+		/// the camera's view meets ActivationZone (around the actor), and off once it leaves
+		/// DeactivationZone.
+		/// </summary>
+		internal static ActorActivator AddActivator(GameObject go, Actor actor, ActorAnimator animator, AbstractActorMovementBehaviour movement, ActorController controller, bool warpToGround = true)
 		{
 			ActorActivator activator = go.AddComponent<ActorActivator>();
 			activator.Transform = go.transform;
@@ -179,30 +154,19 @@ namespace Example
 			activator.Animators.Add(animator);
 			activator.ActivateBehaviour = movement != null;
 			if (movement != null)
+			{
 				activator.Behaviours.Add(movement);
-			activator.Controllers.Add(controller);
+				movement.enabled = false;
+			}
+			if (controller != null)
+			{
+				activator.Controllers.Add(controller);
+				controller.enabled = false;
+			}
+			actor.enabled = false;
 			animator.enabled = false;
-			controller.enabled = false;
 			actor.Activator = activator;
 			return activator;
-		}
-
-		/// <summary>A melee weapon on its own child at offset (facing right), its trigger box off until it activates.</summary>
-		private static T AddMelee<T>(LevelParts level, GameObject go, string name, Actor owner, SkeletonAnimation skeleton, Vector2 offset, Vector2 size, MeleeWeaponData data) where T : MeleeWeapon
-		{
-			T weapon = null;
-			level.Add(name, go.transform.position + new Vector3(offset.x * go.transform.localScale.x, offset.y, 0f), child =>
-			{
-				child.layer = EnemyLayer;
-				BoxCollider2D box = child.AddComponent<BoxCollider2D>();
-				box.size = size;
-				box.isTrigger = true;
-				weapon = child.AddComponent<T>();
-				weapon.Owner = owner;
-				weapon.Skeleton = skeleton;
-				weapon.Data = data;
-			}, go.transform);
-			return weapon;
 		}
 
 		/// <summary>One attack of damages (25: one of the player's life orbs), with dizziness and a push-back on the one hit.</summary>
@@ -234,10 +198,7 @@ namespace Example
 			ProjectileData data = ScriptableObject.CreateInstance<ProjectileData>();
 			data.m_combos = new[] { new AttackInfo { Damages = damages } };
 			data.ActivateOnAttackStart = true;
-			data.AttackLockAttack = data.AttackLockAttackPreparation = data.AttackLockBlock = data.AttackLockDodge = false;
-			data.AttackLockJump = data.AttackLockMovement = data.AttackLockAegisChange = false;
-			data.AttackInterruptedByAttack = data.AttackInterruptedByAttackPreparation = data.AttackInterruptedByBlock = false;
-			data.AttackInterruptedByDizziness = data.AttackInterruptedByDodge = data.AttackInterruptedByJump = data.AttackInterruptedByMovement = false;
+			LevelBase.LockNothing(data);
 			return data;
 		}
 
@@ -248,33 +209,9 @@ namespace Example
 			{
 				go.layer = EnemyLayer;
 				go.tag = "Weapon";
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(0.5f, 0.5f);
-				box.isTrigger = true;
+				LevelParts.AddTrigger(go, 0.5f, 0.5f);
 				setup(go);
 			});
-		}
-
-		/// <summary>An Animator whose controller plays clips (the first is the entry state).</summary>
-		private static Animator AddAnimator(GameObject go, Dictionary<string, string> boolTransitions, params AnimationClip[] clips)
-		{
-			RuntimeAnimatorController controller = new RuntimeAnimatorController { animationClips = clips };
-			if (boolTransitions != null)
-			{
-				foreach (KeyValuePair<string, string> transition in boolTransitions)
-					controller.boolTransitions.Add(transition.Key, transition.Value);
-			}
-			Animator animator = go.AddComponent<Animator>();
-			animator.runtimeAnimatorController = controller;
-			return animator;
-		}
-
-		private static AnimationClip Clip(string name, float length, bool loop, string eventAtEnd = null)
-		{
-			AnimationClip clip = new AnimationClip { name = name, length = length, isLooping = loop };
-			if (eventAtEnd != null)
-				clip.events = new[] { new AnimationEvent { functionName = eventAtEnd, time = length } };
-			return clip;
 		}
 
 		#endregion
@@ -287,13 +224,19 @@ namespace Example
 			return LevelParts.Prefab("Gelath", go => BuildGelath(level, go));
 		}
 
+		/// <summary>The GelathManager, pooling copies of the Gelath prefab.</summary>
+		internal static void AddGelathManager(LevelParts level)
+		{
+			level.AddRoot("GelathManager", go => go.AddComponent<GelathManager>().Actor = GelathPrefab(level).GetComponent<Gelath>());
+		}
+
 		/// <summary>Small hopping blob (its jump is 1.5 high: the low walls keep it in).</summary>
 		private static void BuildGelath(LevelParts level, GameObject go)
 		{
 			FaceLeft(go);
 			Gelath gelath = AddActor<Gelath>(go, new Vector2(0.9f, 0.9f));
 			gelath.Data = EnemyData(20, 3f);
-			GravityActorMovementBehaviour movement = AddGravity(go, gelath);
+			GravityActorMovementBehaviour movement = LevelBase.AddGravity(go, gelath);
 			movement.JumpHeight = 1.5f;
 			SkeletonAnimation body = AddBody(level, go, "Gelath");
 
@@ -312,9 +255,7 @@ namespace Example
 			sounds.HurtSound = LevelParts.Clip("GelathHurt");
 			sounds.DeathSound = LevelParts.Clip("GelathDeath");
 
-			AddActorCollider(level, go, gelath);
-			AddShadow(level, go, gelath, movement);
-			AddActivator(go, gelath, animator, movement, controller);
+			FinishEnemy(level, go, gelath, animator, movement, controller);
 		}
 
 		/// <summary>Big blob walking on the Gelato block (ledges at both ends).</summary>
@@ -323,7 +264,7 @@ namespace Example
 			FaceLeft(go);
 			Gelato gelato = AddActor<Gelato>(go, new Vector2(1.6f, 1.6f));
 			gelato.Data = EnemyData(30, 2f);
-			GravityActorMovementBehaviour movement = AddGravity(go, gelato);
+			GravityActorMovementBehaviour movement = LevelBase.AddGravity(go, gelato);
 			SkeletonAnimation body = AddBody(level, go, "Gelato");
 
 			GelatoAnimator animator = go.AddComponent<GelatoAnimator>();
@@ -336,9 +277,7 @@ namespace Example
 			controller.Behaviour = movement;
 			controller.Animator = animator;
 
-			AddActorCollider(level, go, gelato);
-			AddShadow(level, go, gelato, movement);
-			AddActivator(go, gelato, animator, movement, controller);
+			FinishEnemy(level, go, gelato, animator, movement, controller);
 		}
 
 		#endregion
@@ -351,7 +290,7 @@ namespace Example
 			FaceLeft(go);
 			Zoldate zoldate = AddActor<Zoldate>(go, new Vector2(1f, 1.9f));
 			zoldate.Data = EnemyData(30, 2.5f);
-			GravityActorMovementBehaviour movement = AddGravity(go, zoldate);
+			GravityActorMovementBehaviour movement = LevelBase.AddGravity(go, zoldate);
 			SkeletonAnimation body = AddBody(level, go, "Zoldate");
 
 			ZoldateAnimator animator = go.AddComponent<ZoldateAnimator>();
@@ -366,7 +305,7 @@ namespace Example
 			controller.ClawRange = new Rect(1.1f, 0.95f, 1.4f, 1.9f);
 			controller.Eye = level.Add("Eye", go.transform.position + new Vector3(-0.3f, 1.6f, 0f), eye => { }, go.transform).transform;
 
-			zoldate.Weapon = AddMelee<MeleeWeapon>(level, go, "Claw", zoldate, body, new Vector2(1f, 0.95f), new Vector2(1.4f, 1.6f), EnemyWeaponData(25));
+			zoldate.Weapon = LevelBase.AddMelee<MeleeWeapon>(level, go, "Claw", zoldate, body, new Vector2(1f, 0.95f), new Vector2(1.4f, 1.6f), EnemyWeaponData(25));
 
 			ZoldateSoundManager sounds = go.AddComponent<ZoldateSoundManager>();
 			sounds.Zoldate = zoldate;
@@ -374,9 +313,7 @@ namespace Example
 			sounds.HurtSound = LevelParts.Clip("ZoldateHurt");
 			sounds.DeathSound = LevelParts.Clip("ZoldateDeath");
 
-			AddActorCollider(level, go, zoldate);
-			AddShadow(level, go, zoldate, movement);
-			AddActivator(go, zoldate, animator, movement, controller);
+			FinishEnemy(level, go, zoldate, animator, movement, controller);
 		}
 
 		/// <summary>Stationary turret: blocks close up, throws straight projectiles from further off.</summary>
@@ -403,18 +340,17 @@ namespace Example
 				weapon.Owner = soush;
 				weapon.Data = ThrowData(0.3f);
 				weapon.ObstacleLayer = LevelParts.SolidMask;
-				weapon.FX_StartUp = level.Add("FX_StartUp", child.transform.position, fx => fx.SetActive(false), child.transform);
+				weapon.FX_StartUp = LevelBase.AddFX(level, child, "FX_StartUp", Vector3.zero);
 				weapon.ProjectilePrefab = ProjectilePrefab("SoushProjectile", projectile =>
 				{
 					SoushProjectile soushProjectile = projectile.AddComponent<SoushProjectile>();
 					soushProjectile.Data = ProjectileData(25);
-					soushProjectile.Animator = AddAnimator(projectile, new Dictionary<string, string> { { "impact", "Impact" } },
-						Clip("Fly", 0.5f, true), Clip("Impact", 0.3f, false, "OnImpactAnimationEnded"));
+					soushProjectile.Animator = LevelParts.AddAnimator(projectile, "impact", "Impact",
+						LevelParts.Animation("Fly", 0.5f, true), LevelParts.Animation("Impact", 0.3f, false, "OnImpactAnimationEnded"));
 				}).GetComponent<Projectile>();
 			}, go.transform);
 
-			AddActorCollider(level, go, soush);
-			AddActivator(go, soush, animator, null, controller);
+			FinishEnemy(level, go, soush, animator, null, controller);
 		}
 
 		/// <summary>Stationary melee: faces the player and slaps when the player is in range.</summary>
@@ -432,10 +368,9 @@ namespace Example
 			SlapController controller = go.AddComponent<SlapController>();
 			controller.Slap = slap;
 
-			slap.Weapon = AddMelee<MeleeWeapon>(level, go, "SlapHand", slap, body, new Vector2(0.9f, 0.8f), new Vector2(1.2f, 1.2f), EnemyWeaponData(25));
+			slap.Weapon = LevelBase.AddMelee<MeleeWeapon>(level, go, "SlapHand", slap, body, new Vector2(0.9f, 0.8f), new Vector2(1.2f, 1.2f), EnemyWeaponData(25));
 
-			AddActorCollider(level, go, slap);
-			AddActivator(go, slap, animator, null, controller);
+			FinishEnemy(level, go, slap, animator, null, controller);
 		}
 
 		#endregion
@@ -448,7 +383,7 @@ namespace Example
 			FaceLeft(go);
 			RockGelath rock = AddActor<RockGelath>(go, new Vector2(1.2f, 1.2f));
 			rock.Data = EnemyData(20, 2f);
-			GravityActorMovementBehaviour movement = AddGravity(go, rock);
+			GravityActorMovementBehaviour movement = LevelBase.AddGravity(go, rock);
 			SkeletonAnimation body = AddBody(level, go, "RockGelath");
 
 			RockGelathAnimator animator = go.AddComponent<RockGelathAnimator>();
@@ -459,9 +394,7 @@ namespace Example
 			controller.Actor = rock;
 			controller.Behaviour = movement;
 
-			AddActorCollider(level, go, rock);
-			AddShadow(level, go, rock, movement);
-			AddActivator(go, rock, animator, movement, controller);
+			FinishEnemy(level, go, rock, animator, movement, controller);
 		}
 
 		/// <summary>
@@ -486,7 +419,6 @@ namespace Example
 			LevelParts.SetSerialized(movement, "m_endPointIndex", 1);
 			LevelParts.SetSerialized(movement, "m_distance", 4f);
 			LevelParts.SetSerialized(movement, "m_distanceProgress", 2f);
-			movement.enabled = false;
 			crystal.Behaviour = movement;
 			SkeletonAnimation body = AddBody(level, go, "CrystalGelath");
 
@@ -494,14 +426,13 @@ namespace Example
 			animator.Actor = crystal;
 			animator.Body = body;
 			animator.Behaviour = movement;
-			animator.CrystalBreakFX = level.Add("CrystalBreakFX", go.transform.position, fx => fx.SetActive(false), go.transform);
+			animator.CrystalBreakFX = LevelBase.AddFX(level, go, "CrystalBreakFX", Vector3.zero);
 
 			CrystalGelathController controller = go.AddComponent<CrystalGelathController>();
 			controller.Actor = crystal;
 			controller.Behaviour = movement;
 
-			AddActorCollider(level, go, crystal);
-			AddActivator(go, crystal, animator, movement, controller, false);
+			FinishEnemy(level, go, crystal, animator, movement, controller, false);
 		}
 
 		/// <summary>Flying lobber patrolling a zone 8 by 1 around where it starts, throwing at a player within 2.5 of it.</summary>
@@ -516,7 +447,6 @@ namespace Example
 
 			FlyingActorBehaviour movement = go.AddComponent<FlyingActorBehaviour>();
 			movement.Actor = flying;
-			movement.enabled = false;
 			flying.Behaviour = movement;
 			SkeletonAnimation body = AddBody(level, go, "FlyingGelath");
 
@@ -543,8 +473,7 @@ namespace Example
 				}).GetComponent<Projectile>();
 			}, go.transform);
 
-			AddActorCollider(level, go, flying);
-			AddActivator(go, flying, animator, movement, controller, false);
+			FinishEnemy(level, go, flying, animator, movement, controller, false);
 		}
 
 		#endregion
@@ -556,7 +485,6 @@ namespace Example
 		{
 			FaceLeft(go);
 			TyracineActor tyracine = AddActor<TyracineActor>(go, new Vector2(3f, 4f));
-			tyracine.enabled = true;
 			SkeletonAnimation body = AddBody(level, go, "Tyracine");
 
 			TyracineAnimator animator = go.AddComponent<TyracineAnimator>();
@@ -567,7 +495,7 @@ namespace Example
 			controller.Tyracine = tyracine;
 			controller.Animator = animator;
 
-			AddActorCollider(level, go, tyracine);
+			LevelBase.AddActorCollider(level, go, tyracine);
 		}
 
 		/// <summary>
@@ -583,10 +511,10 @@ namespace Example
 
 			MeleeWeaponData handData = EnemyWeaponData(25);
 			handData.ActivateOnAttackStart = true;
-			GangreynHandWeapon hand = AddMelee<GangreynHandWeapon>(level, go, "Hand", gangreyn, null, new Vector2(2.8f, 1f), new Vector2(2f, 2f), handData);
+			GangreynHandWeapon hand = LevelBase.AddMelee<GangreynHandWeapon>(level, go, "Hand", gangreyn, null, new Vector2(2.8f, 1f), new Vector2(2f, 2f), handData);
 			hand.Renderer = hand.gameObject.AddComponent<SpriteRenderer>();
 			hand.Renderer.enabled = false;
-			hand.Animator = AddAnimator(hand.gameObject, null, Clip("Idle", 1f, true), Clip("Attack", 1f, false, "OnAttackAnimationEnded"));
+			hand.Animator = LevelParts.AddAnimator(hand.gameObject, null, null, LevelParts.Animation("Idle", 1f, true), LevelParts.Animation("Attack", 1f, false, "OnAttackAnimationEnded"));
 
 			GangreynAnimator animator = go.AddComponent<GangreynAnimator>();
 			animator.Actor = gangreyn;
@@ -597,8 +525,7 @@ namespace Example
 			controller.Gangreyn = gangreyn;
 			controller.HandWeapon = hand;
 
-			AddActorCollider(level, go, gangreyn);
-			AddActivator(go, gangreyn, animator, null, controller);
+			FinishEnemy(level, go, gangreyn, animator, null, controller);
 		}
 
 		#endregion

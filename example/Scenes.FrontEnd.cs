@@ -48,12 +48,7 @@ namespace Example
 				menu.KickstarterButton = TextButton<TitleMenuQuitButton>("Kickstarter", "KICKSTARTER", go.transform);
 				menu.QuitButton = TextButton<TitleMenuQuitButton>("Quit", "QUIT", go.transform);
 				menu.Buttons = new TitleMenuTextButton[] { menu.PlayButton, menu.ControlsButton, menu.KickstarterButton, menu.QuitButton };
-				foreach (TitleMenuTextButton button in menu.Buttons)
-				{
-					TitleMenuTextButton entry = button;
-					Ui.Wire(entry.gameObject, "hover", entry.PointerEnter);
-					Ui.Wire(entry.gameObject, "click", () => menu.OnButtonClick(entry));
-				}
+				WireMenuButtons(menu.Buttons, menu.OnButtonClick);
 			}, canvas);
 			// The direct level starts, each on its own button's click.
 			TitleMenuStartButton start = ImageButton<TitleMenuStartButton>("StartButton", canvas);
@@ -100,12 +95,7 @@ namespace Example
 					EndMenuMenuButton back = TextButton<EndMenuMenuButton>("Menu", "BACK_TO_MENU", menuObject.transform);
 					EndMenuSubscribeButton subscribe = TextButton<EndMenuSubscribeButton>("Subscribe", "SUBSCRIBE", menuObject.transform, button => button.EmailField = field);
 					menu.Buttons = new TitleMenuTextButton[] { back, subscribe };
-					foreach (TitleMenuTextButton button in menu.Buttons)
-					{
-						TitleMenuTextButton entry = button;
-						Ui.Wire(entry.gameObject, "hover", entry.PointerEnter);
-						Ui.Wire(entry.gameObject, "click", () => menu.OnButtonClick(entry));
-					}
+					WireMenuButtons(menu.Buttons, menu.OnButtonClick);
 				}, go.transform);
 				EndMenuSupportButton support = ImageButton<EndMenuSupportButton>("Support", go.transform);
 				Ui.Wire(support.gameObject, "click", support.Use);
@@ -114,7 +104,7 @@ namespace Example
 
 		private static void BuildVideoEnd()
 		{
-			Build("Main Camera", go => { go.tag = "MainCamera"; go.AddComponent<Camera>(); });
+			MainCamera();
 			Build("KickstarterEndScreen", go =>
 			{
 				KickstarterEndScreen screen = go.AddComponent<KickstarterEndScreen>();
@@ -154,13 +144,18 @@ namespace Example
 		/// <summary>The camera and the DataLoader every front-end scene holds (the Common texts).</summary>
 		private static void BuildCommon()
 		{
-			Build("Main Camera", go => { go.tag = "MainCamera"; go.AddComponent<Camera>(); });
+			MainCamera();
 			Build("DataLoader", go =>
 			{
 				DataLoader loader = go.AddComponent<DataLoader>();
 				loader.LocalizationGroup = new[] { ELocalizationGroup.Common };
 				loader.CaughtAnimyths = new AnimythData[0];
 			});
+		}
+
+		private static void MainCamera()
+		{
+			Build("Main Camera", go => { go.tag = "MainCamera"; go.AddComponent<Camera>(); });
 		}
 
 		private static Transform Canvas()
@@ -204,6 +199,17 @@ namespace Example
 				if (setup != null)
 					setup(button);
 			}, parent).GetComponent<T>();
+		}
+
+		/// <summary>The entries' pointer events, as their EventTriggers call them: hover selects, click calls onClick.</summary>
+		private static void WireMenuButtons(TitleMenuTextButton[] buttons, System.Action<TitleMenuTextButton> onClick)
+		{
+			foreach (TitleMenuTextButton button in buttons)
+			{
+				TitleMenuTextButton entry = button;
+				Ui.Wire(entry.gameObject, "hover", entry.PointerEnter);
+				Ui.Wire(entry.gameObject, "click", () => onClick(entry));
+			}
 		}
 
 		/// <summary>A menu entry drawn as an image, with its highlight child "Over".</summary>

@@ -81,10 +81,7 @@ namespace Example
 
 			level.Add("CameraZone_Pit", new Vector3(17.25f, 0f, 0f), go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(4.5f, 6f);
-				box.offset = new Vector2(0f, 3f);
-				box.isTrigger = true;
+				LevelParts.AddStandingTrigger(go, 4.5f, 6f);
 				GameCameraTypeTrigger zone = go.AddComponent<GameCameraTypeTrigger>();
 				zone.Camera = level.Camera;
 				zone.Targets = new System.Collections.Generic.List<Collider2D> { level.Player.GetComponent<BoxCollider2D>() };

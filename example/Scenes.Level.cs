@@ -1,4 +1,3 @@
-using System;
 using EngineHost;
 using Pankapu;
 using UnityEngine;
@@ -59,7 +58,8 @@ namespace Example
 
 	/// <summary>
 	/// The base of a level: the game's managers, ground with a wall and a gap over a deadly pit,
-	/// two checkpoints, the EndPoint, the player as its prefab builds it and the camera.
+	/// two checkpoints, the EndPoint, the player as its prefab builds it and the camera; and the
+	/// builders the other parts share (checkpoints, actors' parts, weapons, effect objects).
 	/// </summary>
 	public static class LevelBase
 	{
@@ -84,7 +84,7 @@ namespace Example
 		/// <summary>The scene's singletons, each its own root (kept across loads once found).</summary>
 		private static void BuildManagers(LevelParts level)
 		{
-			level.AddRoot("GameManager", go => level.GameManager = go.AddComponent<GameManager>());
+			level.AddRoot("GameManager", go => go.AddComponent<GameManager>());
 			level.AddRoot("GameScene", go => go.AddComponent<GameScene>());
 			level.AddRoot("InGameDialogs", go =>
 			{
@@ -101,7 +101,7 @@ namespace Example
 			{
 				go.AddComponent<Canvas>();
 				go.AddComponent<Image>().color = new Color(0f, 0f, 0f, 1f);
-				level.Fade = go.AddComponent<CameraFade>();
+				go.AddComponent<CameraFade>();
 			});
 			level.AddRoot("HUD", go =>
 			{
@@ -111,11 +111,11 @@ namespace Example
 			});
 			level.Add("SoundFXPlayer", Vector3.zero, go =>
 			{
-				level.SoundFX = go.AddComponent<SoundFXPlayer>();
-				level.SoundFX.AudioSources = new AudioSource[8];
-				for (int i = 0; i < level.SoundFX.AudioSources.Length; i++)
+				SoundFXPlayer soundFX = go.AddComponent<SoundFXPlayer>();
+				soundFX.AudioSources = new AudioSource[8];
+				for (int i = 0; i < soundFX.AudioSources.Length; i++)
 				{
-					level.SoundFX.AudioSources[i] = go.AddComponent<AudioSource>();
+					soundFX.AudioSources[i] = go.AddComponent<AudioSource>();
 				}
 			});
 		}
@@ -133,24 +133,19 @@ namespace Example
 			level.AddSolid("PitBottom", new Rect(20f, -11f, 4f, 1f), LevelParts.GroundLayer);
 			level.Add("Pit", new Vector3(22f, -8f, 0f), go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(4f, 4f);
-				box.isTrigger = true;
+				LevelParts.AddTrigger(go, 4f, 4f);
 				go.AddComponent<LethalObstacle>().CauseDeath = true;
 			});
 
 			level.Checkpoints = new[]
 			{
-				AddCheckpoint(level, "Start", 0f, true),
-				AddCheckpoint(level, "Middle", 10f, false),
+				AddCheckpoint(level, "Start", Vector3.zero, true),
+				AddCheckpoint(level, "Middle", new Vector3(10f, 0f, 0f), false),
 			};
 
 			level.Add("EndPoint", new Vector3(34f, 0f, 0f), go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 4f);
-				box.offset = new Vector2(0f, 2f);
-				box.isTrigger = true;
+				LevelParts.AddStandingTrigger(go, 1f, 4f);
 				level.EndPoint = go.AddComponent<EndPoint>();
 				level.EndPoint.NextScene = level.NextLevel;
 				level.EndPoint.EntryPoint = "Middle";
@@ -158,25 +153,18 @@ namespace Example
 			});
 		}
 
-		private static Checkpoint AddCheckpoint(LevelParts level, string identifier, float x, bool isDefault)
+		/// <summary>A checkpoint standing at position, where the player respawns (entering at identifier).</summary>
+		public static Checkpoint AddCheckpoint(LevelParts level, string identifier, Vector3 position, bool isDefault)
 		{
 			Checkpoint checkpoint = null;
-			level.Add("Checkpoint_" + identifier, new Vector3(x, 0f, 0f), go =>
+			level.Add("Checkpoint_" + identifier, position, go =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 3f);
-				box.offset = new Vector2(0f, 1.5f);
-				box.isTrigger = true;
+				LevelParts.AddStandingTrigger(go, 1f, 3f);
 				checkpoint = go.AddComponent<Checkpoint>();
 				checkpoint.Identifier = identifier;
 				checkpoint.Default = isDefault;
 				checkpoint.SpawnType = ESpawnType.Respawn;
-				level.Add("Body", go.transform.position, body =>
-				{
-					checkpoint.Body = body.AddComponent<SkeletonAnimation>();
-					checkpoint.Body.skeletonData = LevelParts.Skeleton("Checkpoint");
-					body.AddComponent<MeshRenderer>();
-				}, go.transform);
+				checkpoint.Body = AddBody(level, go, "Body", "Checkpoint");
 			});
 			return checkpoint;
 		}
@@ -192,24 +180,16 @@ namespace Example
 			GameObject player = level.Add("Pankapu", start, go =>
 			{
 				go.layer = LevelParts.PlayerLayer;
-				level.Player = go.AddComponent<Player>();
-				BoxCollider2D box = go.GetComponent<BoxCollider2D>();
-				box.size = new Vector2(0.8f, 1.8f);
-				box.offset = new Vector2(0f, 0.9f);
-				go.GetComponent<Rigidbody2D>().isKinematic = true;
-
+				level.Player = AddActor<Player>(go, new Vector2(0.8f, 1.8f));
 				level.Player.Data = ScriptableObject.CreateInstance<PankapuData>();
 				level.Player.Data.Animyths = new AnimythData[0];
 				level.Player.AffectedByLethalObstacles = true;
 
-				level.Movement = go.AddComponent<GravityActorMovementBehaviour>();
-				level.Movement.Actor = level.Player;
-				level.Movement.GroundMask = LevelParts.SolidMask;
-				level.Player.Behaviour = level.Movement;
+				level.Movement = AddGravity(go, level.Player);
 
-				level.Controller = go.AddComponent<PlayerController>();
-				level.Controller.Behaviour = level.Movement;
-				level.Controller.enabled = false;
+				PlayerController controller = go.AddComponent<PlayerController>();
+				controller.Behaviour = level.Movement;
+				controller.enabled = false;
 
 				PlayerSoundManager sounds = go.AddComponent<PlayerSoundManager>();
 				sounds.Player = level.Player;
@@ -218,16 +198,7 @@ namespace Example
 				sounds.JumpSound = LevelParts.Clip("Jump");
 			});
 
-			level.Add("ActorCollider", start, go =>
-			{
-				go.layer = LevelParts.PlayerLayer;
-				go.tag = "ActorCollider";
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(0.8f, 1.8f);
-				box.offset = new Vector2(0f, 0.9f);
-				box.isTrigger = true;
-				go.AddComponent<ActorCollider>().Actor = level.Player;
-			}, player.transform);
+			level.PlayerCollider = AddActorCollider(level, player, level.Player);
 
 			level.Add("Display", start, display =>
 			{
@@ -236,8 +207,11 @@ namespace Example
 				animator.Actor = level.Player;
 				animator.Behaviour = level.Movement;
 
+				// Each body stays inactive until its aegis is chosen.
 				animator.BraveryBody = AddBody(level, display, "BraveryBody", "Pankapu_Bravery");
+				animator.BraveryBody.gameObject.SetActive(false);
 				animator.ArdourBody = AddBody(level, display, "ArdourBody", "Pankapu_Ardour");
+				animator.ArdourBody.gameObject.SetActive(false);
 				animator.BraverySwitch = AddFX(level, display, "BraverySwitch", Vector3.zero);
 				animator.ArdourSwitch = AddFX(level, display, "ArdourSwitch", Vector3.zero);
 				animator.FaithSwitch = AddFX(level, display, "FaithSwitch", Vector3.zero);
@@ -259,19 +233,55 @@ namespace Example
 			level.Player.AegisCollection = new[] { level.Bravery, level.Ardour };
 		}
 
-		private static SkeletonAnimation AddBody(LevelParts level, GameObject display, string name, string skeleton)
+		/// <summary>The actor on the object, its body box (size) standing on the object's position; kinematic.</summary>
+		public static T AddActor<T>(GameObject go, Vector2 size) where T : Actor
 		{
-			GameObject body = level.Add(name, display.transform.position, go =>
+			T actor = go.AddComponent<T>();
+			BoxCollider2D box = go.GetComponent<BoxCollider2D>();
+			box.size = size;
+			box.offset = new Vector2(0f, size.y / 2f);
+			go.GetComponent<Rigidbody2D>().isKinematic = true;
+			return actor;
+		}
+
+		/// <summary>The actor's movement under gravity, standing on and stopped by the solid layers.</summary>
+		public static GravityActorMovementBehaviour AddGravity(GameObject go, MovableActor actor)
+		{
+			GravityActorMovementBehaviour movement = go.AddComponent<GravityActorMovementBehaviour>();
+			movement.Actor = actor;
+			movement.GroundMask = LevelParts.SolidMask;
+			actor.Behaviour = movement;
+			return movement;
+		}
+
+		/// <summary>A Spine body: a child at the parent's position playing the placeholder skeleton.</summary>
+		public static SkeletonAnimation AddBody(LevelParts level, GameObject parent, string name, string skeleton)
+		{
+			return level.Add(name, parent.transform.position, go =>
 			{
-				go.SetActive(false);
 				go.AddComponent<SkeletonAnimation>().skeletonData = LevelParts.Skeleton(skeleton);
 				go.AddComponent<MeshRenderer>();
-			}, display.transform);
-			return body.GetComponent<SkeletonAnimation>();
+			}, parent.transform).GetComponent<SkeletonAnimation>();
+		}
+
+		/// <summary>The trigger box weapons and bodies meet: a child on the actor's layer, as large as its body box.</summary>
+		public static ActorCollider AddActorCollider(LevelParts level, GameObject go, Actor actor)
+		{
+			BoxCollider2D body = go.GetComponent<BoxCollider2D>();
+			return level.Add("ActorCollider", go.transform.position, child =>
+			{
+				child.layer = go.layer;
+				child.tag = "ActorCollider";
+				BoxCollider2D box = child.AddComponent<BoxCollider2D>();
+				box.size = body.size;
+				box.offset = body.offset;
+				box.isTrigger = true;
+				child.AddComponent<ActorCollider>().Actor = actor;
+			}, go.transform).GetComponent<ActorCollider>();
 		}
 
 		/// <summary>An inactive effect object at an offset from its parent.</summary>
-		private static GameObject AddFX(LevelParts level, GameObject parent, string name, Vector3 offset)
+		public static GameObject AddFX(LevelParts level, GameObject parent, string name, Vector3 offset)
 		{
 			return level.Add(name, parent.transform.position + offset, go => go.SetActive(false), parent.transform);
 		}
@@ -364,20 +374,47 @@ namespace Example
 			return data;
 		}
 
-		/// <summary>A weapon on its own child of the aegis body, with a trigger box (off until the weapon activates).</summary>
+		/// <summary>Weapon data whose attack locks nothing of its owner and that nothing the owner does interrupts.</summary>
+		public static void LockNothing(AbstractWeaponData data)
+		{
+			data.AttackLockAttack = false;
+			data.AttackLockAttackPreparation = false;
+			data.AttackLockBlock = false;
+			data.AttackLockDodge = false;
+			data.AttackLockJump = false;
+			data.AttackLockMovement = false;
+			data.AttackLockAegisChange = false;
+			data.AttackInterruptedByAttack = false;
+			data.AttackInterruptedByAttackPreparation = false;
+			data.AttackInterruptedByBlock = false;
+			data.AttackInterruptedByDizziness = false;
+			data.AttackInterruptedByDodge = false;
+			data.AttackInterruptedByJump = false;
+			data.AttackInterruptedByMovement = false;
+		}
+
+		/// <summary>A weapon of the player's on its own child of the aegis body, in front of it.</summary>
 		public static T AddWeapon<T>(LevelParts level, GameObject body, string name, MeleeWeaponData data) where T : MeleeWeapon
 		{
+			return AddMelee<T>(level, body, name, level.Player, body.GetComponent<SkeletonAnimation>(), new Vector2(0.8f, 0.9f), new Vector2(1.2f, 1.2f), data);
+		}
+
+		/// <summary>
+		/// A melee weapon on its own child of go at offset (facing right: go's facing turns it), on
+		/// go's layer, its trigger box off until the weapon activates.
+		/// </summary>
+		public static T AddMelee<T>(LevelParts level, GameObject go, string name, Actor owner, SkeletonAnimation skeleton, Vector2 offset, Vector2 size, MeleeWeaponData data) where T : MeleeWeapon
+		{
 			T weapon = null;
-			level.Add(name, body.transform.position + new Vector3(0.8f, 0.9f, 0f), go =>
+			level.Add(name, go.transform.position + new Vector3(offset.x * go.transform.localScale.x, offset.y, 0f), child =>
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1.2f, 1.2f);
-				box.isTrigger = true;
-				weapon = go.AddComponent<T>();
-				weapon.Owner = level.Player;
-				weapon.Skeleton = body.GetComponent<SkeletonAnimation>();
+				child.layer = go.layer;
+				LevelParts.AddTrigger(child, size.x, size.y);
+				weapon = child.AddComponent<T>();
+				weapon.Owner = owner;
+				weapon.Skeleton = skeleton;
 				weapon.Data = data;
-			}, body.transform);
+			}, go.transform);
 			return weapon;
 		}
 

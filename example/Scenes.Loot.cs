@@ -38,16 +38,14 @@ namespace Example
 			AddMudjinContainer(level);
 		}
 
-		/// <summary>A loot of that kind above the sky walk at x: a trigger tagged "Loot".</summary>
-		private static T AddLootObject<T>(LevelParts level, string name, float x, Action<T> setup) where T : Loot
+		/// <summary>A loot of that kind at position: a trigger size wide tagged "Loot"; setup adds the rest.</summary>
+		internal static T AddLoot<T>(LevelParts level, string name, Vector3 position, float size, Action<T> setup) where T : Loot
 		{
 			T loot = null;
-			level.Add(name, new Vector3(x, PlatformParts.SkyTop + 2.5f, 0f), go =>
+			level.Add(name, position, go =>
 			{
 				go.tag = "Loot";
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(0.6f, 0.6f);
-				box.isTrigger = true;
+				BoxCollider2D box = LevelParts.AddTrigger(go, size, size);
 				loot = go.AddComponent<T>();
 				loot.Collider = box;
 				setup(loot);
@@ -55,18 +53,19 @@ namespace Example
 			return loot;
 		}
 
+		/// <summary>A loot 0.6 wide above the sky walk at x.</summary>
+		private static void AddLootObject<T>(LevelParts level, string name, float x, Action<T> setup) where T : Loot
+		{
+			AddLoot(level, name, new Vector3(x, PlatformParts.SkyTop + 2.5f, 0f), 0.6f, setup);
+		}
+
 		/// <summary>A mudjin: its body, and its loot FX (inactive until taken).</summary>
 		private static void AddMudjin(LevelParts level, string name, float x)
 		{
 			AddLootObject<MudjinLoot>(level, name, x, mudjin =>
 			{
-				mudjin.Body = level.Add("Body", mudjin.transform.position, body => PlatformParts.AddSprite(body, 0.6f, 0.6f), mudjin.transform);
-				mudjin.LootFX = level.Add("LootFX", mudjin.transform.position, fx =>
-				{
-					fx.SetActive(false);
-					ParticleSystemController controller = fx.AddComponent<ParticleSystemController>();
-					controller.ParticleSystems = new[] { fx.GetComponent<ParticleSystem>() };
-				}, mudjin.transform).GetComponent<ParticleSystemController>();
+				mudjin.Body = level.Add("Body", mudjin.transform.position, body => LevelParts.AddSprite(body, 0.6f, 0.6f), mudjin.transform);
+				mudjin.LootFX = LevelParts.AddParticles(LevelBase.AddFX(level, mudjin.gameObject, "LootFX", Vector3.zero));
 			});
 		}
 
@@ -80,7 +79,7 @@ namespace Example
 			AddLootObject<AnimythLoot>(level, "Animyth_Ardour_1", x, animyth =>
 			{
 				animyth.Data = data;
-				PlatformParts.AddSprite(animyth.gameObject, 0.6f, 0.6f);
+				LevelParts.AddSprite(animyth.gameObject, 0.6f, 0.6f);
 			});
 			level.Player.Data.Animyths = level.Player.Data.Animyths.Concat(new[] { data }).ToArray();
 		}
@@ -88,7 +87,7 @@ namespace Example
 		/// <summary>A life orb: FeatureLoot as it comes (LifePoints, Add, 10).</summary>
 		private static void AddLifeOrb(LevelParts level, float x)
 		{
-			AddLootObject<FeatureLoot>(level, "LifeOrb", x, orb => PlatformParts.AddSprite(orb.gameObject, 0.6f, 0.6f));
+			AddLootObject<FeatureLoot>(level, "LifeOrb", x, orb => LevelParts.AddSprite(orb.gameObject, 0.6f, 0.6f));
 		}
 
 		/// <summary>
@@ -101,12 +100,7 @@ namespace Example
 			level.Add("MudjinContainer", level.Hud.transform.position, go =>
 			{
 				MudjinContainer container = go.AddComponent<MudjinContainer>();
-				AnimationClip countUp = new AnimationClip { name = "CountUp", length = 0.5f, isLooping = true };
-				countUp.events = new[] { new AnimationEvent { functionName = "IncrementCount", time = countUp.length } };
-				RuntimeAnimatorController controller = new RuntimeAnimatorController { animationClips = new[] { new AnimationClip { name = "Idle" }, countUp } };
-				controller.boolTransitions.Add("updateNeeded", countUp.name);
-				container.Animator = go.AddComponent<Animator>();
-				container.Animator.runtimeAnimatorController = controller;
+				container.Animator = LevelParts.AddAnimator(go, "updateNeeded", "CountUp", LevelParts.Animation("Idle"), LevelParts.Animation("CountUp", 0.5f, true, "IncrementCount"));
 				container.MudjinCountText = level.Add("MudjinCount", go.transform.position, text => text.AddComponent<Text>(), go.transform).GetComponent<Text>();
 				container.MudjinTotal = level.Add("MudjinTotal", go.transform.position, text => text.AddComponent<Text>().text = "01", go.transform).GetComponent<Text>();
 			}, level.Hud.transform);

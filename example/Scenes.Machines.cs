@@ -40,7 +40,7 @@ namespace Example
 		/// </summary>
 		private static void AddListeningMachines(LevelParts level)
 		{
-			AddMachinesFsm(level, "EntryScript", Vector3.zero, fsm =>
+			AddFsm(level, "EntryScript", Vector3.zero, fsm =>
 			{
 				fsm.AddState("CheckEntry", new EntryPointCondition
 				{
@@ -56,7 +56,7 @@ namespace Example
 			});
 
 			// StoryPlayMaker finds the machine on its own object in Awake.
-			AddMachinesFsm(level, "StoryScript", Vector3.zero, fsm =>
+			AddFsm(level, "StoryScript", Vector3.zero, fsm =>
 			{
 				fsm.AddState("CheckSeen", new HaveSeenDialog
 				{
@@ -73,14 +73,12 @@ namespace Example
 				fsm.gameObject.AddComponent<StoryPlayMaker>();
 			});
 
-			AddMachinesFsm(level, "PlayerScript", Vector3.zero, fsm =>
+			AddFsm(level, "PlayerScript", Vector3.zero, fsm =>
 			{
 				fsm.AddState("WaitSpawn", new SpawnEnded { Actors = new Actor[] { level.Player }, TrueEvent = new FsmEvent("SPAWNED") });
 				fsm.AddState("InGame", new DeathEnded { Actors = new Actor[] { level.Player }, TrueEvent = new FsmEvent("DIED") });
 				fsm.AddState("Dead");
-				fsm.AddTransition("WaitSpawn", "SPAWNED", "InGame");
-				fsm.AddTransition("InGame", "DIED", "Dead");
-				fsm.SetStartState("WaitSpawn");
+				Chain(fsm, "WaitSpawn", "SPAWNED", "InGame", "DIED", "Dead");
 			});
 		}
 
@@ -106,37 +104,24 @@ namespace Example
 			level.AddSolid("YardGround", new Rect(YardX - 5f, YardY - 10f, 30f, 10f), LevelParts.GroundLayer).AddComponent<Ground>();
 			level.AddSolid("YardWallLeft", new Rect(YardX - 5f, YardY, 1f, 10f), LevelParts.WallLayer);
 			level.AddSolid("YardWallRight", new Rect(YardX + 24f, YardY, 1f, 10f), LevelParts.WallLayer);
-			AddMachinesCheckpoint(level);
+			LevelBase.AddCheckpoint(level, MachinesEntry, new Vector3(YardX, YardY, 0f), false);
 
-			Collider2D zone = level.Add("YardZone", new Vector3(YardX + 4f, YardY, 0f), go =>
-			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 3f);
-				box.offset = new Vector2(0f, 1.5f);
-				box.isTrigger = true;
-			}).GetComponent<Collider2D>();
+			Collider2D zone = Zone(level, "YardZone", new Vector3(YardX + 4f, YardY, 0f));
 
-			InGameDialog bubble = level.Add("YardBubble", new Vector3(YardX + 6f, YardY + 3f, 0f), go =>
-			{
-				InGameDialog anchor = go.AddComponent<InGameDialog>();
-				// Shown and hidden by the machines only.
-				anchor.ActivateWhenVisible = false;
-				anchor.Type = EInGameDialogType.Bubble;
-			}).GetComponent<InGameDialog>();
+			InGameDialog bubble = AddBubbleAnchor(level, "YardBubble", new Vector3(YardX + 6f, YardY + 3f, 0f));
 
 			BraveryCrystal first = AddMachinesCrystal(level, "YardCrystal", YardX + 13f, obstacleLayer);
 			BraveryCrystal second = AddMachinesCrystal(level, "YardCrystalFar", YardX + 20f, obstacleLayer);
-			GameObject orb = AddMachinesLifeOrb(level, YardX + 9f);
-			ActorCollider playerCollider = level.Player.GetComponentsInChildren<ActorCollider>(true)[0];
-
-			AddMachinesFsm(level, "ZoneScript", new Vector3(YardX, YardY, 0f), fsm =>
+			GameObject orb = LootParts.AddLoot<FeatureLoot>(level, "YardLifeOrb", new Vector3(YardX + 9f, YardY + 0.5f, 0f), 0.5f, lifeOrb =>
 			{
-				fsm.AddState("WaitPlayer", new ActorTriggerEnterCondition
-				{
-					Triggers = new[] { zone },
-					ActorsCollider = new[] { playerCollider },
-					TrueEvent = new FsmEvent("ENTERED"),
-				});
+				lifeOrb.Feature = EFeatureType.LifePoints;
+				lifeOrb.Operation = EOperationType.Add;
+				lifeOrb.Modifier = 10;
+			}).gameObject;
+
+			AddFsm(level, "ZoneScript", new Vector3(YardX, YardY, 0f), fsm =>
+			{
+				fsm.AddState("WaitPlayer", Entered(level.PlayerCollider, zone, "ENTERED"));
 				fsm.AddState("Speak", new InGameDialogSetText
 				{
 					Dialog = bubble,
@@ -151,14 +136,10 @@ namespace Example
 				});
 				fsm.AddState("Protect", new Invulnerability { Actor = level.Player, Duration = 1f });
 				fsm.AddState("Done");
-				fsm.AddTransition("WaitPlayer", "ENTERED", "Speak");
-				fsm.AddTransition("Speak", "FINISHED", "Look");
-				fsm.AddTransition("Look", "FINISHED", "Protect");
-				fsm.AddTransition("Protect", "FINISHED", "Done");
-				fsm.SetStartState("WaitPlayer");
+				Chain(fsm, "WaitPlayer", "ENTERED", "Speak", "FINISHED", "Look", "FINISHED", "Protect", "FINISHED", "Done");
 			});
 
-			AddMachinesFsm(level, "LootScript", new Vector3(YardX, YardY, 0f), fsm =>
+			AddFsm(level, "LootScript", new Vector3(YardX, YardY, 0f), fsm =>
 			{
 				fsm.AddState("WaitLoot", new PlaymakerLootCondition
 				{
@@ -173,12 +154,10 @@ namespace Example
 					CameraTarget = level.Player.gameObject,
 				});
 				fsm.AddState("Done");
-				fsm.AddTransition("WaitLoot", "LOOTED", "Thanks");
-				fsm.AddTransition("Thanks", "FINISHED", "Done");
-				fsm.SetStartState("WaitLoot");
+				Chain(fsm, "WaitLoot", "LOOTED", "Thanks", "FINISHED", "Done");
 			});
 
-			AddMachinesFsm(level, "CrystalScript", new Vector3(YardX, YardY, 0f), fsm =>
+			AddFsm(level, "CrystalScript", new Vector3(YardX, YardY, 0f), fsm =>
 			{
 				fsm.AddState("WaitCrystals", new BraveryCrystalDestroyedCondition
 				{
@@ -186,8 +165,7 @@ namespace Example
 					TrueEvent = new FsmEvent("CRYSTALS_HIT"),
 				});
 				fsm.AddState("CrystalsHit");
-				fsm.AddTransition("WaitCrystals", "CRYSTALS_HIT", "CrystalsHit");
-				fsm.SetStartState("WaitCrystals");
+				Chain(fsm, "WaitCrystals", "CRYSTALS_HIT", "CrystalsHit");
 			});
 		}
 
@@ -195,36 +173,22 @@ namespace Example
 		public const int MachinesObstacleLayer = 12;
 
 		/// <summary>An object of the level holding a state machine; build adds its states.</summary>
-		private static PlayMakerFSM AddMachinesFsm(LevelParts level, string name, Vector3 position, System.Action<PlayMakerFSM> build)
+		private static void AddFsm(LevelParts level, string name, Vector3 position, System.Action<PlayMakerFSM> build)
 		{
-			PlayMakerFSM fsm = null;
-			level.Add(name, position, go =>
-			{
-				fsm = go.AddComponent<PlayMakerFSM>();
-				build(fsm);
-			});
-			return fsm;
+			level.Add(name, position, go => build(go.AddComponent<PlayMakerFSM>()));
 		}
 
-		/// <summary>The yard's checkpoint, where the player enters with the entry point "Machines".</summary>
-		private static void AddMachinesCheckpoint(LevelParts level)
+		/// <summary>
+		/// Joins states one after the other and starts at the first: path alternates state names
+		/// and the events leading on (state, event, state, event, state...).
+		/// </summary>
+		private static void Chain(PlayMakerFSM fsm, params string[] path)
 		{
-			level.Add("Checkpoint_" + MachinesEntry, new Vector3(YardX, YardY, 0f), go =>
+			for (int i = 0; i + 2 < path.Length; i += 2)
 			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 3f);
-				box.offset = new Vector2(0f, 1.5f);
-				box.isTrigger = true;
-				Checkpoint checkpoint = go.AddComponent<Checkpoint>();
-				checkpoint.Identifier = MachinesEntry;
-				checkpoint.SpawnType = ESpawnType.Respawn;
-				level.Add("Body", go.transform.position, body =>
-				{
-					checkpoint.Body = body.AddComponent<SkeletonAnimation>();
-					checkpoint.Body.skeletonData = LevelParts.Skeleton("Checkpoint");
-					body.AddComponent<MeshRenderer>();
-				}, go.transform);
-			});
+				fsm.AddTransition(path[i], path[i + 1], path[i + 2]);
+			}
+			fsm.SetStartState(path[0]);
 		}
 
 		/// <summary>A Bravery crystal standing on the yard's ground, with its explosion effect (off until it breaks).</summary>
@@ -238,34 +202,11 @@ namespace Example
 				box.size = new Vector2(1f, 2f);
 				crystal = go.AddComponent<BraveryCrystal>();
 				crystal.Collider = box;
-				crystal.Renderer = go.AddComponent<SpriteRenderer>();
-				crystal.Renderer.sprite = Host.CreateSprite(new Rect(0f, 0f, 100f, 200f));
+				crystal.Renderer = LevelParts.AddSprite(go, 1f, 2f);
 				crystal.ExplosionSound = LevelParts.Clip("CrystalExplosion");
-				crystal.Explosion = level.Add("Explosion", go.transform.position, fx =>
-				{
-					fx.SetActive(false);
-					ParticleSystemController explosion = fx.AddComponent<ParticleSystemController>();
-					explosion.ParticleSystems = new[] { fx.GetComponent<ParticleSystem>() };
-				}, go.transform).GetComponent<ParticleSystemController>();
+				crystal.Explosion = LevelParts.AddParticles(LevelBase.AddFX(level, go, "Explosion", Vector3.zero));
 			});
 			return crystal;
-		}
-
-		/// <summary>A life orb (FeatureLoot, tagged "Loot" for the player's overlap check).</summary>
-		private static GameObject AddMachinesLifeOrb(LevelParts level, float x)
-		{
-			return level.Add("YardLifeOrb", new Vector3(x, YardY + 0.5f, 0f), go =>
-			{
-				go.tag = "Loot";
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(0.5f, 0.5f);
-				box.isTrigger = true;
-				FeatureLoot orb = go.AddComponent<FeatureLoot>();
-				orb.Collider = box;
-				orb.Feature = EFeatureType.LifePoints;
-				orb.Operation = EOperationType.Add;
-				orb.Modifier = 10;
-			});
 		}
 	}
 

@@ -10,9 +10,6 @@ namespace Example
 	/// </summary>
 	public static partial class Scenes
 	{
-		private static readonly Color PauseOutColor = new Color(0.85f, 0.85f, 0.85f, 1f);
-		private static readonly Color PauseOverColor = new Color(1f, 0.8f, 0.2f, 1f);
-
 		static partial void AddPause(LevelParts level)
 		{
 			// A menu kept from an earlier level stays the one in use (this one destroys itself).
@@ -55,14 +52,7 @@ namespace Example
 		/// <summary>A Text whose string comes from the Common table when it first shows.</summary>
 		private static Text PauseLabel(LevelParts level, string name, string key, Transform parent)
 		{
-			return level.Add(name, Vector3.zero, go =>
-			{
-				Text text = go.AddComponent<Text>();
-				LocalizedUIText localized = go.AddComponent<LocalizedUIText>();
-				localized.LocalizationGroup = ELocalizationGroup.Common;
-				localized.LocalizationKey = key;
-				localized.Text = text;
-			}, parent).GetComponent<Text>();
+			return level.Add(name, Vector3.zero, go => Localized(go, key), parent).GetComponent<Text>();
 		}
 
 		/// <summary>An entry of the menu: its colour tells whether it is selected.</summary>
@@ -71,9 +61,9 @@ namespace Example
 			Text text = PauseLabel(level, name, key, parent);
 			PauseMainMenuButton button = text.gameObject.AddComponent<PauseMainMenuButton>();
 			button.Text = text;
-			button.OutColor = PauseOutColor;
-			button.OverColor = PauseOverColor;
-			text.color = PauseOutColor;
+			button.OutColor = MenuTextColor;
+			button.OverColor = MenuOverColor;
+			text.color = MenuTextColor;
 			return button;
 		}
 	}

@@ -1,4 +1,3 @@
-using EngineHost;
 using Pankapu;
 using UnityEngine;
 
@@ -51,14 +50,6 @@ namespace Example
 			return slab;
 		}
 
-		/// <summary>A sprite of width x height units on the object.</summary>
-		public static SpriteRenderer AddSprite(GameObject go, float width, float height)
-		{
-			SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
-			renderer.sprite = Host.CreateSprite(new Rect(0f, 0f, width * 100f, height * 100f));
-			return renderer;
-		}
-
 		/// <summary>
 		/// A platform 2 wide at rest at x -3 (top 2.4), started by the first landing on it: it
 		/// rises 10 along its path, waits 2 s, goes back down, waits 1 s... and, once nobody has
@@ -87,17 +78,13 @@ namespace Example
 				go.AddComponent<BoxCollider2D>().size = new Vector2(2f, 0.2f);
 				MovingPlatform platform = go.AddComponent<MovingPlatform>();
 				platform.Path = path;
-				platform.Renderer = AddSprite(go, 2f, 0.2f);
+				platform.Renderer = LevelParts.AddSprite(go, 2f, 0.2f);
 				platform.GroundActiveTrigger = true;
 				platform.IsActive = false;
 				platform.ResetTimer = 5f;
 			});
 
-			GameObject trail = LevelParts.Prefab("MovingPlatformTrail", go =>
-			{
-				ParticleSystemController controller = go.AddComponent<ParticleSystemController>();
-				controller.ParticleSystems = new[] { go.GetComponent<ParticleSystem>() };
-			});
+			GameObject trail = LevelParts.Prefab("MovingPlatformTrail", go => LevelParts.AddParticles(go));
 			level.Add("MovingPlatformPathFX", rest, go =>
 			{
 				CrystalForestMovingPlatformPathFX fx = go.AddComponent<CrystalForestMovingPlatformPathFX>();
@@ -131,7 +118,7 @@ namespace Example
 				box.size = new Vector2(2f, 0.3f);
 				BreakingPlatform platform = go.AddComponent<BreakingPlatform>();
 				platform.Collider = box;
-				platform.SpriteRenderer = AddSprite(go, 2f, 0.3f);
+				platform.SpriteRenderer = LevelParts.AddSprite(go, 2f, 0.3f);
 			});
 
 			level.Add("InstantBreakingPlatform", new Vector3(8f, SkyTop - 0.15f, 0f), go =>
@@ -142,7 +129,7 @@ namespace Example
 				box.size = new Vector2(2f, 0.3f);
 				InstantBreakingPlatform platform = go.AddComponent<InstantBreakingPlatform>();
 				platform.GroundColliders = new Collider2D[] { box };
-				platform.SpriteRenderer = AddSprite(go, 2f, 0.3f);
+				platform.SpriteRenderer = LevelParts.AddSprite(go, 2f, 0.3f);
 			});
 		}
 
@@ -154,7 +141,7 @@ namespace Example
 				go.layer = LevelParts.GroundLayer;
 				go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 0.2f);
 				go.AddComponent<SpringPlatform>();
-				AddSprite(go, 3f, 0.2f);
+				LevelParts.AddSprite(go, 3f, 0.2f);
 			});
 		}
 
@@ -167,25 +154,23 @@ namespace Example
 			Vector3 cap = new Vector3(16.5f, SkyTop - 0.35f, 0f);
 			GameObject stem = level.Add("MushroomStem", cap + new Vector3(0f, -0.1f, 0f), go =>
 			{
-				AddSprite(go, 0.6f, 3f);
+				LevelParts.AddSprite(go, 0.6f, 3f);
 			});
 
 			level.Add("MushroomPlatform", cap, go =>
 			{
 				go.layer = LevelParts.GroundLayer;
 				go.AddComponent<BoxCollider2D>().size = new Vector2(3f, 0.2f);
-				AddSprite(go, 3f, 0.2f);
+				LevelParts.AddSprite(go, 3f, 0.2f);
 				UnderTheRootsMushroomPlatform mushroom = go.AddComponent<UnderTheRootsMushroomPlatform>();
 				mushroom.Stem = stem.transform;
 				mushroom.StemRenderer = stem.GetComponent<SpriteRenderer>();
 				mushroom.StemHeight = 3f;
 				level.Add("Spores", cap, spores =>
 				{
-					ParticleSystemController controller = spores.AddComponent<ParticleSystemController>();
-					controller.ParticleSystems = new[] { spores.GetComponent<ParticleSystem>() };
+					mushroom.SporesFX = LevelParts.AddParticles(spores);
 					// Emits as long as someone stands on the cap: it does not switch itself off.
-					controller.AutoDisable = false;
-					mushroom.SporesFX = controller;
+					mushroom.SporesFX.AutoDisable = false;
 				}, go.transform);
 			});
 		}
@@ -200,7 +185,7 @@ namespace Example
 			GameObject log = level.Add("FloatingLog", surface + new Vector3(5f, 0f, 0f), go =>
 			{
 				go.AddComponent<WaterFloatingObject>();
-				AddSprite(go, 1f, 0.3f);
+				LevelParts.AddSprite(go, 1f, 0.3f);
 			});
 
 			level.Add("Water", surface, go =>

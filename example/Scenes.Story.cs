@@ -125,18 +125,10 @@ namespace Example
 		/// </summary>
 		private static void AddFadeAnimator(GameObject go)
 		{
-			RuntimeAnimatorController controller = new RuntimeAnimatorController
-			{
-				animationClips = new[]
-				{
-					new AnimationClip { name = "Hidden" },
-					new AnimationClip { name = "FadeIn", length = StoryFadeDuration, events = new[] { new AnimationEvent { functionName = "OnFadeInFinished", time = StoryFadeDuration } } },
-					new AnimationClip { name = "FadeOut", length = StoryFadeDuration, events = new[] { new AnimationEvent { functionName = "OnFadeOutFinished", time = StoryFadeDuration } } },
-				},
-			};
-			controller.boolTransitions.Add("showed", "FadeIn");
-			controller.boolFalseTransitions.Add("showed", "FadeOut");
-			go.AddComponent<Animator>().runtimeAnimatorController = controller;
+			Animator animator = LevelParts.AddAnimator(go, "showed", "FadeIn", LevelParts.Animation("Hidden"),
+				LevelParts.Animation("FadeIn", StoryFadeDuration, false, "OnFadeInFinished"),
+				LevelParts.Animation("FadeOut", StoryFadeDuration, false, "OnFadeOutFinished"));
+			animator.runtimeAnimatorController.boolFalseTransitions.Add("showed", "FadeOut");
 		}
 
 		#endregion
@@ -151,20 +143,23 @@ namespace Example
 				RectTransform rectTransform = go.AddComponent<RectTransform>();
 				InGameDialogDisplay display = go.AddComponent<InGameDialogDisplay>();
 				display.RectTransform = rectTransform;
-				display.BackgroundTransform = Child(go, "Background").AddComponent<Image>().rectTransform;
-				display.TailTransform = Child(go, "Tail").AddComponent<Image>().rectTransform;
-				display.TextDisplay = Child(go, "Text").AddComponent<Text>();
+				display.BackgroundTransform = LevelParts.PrefabChild(go, "Background").AddComponent<Image>().rectTransform;
+				display.TailTransform = LevelParts.PrefabChild(go, "Tail").AddComponent<Image>().rectTransform;
+				display.TextDisplay = LevelParts.PrefabChild(go, "Text").AddComponent<Text>();
 			});
 			level.Dialogs.Prefabs = new[] { bubble.GetComponent<InGameDialogDisplay>() };
 			level.Dialogs.Container.sizeDelta = new Vector2(1920f, 1080f);
 		}
 
-		/// <summary>A child of a prefab object.</summary>
-		private static GameObject Child(GameObject parent, string name)
+		/// <summary>Where a speech bubble shows, above a speaker: shown and hidden by the machines only.</summary>
+		private static InGameDialog AddBubbleAnchor(LevelParts level, string name, Vector3 position, Transform parent = null)
 		{
-			GameObject child = Host.CreatePrefab(name);
-			child.transform.SetParent(parent.transform, false);
-			return child;
+			return level.Add(name, position, go =>
+			{
+				InGameDialog anchor = go.AddComponent<InGameDialog>();
+				anchor.Type = EInGameDialogType.Bubble;
+				anchor.ActivateWhenVisible = false;
+			}, parent).GetComponent<InGameDialog>();
 		}
 
 		/// <summary>
@@ -179,59 +174,43 @@ namespace Example
 				go.AddComponent<Canvas>();
 				go.AddComponent<CinematicBlackBars>().Animator = go.AddComponent<Animator>();
 			});
-			ActorCollider player = level.Player.transform.FindChild("ActorCollider").GetComponent<ActorCollider>();
 
 			level.Add("Sage", new Vector3(5f, 0f, 0f), go =>
 			{
-				InGameDialog dialog = level.Add("BubbleAnchor", new Vector3(5f, 2.5f, 0f), anchor =>
-				{
-					InGameDialog inGameDialog = anchor.AddComponent<InGameDialog>();
-					inGameDialog.Type = EInGameDialogType.Bubble;
-					inGameDialog.ActivateWhenVisible = false;
-				}, go.transform).GetComponent<InGameDialog>();
-				Collider2D talkZone = Zone(level, "TalkZone", 3.5f, go.transform);
-				Collider2D leaveZone = Zone(level, "LeaveZone", 8.5f, go.transform);
+				InGameDialog dialog = AddBubbleAnchor(level, "BubbleAnchor", new Vector3(5f, 2.5f, 0f), go.transform);
+				Collider2D talkZone = Zone(level, "TalkZone", new Vector3(3.5f, 0f, 0f), go.transform);
+				Collider2D leaveZone = Zone(level, "LeaveZone", new Vector3(8.5f, 0f, 0f), go.transform);
 
 				PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-				fsm.AddState("Waiting", Entered(player, talkZone));
+				fsm.AddState("Waiting", Entered(level.PlayerCollider, talkZone, "ENTER"));
 				fsm.AddState("Talking",
 					new SendMessageAction { Target = bars, MethodName = "Show" },
 					new CameraMode { Camera = level.Camera, Mode = GameCamera.ECameraType.Forward, CameraTarget = level.Player.gameObject },
 					new InGameDialogSetText { Dialog = dialog, LocalizationGroup = ELocalizationGroup.Dialog_Chapter1, LocalizationKey = "BUBBLE_HELLO" });
-				fsm.AddState("Listening", Entered(player, leaveZone));
+				fsm.AddState("Listening", Entered(level.PlayerCollider, leaveZone, "ENTER"));
 				fsm.AddState("Leaving",
 					new InGameDialogClose { Dialog = dialog },
 					new SendMessageAction { Target = bars, MethodName = "Hide" },
 					new CameraMode { Camera = level.Camera, Mode = GameCamera.ECameraType.Centered, CameraTarget = level.Player.gameObject });
 				fsm.AddState("Done");
-				fsm.AddTransition("Waiting", "ENTER", "Talking");
-				fsm.AddTransition("Talking", "FINISHED", "Listening");
-				fsm.AddTransition("Listening", "ENTER", "Leaving");
-				fsm.AddTransition("Leaving", "FINISHED", "Done");
-				fsm.SetStartState("Waiting");
+				Chain(fsm, "Waiting", "ENTER", "Talking", "FINISHED", "Listening", "ENTER", "Leaving", "FINISHED", "Done");
 			});
 		}
 
-		/// <summary>A trigger zone 1 wide and 3 high standing on the ground at x.</summary>
-		private static Collider2D Zone(LevelParts level, string name, float x, Transform parent)
+		/// <summary>A trigger zone 1 wide and 3 high standing at position (under parent, or the level).</summary>
+		private static Collider2D Zone(LevelParts level, string name, Vector3 position, Transform parent = null)
 		{
-			return level.Add(name, new Vector3(x, 0f, 0f), go =>
-			{
-				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-				box.size = new Vector2(1f, 3f);
-				box.offset = new Vector2(0f, 1.5f);
-				box.isTrigger = true;
-			}, parent).GetComponent<Collider2D>();
+			return level.Add(name, position, go => LevelParts.AddStandingTrigger(go, 1f, 3f), parent).GetComponent<Collider2D>();
 		}
 
-		/// <summary>The condition sending ENTER once the player's ActorCollider touches the zone.</summary>
-		private static ActorTriggerEnterCondition Entered(ActorCollider player, Collider2D zone)
+		/// <summary>The condition sending trueEvent once the player's ActorCollider touches the zone.</summary>
+		private static ActorTriggerEnterCondition Entered(ActorCollider player, Collider2D zone, string trueEvent)
 		{
 			return new ActorTriggerEnterCondition
 			{
 				ActorsCollider = new[] { player },
 				Triggers = new[] { zone },
-				TrueEvent = new FsmEvent("ENTER"),
+				TrueEvent = new FsmEvent(trueEvent),
 			};
 		}
 
@@ -255,16 +234,12 @@ namespace Example
 				player.Fade = true;
 			});
 
-			ActorCollider actor = level.Player.transform.FindChild("ActorCollider").GetComponent<ActorCollider>();
-			level.Add("MusicZone", Vector3.zero, go =>
+			AddFsm(level, "MusicZone", Vector3.zero, fsm =>
 			{
-				PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-				fsm.AddState("Waiting", Entered(actor, Zone(level, "PitMusicZone", 14f, go.transform)));
+				fsm.AddState("Waiting", Entered(level.PlayerCollider, Zone(level, "PitMusicZone", new Vector3(14f, 0f, 0f), fsm.transform), "ENTER"));
 				fsm.AddState("Playing", new SetMusic { Clip = Resources.Load<AudioClip>("Sound/Music/" + PitMusic), Fade = true });
 				fsm.AddState("Done");
-				fsm.AddTransition("Waiting", "ENTER", "Playing");
-				fsm.AddTransition("Playing", "FINISHED", "Done");
-				fsm.SetStartState("Waiting");
+				Chain(fsm, "Waiting", "ENTER", "Playing", "FINISHED", "Done");
 			});
 		}
 
@@ -284,7 +259,7 @@ namespace Example
 				go.AddComponent<FPSDisplay>();
 				go.AddComponent<CursorManager>().ShowCursor = false;
 			});
-			level.AddRoot("GelathManager", go => go.AddComponent<GelathManager>().Actor = EnemyScene.GelathPrefab(level).GetComponent<Gelath>());
+			EnemyScene.AddGelathManager(level);
 		}
 
 		#endregion

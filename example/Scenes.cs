@@ -1,5 +1,4 @@
 using System;
-using EngineHost;
 using UnityEngine;
 
 namespace Example
