@@ -40,14 +40,14 @@ namespace Example
 		/// <summary>The end of play: the game's running actions end, then every object is destroyed.</summary>
 		public void Dispose()
 		{
-			foreach (IAbstractAction action in ActionManager.Singleton.ThrowedActions.ToArray())
-				action.Stop();
-			Host.Reset();
 			Host.Log -= m_log;
 			Host.UrlOpened -= m_url;
 			Host.SceneLoaded -= m_scene;
 			foreach (EEventType type in Enum.GetValues(typeof(EEventType)))
 				EventDispatcher.Singleton.removeEventHandler(type, EventDispatcher.EPriority.Modifier, OnEvent);
+			foreach (IAbstractAction action in ActionManager.Singleton.ThrowedActions.ToArray())
+				action.Stop();
+			Host.Reset();
 		}
 
 		public void Start(string scene)
