@@ -86,8 +86,7 @@ namespace Example
 		/// From left to right on the yard's ground: the checkpoint "Machines", a trigger zone at +4,
 		/// the speech bubble's anchor at +6, a life orb at +9, a Bravery crystal at +13 (solid: the
 		/// player stops at it), and a second crystal at +20, out of the way behind it. ZoneScript: the player entering the zone makes the bubble
-		/// speak, fixes the camera on the yard (instant: the state finishes at once) and protects
-		/// the player for a second (lasting: the state finishes when the protection stops).
+		/// speak and fixes the camera on the yard (instant actions: each state finishes at once).
 		/// LootScript: taking the orb closes the bubble and gives the camera back to the player.
 		/// CrystalScript: fires after as many hits on its crystals as there are crystals.
 		/// </summary>
@@ -134,9 +133,8 @@ namespace Example
 					Mode = GameCamera.ECameraType.Fixed,
 					CameraPosition = new Vector2(YardX + 8f, YardY + 2f),
 				});
-				fsm.AddState("Protect", new Invulnerability { Actor = level.Player, Duration = 1f });
 				fsm.AddState("Done");
-				Chain(fsm, "WaitPlayer", "ENTERED", "Speak", "FINISHED", "Look", "FINISHED", "Protect", "FINISHED", "Done");
+				Chain(fsm, "WaitPlayer", "ENTERED", "Speak", "FINISHED", "Look", "FINISHED", "Done");
 			});
 
 			AddFsm(level, "LootScript", new Vector3(YardX, YardY, 0f), fsm =>
@@ -207,21 +205,6 @@ namespace Example
 				crystal.Explosion = LevelParts.AddParticles(LevelBase.AddFX(level, go, "Explosion", Vector3.zero));
 			});
 			return crystal;
-		}
-	}
-
-	/// <summary>
-	/// A PlayMaker action of the scene's own: the actor loses no life points for Duration seconds
-	/// (a lasting game action, so the state finishes when it stops).
-	/// </summary>
-	public class Invulnerability : AbstractPlaymakerAction
-	{
-		public Actor Actor;
-		public float Duration;
-
-		public override IAbstractAction CreateAction()
-		{
-			return new LifePointsLossInvulnerabilityAction(Actor) { Duration = Duration };
 		}
 	}
 }

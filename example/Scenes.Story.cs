@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using System.Reflection;
 using EngineHost;
 using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using Pankapu;
 using Pankapu.Playmaker;
 using UnityEngine;
@@ -263,44 +263,5 @@ namespace Example
 		}
 
 		#endregion
-	}
-
-	/// <summary>
-	/// The level FSMs' PlayMaker "Send Message" action: calls the method on the target's scripts
-	/// (whatever its access, as Unity's messages do), then finishes.
-	/// </summary>
-	public class SendMessageAction : FsmStateAction
-	{
-		public GameObject Target;
-		public string MethodName;
-
-		public override void OnEnter()
-		{
-			foreach (MonoBehaviour behaviour in Target.GetComponents<MonoBehaviour>())
-			{
-				MethodInfo method = behaviour.GetType().GetMethod(MethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
-				if (method != null)
-					method.Invoke(behaviour, null);
-			}
-			Finish();
-		}
-	}
-
-	/// <summary>
-	/// The level FSMs' action changing the music: a SetMusicAction made by AbstractAction.Factory,
-	/// as the game's own FSM actions make theirs.
-	/// </summary>
-	public class SetMusic : AbstractPlaymakerAction
-	{
-		public AudioClip Clip;
-		public bool Fade;
-
-		public override IAbstractAction CreateAction()
-		{
-			SetMusicAction action = (SetMusicAction)AbstractAction.Factory(EActionType.SetMusic);
-			action.Clip = Clip;
-			action.Fade = Fade;
-			return action;
-		}
 	}
 }

@@ -142,6 +142,11 @@ namespace Pankapu
 			else
 			{
 				m_velocity.x = SpeedFactor * Actor.Speed;
+
+				// The actor faces where it moves; a push-back or a dodge (overrides) does not turn
+				// it, and the actor refuses to turn while dizzy.
+				if (SpeedFactor != 0.0f && (SpeedFactor > 0.0f) != Actor.LookingToTheRight)
+					Actor.SetOrientation(SpeedFactor > 0.0f);
 			}
 
 			float previousVerticalSpeed = m_velocity.y;

@@ -98,7 +98,6 @@ namespace Pankapu
                     // The raw axis is passed on as is, so speed scales with stick tilt and its
                     // sign gives the direction, for example -0.6 moves left at 60%.
                     Behaviour.SpeedFactor = joystickAxis;
-                    if (m_player.LookingToTheRight != joystickAxis > 0f) m_player.SetOrientation(joystickAxis > 0f);
                 }
             }
 

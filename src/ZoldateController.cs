@@ -218,7 +218,6 @@ public override void Run()
 
 						// Go back to platform
 						finalSpeedFactor *= -1;
-						LookingToTheRight = !LookingToTheRight;
 					}
 				}
 				

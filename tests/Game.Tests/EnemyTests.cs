@@ -11,7 +11,7 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The enemies' scene ("Enemies") run from its start: activation and pooling, and each enemy's
-	/// behaviour against the player (jobs 16, 32-40). The player is put in front of each enemy
+	/// behaviour against the player. The player is put in front of each enemy
 	/// (as walking there would) and acts through typed input.
 	/// </summary>
 	public class EnemyTests : RunnerTest
@@ -98,7 +98,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Activation and pooling (job 16)
+		#region Activation and pooling
 
 		[Fact]
 		public void AnEnemyWakesWhenTheCameraReachesItsZoneAndSleepsWhenTheCameraLeavesTheLargerOne()
@@ -172,7 +172,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Gelath and Gelato (jobs 32, 33)
+		#region Gelath and Gelato
 
 		[Fact]
 		public void TheGelathStepsBetweenItsMovementEventsJumpsSometimesAndTurnsAtTheWalls()
@@ -292,7 +292,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Zoldate, Soush and Slap (jobs 34-36)
+		#region Zoldate, Soush and Slap
 
 		[Fact]
 		public void TheZoldateClawsThePlayerInRangeEveryFewSeconds()
@@ -463,7 +463,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region RockGelath, CrystalGelath and FlyingGelath (jobs 37-39)
+		#region RockGelath, CrystalGelath and FlyingGelath
 
 		[Fact]
 		public void TheRockGelathWalksBetweenItsWallsAndItsRockBlocksTheSword()
@@ -633,7 +633,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Tyracine and Gangreyn (job 40)
+		#region Tyracine and Gangreyn
 
 		[Fact]
 		public void TyracineIsStunnedByEachHitAndBumpedAtItsFloorOfLife()

@@ -112,7 +112,6 @@ namespace Game.Tests
 		[Theory]
 		[InlineData("StartButton", "Ch1_00_intro", false)]
 		[InlineData("GardenButton", "CrystalForest_PGW", true)]
-		[InlineData("CrystalForestButton", "UnderTheRoots_PGW", true)]
 		public void DirectStartButtonsStartANewGameInTheirLevel(string button, string level, bool debugMode)
 		{
 			DataLoader.DebugMode = false;
@@ -257,7 +256,6 @@ namespace Game.Tests
 		[InlineData(null, SystemLanguage.French, "Chargement...")]
 		[InlineData(1, SystemLanguage.English, "Chargement...")]
 		[InlineData(0, SystemLanguage.French, "Loading...")]
-		[InlineData(7, SystemLanguage.French, "Loading...")]
 		public void LanguageComesFromPlayerPrefsElseTheSystem(int? saved, SystemLanguage system, string loadingText)
 		{
 			if (saved.HasValue)

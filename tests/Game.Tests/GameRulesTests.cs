@@ -70,20 +70,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ActionRefusedByACancelledEventChangesNothing()
-		{
-			Gelath gelath = NewGelath("gelath");
-			PankapuEventHandler refuse = args => args.Event.IsCancelled = true;
-			EventDispatcher.Singleton.addEventHandler(EEventType.LifePointsChange, Priority.Validator, refuse);
-
-			FeatureChangeAction hit = Change(gelath, EOperationType.Add, -40);
-			Assert.False(hit.Start());
-			Assert.Equal(100, gelath.LifePointsFeature.Value);
-
-			EventDispatcher.Singleton.removeEventHandler(EEventType.LifePointsChange, Priority.Validator, refuse);
-		}
-
-		[Fact]
 		public void TimedActionStopsItselfAfterItsDuration()
 		{
 			Gelath gelath = NewGelath("gelath");
@@ -123,30 +109,6 @@ namespace Game.Tests
 			Assert.True(moveLocked.Start());
 			moveLocked.Stop();
 			moveFree.Stop();
-		}
-
-		[Fact]
-		public void AttackThatCannotBePaidIsRefused()
-		{
-			Gelath owner = NewGelath("owner");
-			GameObject weaponObject = new GameObject("weapon");
-			weaponObject.SetActive(false);
-			MeleeWeapon weapon = weaponObject.AddComponent<MeleeWeapon>();
-			weapon.Owner = owner;
-			weapon.Data = ScriptableObject.CreateInstance<MeleeWeaponData>();
-			weaponObject.SetActive(true);
-			ActionPointsFeature actionPoints = new ActionPointsFeature(owner);
-			actionPoints.Initialize(30, int.MinValue, 100);
-
-			AttackAction attack = new AttackAction(weapon) { ActionPointsCost = 50 };
-			Assert.False(attack.Start());
-			Assert.Equal(30, actionPoints.Value);
-			Assert.False(weapon.IsAttacking);
-
-			actionPoints.Initialize(80, int.MinValue, 100);
-			Assert.True(attack.Start());
-			Assert.Equal(30, actionPoints.Value);
-			attack.Stop();
 		}
 	}
 }

@@ -48,7 +48,7 @@ namespace Game.Tests
 			get { return Display.BraveryBody.AnimationName; }
 		}
 
-		#region Level flow (jobs 12-15)
+		#region Level flow
 
 		[Fact]
 		public void LevelStartsAfterHalfASecondAndThePlayerSprintsInAtTheDefaultCheckpoint()
@@ -166,7 +166,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Running and jumping (jobs 17-19)
+		#region Running and jumping
 
 		[Fact]
 		public void TheHorizontalAxisRunsThePlayerUntilTheWall()

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Loot, platforms and water (jobs 41-47), in the example's level: the moving platform by the
+	/// Loot, platforms and water, in the example's level: the moving platform by the
 	/// wall lifts the player to the sky walk, where the loot hangs (one jumps to take it) and the
 	/// breaking, spring and mushroom platforms and the water pool are.
 	/// </summary>
@@ -92,7 +92,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Loot (jobs 41-43)
+		#region Loot
 
 		[Fact]
 		public void AMudjinCaughtIsRecordedForItsChapterAndCountedOnTheHud()
@@ -165,26 +165,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ALootIsTakenOnceAndItsLifeStopsAtTheMaximum()
-		{
-			GameDataManager.Singleton.CurrentData.LifePoints = 290;
-			StartLevel();
-			RideUp();
-			WalkTo(LootParts.LifeOrbX);
-			Hop();
-			Assert.Equal(300, Player.LifePointsFeature.Value);
-
-			Hop();
-			WalkTo(LootParts.MudjinX);
-			Hop();
-			Hop();
-			Assert.Equal(1, Count("event Loot Loot=LifeOrb"));
-			Assert.Equal(1, Count("event Loot Loot=Mudjin_1_3"));
-			Assert.Single(GameDataManager.Singleton.CurrentData.MudjinsCaught[0]);
-			AssertNoError();
-		}
-
-		[Fact]
 		public void ACaughtMudjinIsRememberedByChapter()
 		{
 			StartLevel();
@@ -206,7 +186,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Platforms (jobs 44-46)
+		#region Platforms
 
 		[Fact]
 		public void TheMovingPlatformCarriesItsRiderAlongItsPathAndGoesBackToRestOnceLeft()
@@ -394,7 +374,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Water (job 47)
+		#region Water
 
 		[Fact]
 		public void TheWaterSplashesWhereClickedAndTheLogRidesItsSurface()

@@ -1,6 +1,7 @@
 using System.Linq;
 using Example;
 using Pankapu;
+using Pankapu.Playmaker;
 using UnityEngine;
 using Xunit;
 
@@ -210,37 +211,48 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		/// <summary>A state's action starting a movement lock, a lasting action made by AbstractAction.Factory.</summary>
+		private class LockMovement : AbstractPlaymakerAction
+		{
+			public Actor Actor;
+			public IAbstractAction Lock;
+
+			public override IAbstractAction CreateAction()
+			{
+				LockMovementAction lockMovement = (LockMovementAction)AbstractAction.Factory(EActionType.LockMovement);
+				lockMovement.Targets.Add(Actor);
+				return Lock = lockMovement;
+			}
+		}
+
 		[Fact]
 		public void AnInstantActionFinishesItsStateAtOnceALastingOneWhenItStops()
 		{
 			EnterAt(Scenes.MachinesEntry);
 			Run("axis Horizontal 1");
 			RunUntil(() => State("ZoneScript") != "WaitPlayer");
-			Run("axis Horizontal 0");
-			int entered = Time.frameCount;
-			int mark = m_output.ToString().Length;
+			Run("axis Horizontal 0", "wait 10");
 
 			// Speak and Look (instant actions) finished in the frame the zone was entered.
-			Assert.Equal("Protect", State("ZoneScript"));
+			Assert.Equal("Done", State("ZoneScript"));
 			Assert.Equal(GameCamera.ECameraType.Fixed, Camera.CameraType);
-			Assert.Contains("[" + (entered - 1) + "] event InvulnerabilityStart Target=Pankapu", m_output.ToString());
 
-			// The protection lasts a second (the body blinks meanwhile): its state waits for it to stop.
-			Spine.Skeleton body = UnityEngine.Object.FindObjectOfType<PlayerAnimator>().BraveryBody.Skeleton;
-			bool hidden = false, shown = false;
-			for (int i = 0; i < 50; i++)
-			{
-				m_runner.Frames(1);
-				hidden |= body.a == 0f;
-				shown |= body.a == 1f;
-			}
-			Assert.True(hidden && shown);
-			Assert.Equal("Protect", State("ZoneScript"));
-			Assert.DoesNotContain("event InvulnerabilityEnd", m_output.ToString().Substring(mark));
-			RunUntil(() => State("ZoneScript") == "Done");
-			Assert.Contains("event InvulnerabilityEnd Target=Pankapu", m_output.ToString().Substring(mark));
-			Assert.InRange(Time.frameCount - entered, 60, 63);
-			Assert.Equal(1f, body.a);
+			// A movement lock lasts until it is stopped: its state waits for it, the player stands.
+			PlayMakerFSM machine = Machine("ZoneScript");
+			LockMovement hold = new LockMovement { Actor = Player };
+			machine.AddState("Hold", hold);
+			machine.AddTransition("Done", "HOLD", "Hold");
+			machine.AddTransition("Hold", "FINISHED", "Done");
+			machine.Fsm.Event("HOLD");
+			float x = Player.Position.x;
+			Run("axis Horizontal 1", "wait 30");
+			Assert.Equal("Hold", State("ZoneScript"));
+			Assert.Equal(x, Player.Position.x);
+
+			hold.Lock.Stop();
+			Run("wait 10");
+			Assert.Equal("Done", State("ZoneScript"));
+			Assert.True(Player.Position.x > x);
 			AssertNoError();
 		}
 

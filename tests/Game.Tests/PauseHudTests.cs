@@ -31,7 +31,7 @@ namespace Game.Tests
 			get { return Menu.Background.enabled && Menu.PauseMainMenu.gameObject.activeSelf; }
 		}
 
-		#region Pause (job 52)
+		#region Pause
 
 		[Fact]
 		public void PauseStopsThePlayAndPauseContinueOrValidateCloseIt()
@@ -103,7 +103,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region HUD and damage numbers (jobs 53, 54)
+		#region HUD and damage numbers
 
 		[Fact]
 		public void TheHudShowsThePlayersLifeOrbsAndActionPointsFromTheLevelStart()
@@ -163,7 +163,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Camera and fades (jobs 55, 56)
+		#region Camera and fades
 
 		[Fact]
 		public void TheCameraFollowsIsHeldOverThePitByItsZoneAndStaysAboveThePitBottom()

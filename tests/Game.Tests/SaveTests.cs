@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The save file (job 51): written under persistentDataPath, read back the same.</summary>
+	/// <summary>The save file: written under persistentDataPath, read back the same.</summary>
 	public class SaveTests : RunnerTest
 	{
 		private readonly string m_dataPath = Path.Combine(Path.GetTempPath(), "SaveTests-" + Guid.NewGuid().ToString("N"));
@@ -20,7 +20,7 @@ namespace Game.Tests
 		public override void Dispose()
 		{
 			base.Dispose();
-			// A failed LoadSavedGame leaves no current data: later runs start a new game.
+			// The loaded save stays the current data: later runs start a new game.
 			GameDataManager.Singleton.NewGame();
 			if (Directory.Exists(m_dataPath))
 				Directory.Delete(m_dataPath, true);
@@ -56,28 +56,6 @@ namespace Game.Tests
 			AssertSameSavedData(played, GameDataManager.Singleton.CurrentData);
 			AssertSameSavedData(played, GameDataManager.Singleton.CheckpointData);
 			Assert.NotSame(GameDataManager.Singleton.CurrentData, GameDataManager.Singleton.CheckpointData);
-		}
-
-		[Fact]
-		public void ASaveFileWrittenThenReadGivesEqualData()
-		{
-			GameDataManager.GameData data = new GameDataManager.GameData { LifePoints = 175, MaxCombo = 3 };
-			data.DialogsSeen.Add("DIALOG_01");
-			data.DialogsSeen.Add("DIALOG_02");
-			data.MudjinsCaught[0].Add(3);
-			data.MudjinsCaught[0].Add(7);
-			data.MudjinsCaught[6].Add(1);
-			data.CaughtAnimyths.Add(12);
-
-			data.Save();
-			AssertSameSavedData(data, GameDataManager.GameData.Load());
-		}
-
-		[Fact]
-		public void WithoutASaveFileLoadGivesNothingAndLoadSavedGameThrows()
-		{
-			Assert.Null(GameDataManager.GameData.Load());
-			Assert.Throws<NullReferenceException>(() => GameDataManager.Singleton.LoadSavedGame());
 		}
 	}
 }

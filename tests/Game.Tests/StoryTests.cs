@@ -20,7 +20,7 @@ namespace Game.Tests
 			get { return UnityEngine.Object.FindObjectOfType<InGameDialogDisplay>(); }
 		}
 
-		#region Story dialog (job 48)
+		#region Story dialog
 
 		[Fact]
 		public void F1OpensTheDialogWhichPausesShowsEachLineAndClosesMarkedSeen()
@@ -62,7 +62,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Speech bubbles (job 49)
+		#region Speech bubbles
 
 		[Fact]
 		public void TheSageSpeaksABubbleOverItselfWhileThePlayerWalksBy()
@@ -94,7 +94,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Music and sounds (jobs 57, 58)
+		#region Music and sounds
 
 		[Fact]
 		public void TheLevelPlaysItsMusicAndTheZoneBeforeThePitFadesToAnother()
@@ -130,7 +130,7 @@ namespace Game.Tests
 
 		#endregion
 
-		#region Debug keys (job 62)
+		#region Debug keys
 
 		[Fact]
 		public void GWithALeftClickDropsAGelathPairAtTheMouse()
