@@ -99,12 +99,11 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Called when its object stops being active: as Unity does by default, the parameters and
-		/// the state start again from the controller's defaults.
+		/// Called when its object stops being active: as Unity does by default, the state starts
+		/// again from the controller's entry state.
 		/// </summary>
 		internal void Rebind()
 		{
-			m_bools.Clear();
 			EnterEntryState();
 		}
 

@@ -121,14 +121,6 @@ namespace EngineHost
 			}
 		}
 
-		public static void Frames(int count)
-		{
-			for (int i = 0; i < count; i++)
-			{
-				Frame();
-			}
-		}
-
 		#endregion
 
 		#region Input (seen by the game from the next frame)

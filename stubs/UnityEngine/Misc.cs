@@ -4,13 +4,11 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Remembers its bool parameters and the last state it was told to play; the states of its
-	/// placeholder controller play in time (see Animation.cs).
+	/// Remembers the last state it was told to play; its bool parameters move it between the
+	/// states of its placeholder controller, which play in time (see Animation.cs).
 	/// </summary>
 	public partial class Animator : Behaviour
 	{
-		private readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
-
 		/// <summary>
 		/// Name of the last state given to Play, or null.
 		/// </summary>
@@ -24,14 +22,7 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value)
 		{
-			m_bools[name] = value;
 			OnBoolSet(name, value);
-		}
-
-		public bool GetBool(string name)
-		{
-			bool value;
-			return m_bools.TryGetValue(name, out value) && value;
 		}
 	}
 
@@ -56,7 +47,7 @@ namespace UnityEngine
 
 	public enum TextAnchor
 	{
-		UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+		UpperLeft
 	}
 
 	public class GUIStyleState
@@ -96,17 +87,17 @@ namespace UnityEngine
 
 	public enum FontStyle
 	{
-		Normal, Bold, Italic, BoldAndItalic
+		Normal
 	}
 
 	public enum HorizontalWrapMode
 	{
-		Wrap, Overflow
+		Wrap
 	}
 
 	public enum VerticalWrapMode
 	{
-		Truncate, Overflow
+		Truncate
 	}
 
 	public struct TextGenerationSettings

@@ -74,11 +74,6 @@ namespace UnityEngine
 			return (T)Cloner.Clone(original);
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			return Cloner.Clone(original);
-		}
-
 		/// <summary>Destroyed at the end of the current frame.</summary>
 		public static void Destroy(Object obj)
 		{

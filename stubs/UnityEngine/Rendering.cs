@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, meshes and particle systems as plain value holders; nothing is drawn.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -45,26 +44,17 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
-
 		public Material(Shader shader)
 		{
 		}
 
 		public Texture mainTexture { get; set; }
 
+		/// <summary>
+		/// A shader value; nothing is drawn, so it goes nowhere.
+		/// </summary>
 		public void SetFloat(string name, float value)
 		{
-			m_floats[name] = value;
-		}
-
-		/// <summary>
-		/// Last value given to SetFloat, else 0.
-		/// </summary>
-		public float GetFloat(string name)
-		{
-			float value;
-			return m_floats.TryGetValue(name, out value) ? value : 0f;
 		}
 	}
 

@@ -13,11 +13,6 @@ namespace UnityEngine
 			get { return Step; }
 		}
 
-		public static float time
-		{
-			get { return (float)s_time; }
-		}
-
 		public static int frameCount
 		{
 			get { return s_frameCount; }

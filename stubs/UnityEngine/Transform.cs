@@ -54,16 +54,6 @@ namespace UnityEngine
 			Lifecycle.OnHierarchyActiveChanged(gameObject, wasActive);
 		}
 
-		public int childCount
-		{
-			get { return m_children.Count; }
-		}
-
-		public Transform GetChild(int index)
-		{
-			return m_children[index];
-		}
-
 		/// <summary>The direct child with that name, or null.</summary>
 		public Transform FindChild(string name)
 		{

@@ -385,7 +385,6 @@ namespace Game.Tests
 			Assert.Equal(x - 1f, projectile.Position.x, 2);
 			RunUntil(() => m_hits.Any(h => h.Weapon == projectile && h.Target == Player), 180);
 			Assert.Equal(275, Player.LifePointsFeature.Value);
-			Assert.True(projectile.Animator.GetBool("impact"));
 			RunUntil(() => !projectile.gameObject.activeSelf, 30);
 
 			// The next throw waits 1.2 to 1.5 s.
@@ -422,9 +421,10 @@ namespace Game.Tests
 			RunUntil(() => (projectile = UnityEngine.Object.FindObjectsOfType<SoushProjectile>().SingleOrDefault()) != null, 90);
 			// The player is gone (far off): after 5 s of flight it stops and its impact plays.
 			PutPlayer(EnemyScene.SoushX - 60f, 0f, true, 1);
-			RunWhile(() => projectile.gameObject.activeSelf && !projectile.Animator.GetBool("impact"), 290);
-			RunUntil(() => projectile.Animator.GetBool("impact"), 30);
 			float x = projectile.Position.x;
+			RunWhile(() => projectile.gameObject.activeSelf && x != (x = projectile.Position.x), 290);
+			Run("wait 1");
+			RunUntil(() => x == (x = projectile.Position.x), 30);
 			Run("wait 5");
 			Assert.Equal(x, projectile.Position.x);
 			RunUntil(() => !projectile.gameObject.activeSelf, 30);

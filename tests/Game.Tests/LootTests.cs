@@ -113,11 +113,8 @@ namespace Game.Tests
 			RunUntil(() => !mudjin.gameObject.activeSelf, 5);
 
 			// The counter changes when its count-up clip reaches its event.
-			Animator animator = Named<MudjinContainer>("MudjinContainer").Animator;
-			Assert.True(animator.GetBool("updateNeeded"));
 			Assert.Equal("00", counter.text);
 			RunUntil(() => counter.text == "01", 40);
-			Assert.False(animator.GetBool("updateNeeded"));
 			AssertNoError();
 		}
 

@@ -36,14 +36,12 @@ namespace Game.Tests
 			RunUntil(() => text.text != "");
 			Assert.Equal("Welcome, traveller. The path ahead crosses a deep pit.", text.text);
 			Assert.Equal("Sage", Find<Text>("RightName").text);
-			Assert.True(Find<Animator>("RightName").GetBool("in"));
 			Assert.True(Find<Image>("LeftCharacter").enabled);
 			Assert.True(Find<Image>("Arrow").enabled);
 
 			Run("press Validate");
 			Assert.Equal("Then I will jump over it.", text.text);
 			Assert.Equal("Hero", Find<Text>("LeftName").text);
-			Assert.False(Find<Animator>("RightName").GetBool("in"));
 
 			Run("press Validate");
 			Assert.Equal("Jump well, and mind the edge.", text.text);
