@@ -129,11 +129,14 @@ namespace Example
 			return renderer;
 		}
 
-		/// <summary>Particles on the object, turning it off once played.</summary>
+		/// <summary>Particles on the object, turning it off once played (a burst of 0.5 s, its particles living 0.5 s).</summary>
 		public static ParticleSystemController AddParticles(GameObject go)
 		{
 			ParticleSystemController controller = go.AddComponent<ParticleSystemController>();
 			controller.ParticleSystems = new[] { go.GetComponent<ParticleSystem>() };
+			controller.ParticleSystems[0].loop = false;
+			controller.ParticleSystems[0].duration = 0.5f;
+			controller.ParticleSystems[0].startLifetime = 0.5f;
 			return controller;
 		}
 

@@ -169,7 +169,10 @@ namespace Example
 			loop.AddComponent<ParticleSystemRenderer>();
 			item.Loop = loop.AddComponent<FireballSatelliteFXItemLoop>();
 			item.Explosion = LevelParts.PrefabChild(go, "Explosion");
-			item.Explosion.AddComponent<ParticleSystem>();
+			ParticleSystem explosion = item.Explosion.AddComponent<ParticleSystem>();
+			explosion.loop = false;
+			explosion.duration = 0.5f;
+			explosion.startLifetime = 0.5f;
 		}
 
 		/// <summary>

@@ -84,7 +84,8 @@ namespace Example
 				platform.ResetTimer = 5f;
 			});
 
-			GameObject trail = LevelParts.Prefab("MovingPlatformTrail", go => LevelParts.AddParticles(go));
+			// A trail emits for the 10 up the path (3.3 s at its speed 3).
+			GameObject trail = LevelParts.Prefab("MovingPlatformTrail", go => LevelParts.AddParticles(go).ParticleSystems[0].duration = 3.3f);
 			level.Add("MovingPlatformPathFX", rest, go =>
 			{
 				CrystalForestMovingPlatformPathFX fx = go.AddComponent<CrystalForestMovingPlatformPathFX>();

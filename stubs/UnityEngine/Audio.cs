@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): audio clips and sources that remember their state and play nothing.
+// Stand-in for the Unity engine (UnityEngine): audio clips and sources that remember their state and play nothing; a started clip is reported to the host.
 namespace UnityEngine
 {
 	/// <summary>
@@ -28,10 +28,15 @@ namespace UnityEngine
 			get { return m_playing && (loop || Time.frameCount == m_startFrame); }
 		}
 
+		/// <summary>Starts the clip, reported to the host (Host.SoundPlayed).</summary>
 		public void Play()
 		{
 			m_playing = true;
 			m_startFrame = Time.frameCount;
+			if (clip != null)
+			{
+				EngineHost.Host.OnSoundPlayed(clip.name);
+			}
 		}
 
 		public void PlayDelayed(float delay)

@@ -116,6 +116,10 @@ namespace UnityEngine
 			{
 				Lifecycle.WakeUp((MonoBehaviour)component);
 			}
+			else if (activeInHierarchy && component is ParticleSystem)
+			{
+				((ParticleSystem)component).Play();
+			}
 			return component;
 		}
 
@@ -272,6 +276,10 @@ namespace UnityEngine
 				if (component is MonoBehaviour && !component.m_destroyed)
 				{
 					WakeUp((MonoBehaviour)component);
+				}
+				else if (component is ParticleSystem)
+				{
+					((ParticleSystem)component).Play();
 				}
 			}
 			foreach (Transform child in go.m_transform.m_children.ToArray())

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: the host API (EngineHost.Host) that drives frames, input, scenes and prefabs, and reports logs, URLs and quit.
+// Stand-in for the Unity engine: the host API (EngineHost.Host) that drives frames, input, scenes and prefabs, and reports logs, URLs, sounds and quit.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -12,13 +13,16 @@ namespace EngineHost
 		/// <summary>Application.persistentDataPath (default: a folder under the system temp dir).</summary>
 		public static string PersistentDataPath { get; set; } = DefaultPersistentDataPath();
 
-		/// <summary>Application.systemLanguage (default English).</summary>
-		public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
+		/// <summary>Application.systemLanguage (default: the machine's, French for a French UI culture, else English).</summary>
+		public static SystemLanguage SystemLanguage { get; set; } = MachineLanguage();
 
 		/// <summary>Console output: Debug.Log and the exceptions thrown by messages and coroutines.</summary>
 		public static event Action<string> Log;
 
 		public static event Action<string> UrlOpened;
+
+		/// <summary>Raised when an AudioSource starts its clip, with the clip's name.</summary>
+		public static event Action<string> SoundPlayed;
 
 		/// <summary>Raised after a scene was built, with its name.</summary>
 		public static event Action<string> SceneLoaded;
@@ -51,6 +55,14 @@ namespace EngineHost
 			}
 		}
 
+		internal static void OnSoundPlayed(string clip)
+		{
+			if (SoundPlayed != null)
+			{
+				SoundPlayed(clip);
+			}
+		}
+
 		internal static void OnSceneLoaded(string name)
 		{
 			if (SceneLoaded != null)
@@ -62,6 +74,12 @@ namespace EngineHost
 		private static string DefaultPersistentDataPath()
 		{
 			return Path.Combine(Path.GetTempPath(), "EngineHost", "persistent");
+		}
+
+		/// <summary>As the engine reads it from the OS: the UI culture (from LANG on Linux).</summary>
+		private static SystemLanguage MachineLanguage()
+		{
+			return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "fr" ? SystemLanguage.French : SystemLanguage.English;
 		}
 
 		#endregion
@@ -183,7 +201,7 @@ namespace EngineHost
 			Application.Reset();
 			QuitRequested = false;
 			PersistentDataPath = DefaultPersistentDataPath();
-			SystemLanguage = SystemLanguage.English;
+			SystemLanguage = MachineLanguage();
 			OnReset();
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, meshes and particle systems as plain value holders; nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, meshes and particle systems as plain value holders (particle systems live for their timing); nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -219,8 +219,10 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Remembers its play state and the particles given to it; it emits nothing, so it is alive
-	/// only while it holds particles set through SetParticles.
+	/// Remembers its play state and the particles given to it; it draws nothing. It plays from
+	/// Play, or when its object becomes active (play on awake). A playing system is alive for as
+	/// long as it loops, else until duration and then its particles' startLifetime have passed
+	/// since Play; particles set through SetParticles keep it alive too.
 	/// </summary>
 	public class ParticleSystem : Component
 	{
@@ -230,6 +232,7 @@ namespace UnityEngine
 		}
 
 		private Particle[] m_particles = new Particle[0];
+		private float m_playTime;
 
 		public bool enableEmission { get; set; } = true;
 
@@ -237,10 +240,18 @@ namespace UnityEngine
 
 		public bool isPaused { get; private set; }
 
+		/// <summary>Seconds it emits for, once started (the engine's default 5).</summary>
+		public float duration { get; set; } = 5f;
+
+		public bool loop { get; set; } = true;
+
+		public float startLifetime { get; set; } = 5f;
+
 		public void Play()
 		{
 			isPlaying = true;
 			isPaused = false;
+			m_playTime = Time.time;
 		}
 
 		public void Pause()
@@ -262,7 +273,7 @@ namespace UnityEngine
 
 		public bool IsAlive()
 		{
-			return m_particles.Length > 0;
+			return m_particles.Length > 0 || (isPlaying && (loop || Time.time < m_playTime + duration + startLifetime));
 		}
 
 		public int GetParticles(Particle[] particles)

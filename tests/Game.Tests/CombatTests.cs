@@ -230,8 +230,8 @@ namespace Game.Tests
 			Run("axis Horizontal 1", "wait 12", "axis Horizontal 0");
 			RunUntil(() => Target.LifePointsFeature.Value == 30, 120);
 			Assert.Equal(3, Count("event AttackEnd Weapon=FireballSatelliteFXItem(Clone)"));
-			Run("wait 2");
-			Assert.Empty(UnityEngine.Object.FindObjectsOfType<FireballSatelliteFXItem>());
+			// Each goes once its burst's particles are gone.
+			RunUntil(() => UnityEngine.Object.FindObjectsOfType<FireballSatelliteFXItem>().Length == 0, 62);
 			AssertNoError();
 		}
 
@@ -282,7 +282,8 @@ namespace Game.Tests
 			StartLevel();
 			Run("press NextAegis", "wait 10");
 			Assert.Same(Bravery, Player.CurrentAegis);
-			Assert.DoesNotContain("event AegisChangeApply", m_output.ToString());
+			// Refused: not even its start is told.
+			Assert.DoesNotContain("event AegisChange", m_output.ToString());
 
 			new UnlockAegisActionData { Aegis = EAegisType.Ardour }.CreateAction(Player).Start();
 			Assert.Contains("event AegisUnlock", m_output.ToString());
@@ -455,8 +456,7 @@ namespace Game.Tests
 			RunUntil(() => !crystal.Collider.enabled, 120);
 			Run("release SpecialAttack");
 			Assert.True(SoundPlayed("CrystalExplosion"));
-			Run("wait 2");
-			Assert.False(crystal.gameObject.activeSelf);
+			RunUntil(() => !crystal.gameObject.activeSelf, 62);
 			RunUntil(() => !Bravery.ChargedSpecialWeapon.IsAttacking);
 
 			// Once the destructor power is gained, the sword breaks them too.

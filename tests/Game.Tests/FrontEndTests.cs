@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -267,6 +268,26 @@ namespace Game.Tests
 			m_runner.Start("Loading");
 			Run("wait 1");
 			Assert.Equal(loadingText, Find<Text>("LoadingText").text);
+		}
+
+		[Fact]
+		public void AFrenchMachineStartsInFrench()
+		{
+			CultureInfo culture = CultureInfo.CurrentUICulture;
+			CultureInfo.CurrentUICulture = new CultureInfo("fr-FR");
+			try
+			{
+				using (Runner runner = new Runner(m_output))
+				{
+					runner.Start(Scenes.TitleScene);
+					runner.Execute("wait 1");
+					Assert.Equal("Jouer", Find<Text>("Play").text);
+				}
+			}
+			finally
+			{
+				CultureInfo.CurrentUICulture = culture;
+			}
 		}
 
 		#endregion

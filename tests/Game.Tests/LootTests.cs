@@ -109,8 +109,6 @@ namespace Game.Tests
 			Assert.Contains("event MudjinCountChange", m_output.ToString());
 			Assert.Equal(new[] { 3 }, GameDataManager.Singleton.CurrentData.MudjinsCaught[0]);
 			Assert.False(mudjin.Body.activeSelf);
-			// Gone once its loot FX is over.
-			RunUntil(() => !mudjin.gameObject.activeSelf, 5);
 
 			// The counter changes when its count-up clip reaches its event.
 			Animator animator = Named<MudjinContainer>("MudjinContainer").Animator;
@@ -118,6 +116,9 @@ namespace Game.Tests
 			Assert.Equal("00", counter.text);
 			RunUntil(() => counter.text == "01", 40);
 			Assert.False(animator.GetBool("updateNeeded"));
+			// Gone once its loot FX is over (0.5 s of burst, its particles living 0.5 s more).
+			Assert.True(mudjin.LootFX.gameObject.activeSelf);
+			RunUntil(() => !mudjin.gameObject.activeSelf, 60);
 			AssertNoError();
 		}
 

@@ -21,6 +21,8 @@ namespace Game.Tests
 		protected RunnerTest(bool newGame = true)
 		{
 			m_runner = new Runner(m_output);
+			// English texts, whatever the machine's language.
+			EngineHost.Host.SystemLanguage = SystemLanguage.English;
 			if (newGame)
 			{
 				GameDataManager.Singleton.NewGame();

@@ -123,6 +123,7 @@ namespace Game.Tests
 			StartLevel();
 			Run("press BaseAttack");
 			Assert.Contains(SoundFXPlayer.Singleton.AudioSources, source => source.clip != null && source.clip.name == "Sword1" && source.volume == 0.1f);
+			Assert.Contains("] sound Sword1", m_output.ToString());
 			Run("wait 30", "press Jump");
 			Assert.Contains(SoundFXPlayer.Singleton.AudioSources, source => source.clip != null && source.clip.name == "Jump");
 			AssertNoError();
@@ -151,12 +152,33 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AKeyTheEngineLacksIsAnUnknownCommand()
+		{
+			Assert.True(Run("key A", "keydown A"));
+			Assert.Contains("] unknown command: keydown A", m_output.ToString());
+		}
+
+		[Fact]
 		public void TheFrameRateShowsAndTheCursorHidesInALevel()
 		{
 			StartLevel();
 			Assert.False(Cursor.visible);
 			Run("wait 60", "show");
 			Assert.Contains("  gui \"60 fps\"", m_output.ToString());
+		}
+
+		[Fact]
+		public void ShowTellsStatesFillsScalesAndMusic()
+		{
+			StartLevel();
+			Run("axis Horizontal 1", "wait 30", "show");
+			string output = m_output.ToString();
+			Assert.Contains("  CinematicBlackBars (0, 0) animator FadeIn", output);
+			Assert.Contains("  MusicZone (0, 0) fsm Waiting", output);
+			Assert.Contains(" audio " + Scenes.LevelMusic + " volume 1", output);
+			Assert.Contains("  Bar (0, 0) Image colour (1, 1, 1, 1) fill 0.08", output);
+			Assert.Contains("  Orb00 (0, 0) RawImage colour (1, 1, 1, 1) uv 0.8", output);
+			Assert.Contains(" scale (0.5, 0.5, 0.5)", output);
 		}
 
 		#endregion
