@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, meshes and particle systems as plain value holders; nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine): renderers, materials, textures, meshes and particle systems as plain value holders (particle systems live for their timing); nothing is drawn.
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -44,17 +45,26 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
+		private readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
+
 		public Material(Shader shader)
 		{
 		}
 
 		public Texture mainTexture { get; set; }
 
-		/// <summary>
-		/// A shader value; nothing is drawn, so it goes nowhere.
-		/// </summary>
 		public void SetFloat(string name, float value)
 		{
+			m_floats[name] = value;
+		}
+
+		/// <summary>
+		/// Last value given to SetFloat, else 0.
+		/// </summary>
+		public float GetFloat(string name)
+		{
+			float value;
+			return m_floats.TryGetValue(name, out value) ? value : 0f;
 		}
 	}
 
@@ -209,8 +219,10 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Remembers its play state and the particles given to it; it emits nothing, so it is alive
-	/// only while it holds particles set through SetParticles.
+	/// Remembers its play state and the particles given to it; it draws nothing. It plays from
+	/// Play, or when its object becomes active (play on awake). A playing system is alive for as
+	/// long as it loops, else until duration and then its particles' startLifetime have passed
+	/// since Play; particles set through SetParticles keep it alive too.
 	/// </summary>
 	public class ParticleSystem : Component
 	{
@@ -220,6 +232,7 @@ namespace UnityEngine
 		}
 
 		private Particle[] m_particles = new Particle[0];
+		private float m_playTime;
 
 		public bool enableEmission { get; set; } = true;
 
@@ -227,10 +240,18 @@ namespace UnityEngine
 
 		public bool isPaused { get; private set; }
 
+		/// <summary>Seconds it emits for, once started (the engine's default 5).</summary>
+		public float duration { get; set; } = 5f;
+
+		public bool loop { get; set; } = true;
+
+		public float startLifetime { get; set; } = 5f;
+
 		public void Play()
 		{
 			isPlaying = true;
 			isPaused = false;
+			m_playTime = Time.time;
 		}
 
 		public void Pause()
@@ -252,7 +273,7 @@ namespace UnityEngine
 
 		public bool IsAlive()
 		{
-			return m_particles.Length > 0;
+			return m_particles.Length > 0 || (isPlaying && (loop || Time.time < m_playTime + duration + startLifetime));
 		}
 
 		public int GetParticles(Particle[] particles)

@@ -13,6 +13,11 @@ namespace UnityEngine
 			get { return Step; }
 		}
 
+		public static float time
+		{
+			get { return (float)s_time; }
+		}
+
 		public static int frameCount
 		{
 			get { return s_frameCount; }

@@ -109,12 +109,13 @@ namespace Game.Tests
 			Assert.Contains("event MudjinCountChange", m_output.ToString());
 			Assert.Equal(new[] { 3 }, GameDataManager.Singleton.CurrentData.MudjinsCaught[0]);
 			Assert.False(mudjin.Body.activeSelf);
-			// Gone once its loot FX is over.
-			RunUntil(() => !mudjin.gameObject.activeSelf, 5);
 
 			// The counter changes when its count-up clip reaches its event.
 			Assert.Equal("00", counter.text);
 			RunUntil(() => counter.text == "01", 40);
+			// Gone once its loot FX is over (0.5 s of burst, its particles living 0.5 s more).
+			Assert.True(mudjin.LootFX.gameObject.activeSelf);
+			RunUntil(() => !mudjin.gameObject.activeSelf, 60);
 			AssertNoError();
 		}
 
