@@ -24,7 +24,7 @@ namespace Example
 	/// training ground holding, from left to right: a Bravery crystal (x -4), the target enemy,
 	/// a Gelath without its controller that only bites when told (x 3, facing left), a lethal
 	/// bramble (x 10), timed spikes (x 14), falling blocks (x 18) and a light (x 22) with its
-	/// activator.
+	/// activator. In the "Training" scene its checkpoint "Training" (x 0) is the Default one.
 	/// </summary>
 	public static class CombatParts
 	{
@@ -54,6 +54,12 @@ namespace Example
 			AddSpikes(level);
 			AddFallingBlocks(level);
 			AddLight(level);
+
+			if (level.Name == Scenes.TrainingScene)
+			{
+				level.Checkpoints[0].Default = false;
+				LevelBase.AddCheckpoint(level, Scenes.TrainingScene, new Vector3(0f, ArenaTop, 0f), true);
+			}
 		}
 
 		#region The player

@@ -16,6 +16,12 @@ namespace Example
 		/// <summary>The levels, in play order; the last one leads back to the title.</summary>
 		public static readonly string[] LevelNames = { "Ch1_00_intro", "CrystalForest_PGW", "UnderTheRoots_PGW" };
 
+		/// <summary>
+		/// The first level again, its Default checkpoint on the training ground (see CombatParts)
+		/// or in the machines' yard (see Scenes.Machines.cs).
+		/// </summary>
+		public const string TrainingScene = "Training", MachinesScene = "Machines";
+
 		static partial void RegisterLevels()
 		{
 			for (int i = 0; i < LevelNames.Length; i++)
@@ -24,6 +30,8 @@ namespace Example
 				string next = i + 1 < LevelNames.Length ? LevelNames[i + 1] : TitleScene;
 				Host.RegisterScene(name, () => BuildLevel(name, next));
 			}
+			Host.RegisterScene(TrainingScene, () => BuildLevel(TrainingScene, LevelNames[1]));
+			Host.RegisterScene(MachinesScene, () => BuildLevel(MachinesScene, LevelNames[1]));
 		}
 
 		// The other parts of a level, called in this order once the base is built (everything
@@ -121,13 +129,14 @@ namespace Example
 		}
 
 		/// <summary>
-		/// From left to right: a wall at x -5..-4, the Default checkpoint "Start" at 0, the
-		/// checkpoint "Middle" at 10, ground up to x 20, a gap to 24 over a deadly pit, ground
-		/// again and the EndPoint at 34 (to the next level, entering at its "Middle").
+		/// From left to right: a wall at x -5..-4 (20 high: above the sky walk), the Default
+		/// checkpoint "Start" at 0, the checkpoint "Middle" at 10, ground up to x 20, a gap to 24
+		/// over a deadly pit, ground again and the EndPoint at 34 (to the next level, entering at
+		/// its "Middle").
 		/// </summary>
 		private static void BuildGround(LevelParts level)
 		{
-			level.AddSolid("Wall", new Rect(-5f, 0f, 1f, 10f), LevelParts.WallLayer);
+			level.AddSolid("Wall", new Rect(-5f, 0f, 1f, 20f), LevelParts.WallLayer);
 			level.AddSolid("Ground", new Rect(-5f, -10f, 25f, 10f), LevelParts.GroundLayer).AddComponent<Ground>();
 			level.AddSolid("GroundBeyondGap", new Rect(24f, -10f, 22f, 10f), LevelParts.GroundLayer).AddComponent<Ground>();
 			level.AddSolid("PitBottom", new Rect(20f, -11f, 4f, 1f), LevelParts.GroundLayer);

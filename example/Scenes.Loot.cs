@@ -19,21 +19,24 @@ namespace Example
 	/// it, out of reach of a walk: one jumps to take it. At x 0 the chapter's mudjin (chapter =
 	/// the level's place in Scenes.LevelNames, index 3), at x 1.5 the Ardour animyth (raises the
 	/// maximum life by 100 and unlocks Ardour; the player's data lists it, so its actions are
-	/// replayed at each level start once caught), at x 3 a life orb (+10 life). The HUD gets the
-	/// mudjin counter (chapter 1's count).
+	/// replayed at each level start once caught), at x 3 a life orb (+10 life). As high over the
+	/// training ground's floor (see CombatParts), at x -2, the Bravery animyth (burn on hit, the
+	/// crystal destructor, one more combo strike; listed too). The HUD gets the mudjin counter
+	/// (chapter 1's count).
 	/// </summary>
 	public static class LootParts
 	{
 		/// <summary>The mudjin's index within its chapter (its name ends with it).</summary>
 		public const int MudjinIndex = 3;
 
-		public const float MudjinX = 0f, AnimythX = 1.5f, LifeOrbX = 3f;
+		public const float MudjinX = 0f, AnimythX = 1.5f, LifeOrbX = 3f, BraveryAnimythX = -2f;
 
 		public static void Build(LevelParts level)
 		{
 			int chapter = Math.Max(1, Array.IndexOf(Scenes.LevelNames, level.Name) + 1);
 			AddMudjin(level, "Mudjin_" + chapter + "_" + MudjinIndex, MudjinX);
-			AddAnimyth(level, AnimythX);
+			AddAnimyth(level, "Animyth_Ardour_1", new Vector3(AnimythX, PlatformParts.SkyTop + 2.5f, 0f));
+			AddAnimyth(level, "Animyth_Bravery_1", new Vector3(BraveryAnimythX, CombatParts.ArenaTop + 2.5f, 0f));
 			AddLifeOrb(level, LifeOrbX);
 			AddMudjinContainer(level);
 		}
@@ -70,13 +73,14 @@ namespace Example
 		}
 
 		/// <summary>
-		/// The Ardour animyth, its data the asset Resources/Animyths/Animyth_Ardour_1 (serialized
-		/// action data: a maximum life change and an aegis unlock). The player's data lists it too.
+		/// An animyth at position, its data the asset Resources/Animyths/&lt;name&gt; (serialized
+		/// action data: Ardour's a maximum life change and an aegis unlock; Bravery's a burn info
+		/// change, the crystal destructor and a max combo change). The player's data lists it too.
 		/// </summary>
-		private static void AddAnimyth(LevelParts level, float x)
+		private static void AddAnimyth(LevelParts level, string name, Vector3 position)
 		{
-			AnimythData data = Resources.Load<AnimythData>("Animyths/Animyth_Ardour_1");
-			AddLootObject<AnimythLoot>(level, "Animyth_Ardour_1", x, animyth =>
+			AnimythData data = Resources.Load<AnimythData>("Animyths/" + name);
+			AddLoot<AnimythLoot>(level, name, position, 0.6f, animyth =>
 			{
 				animyth.Data = data;
 				LevelParts.AddSprite(animyth.gameObject, 0.6f, 0.6f);

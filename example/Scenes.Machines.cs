@@ -104,7 +104,10 @@ namespace Example
 			level.AddSolid("YardGround", new Rect(YardX - 5f, YardY - 10f, 30f, 10f), LevelParts.GroundLayer).AddComponent<Ground>();
 			level.AddSolid("YardWallLeft", new Rect(YardX - 5f, YardY, 1f, 10f), LevelParts.WallLayer);
 			level.AddSolid("YardWallRight", new Rect(YardX + 24f, YardY, 1f, 10f), LevelParts.WallLayer);
-			LevelBase.AddCheckpoint(level, MachinesEntry, new Vector3(YardX, YardY, 0f), false);
+			// The "Machines" scene starts in the yard.
+			LevelBase.AddCheckpoint(level, MachinesEntry, new Vector3(YardX, YardY, 0f), level.Name == MachinesScene);
+			if (level.Name == MachinesScene)
+				level.Checkpoints[0].Default = false;
 
 			Collider2D zone = Zone(level, "YardZone", new Vector3(YardX + 4f, YardY, 0f));
 

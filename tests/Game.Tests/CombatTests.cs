@@ -10,9 +10,9 @@ namespace Game.Tests
 {
 	/// <summary>
 	/// The player fights in a level run from the start (the example's level scene, typed input),
-	/// on the training ground high above it (see CombatParts): block, dodge, sword combo, sword
-	/// throw, charged explosion, bow, aegis switch and unlock, weapon hits, body contact,
-	/// hazards and Bravery crystals.
+	/// on the training ground high above it where the "Training" scene starts (see CombatParts):
+	/// block, dodge, sword combo, sword throw, charged explosion, bow, aegis switch and unlock,
+	/// weapon hits, body contact, hazards, Bravery crystals and the Bravery animyth's upgrades.
 	/// </summary>
 	public class CombatTests : RunnerTest
 	{
@@ -69,14 +69,30 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Puts the player (in game) on the training ground's floor at x and runs until the target
-		/// is in game (its activator wakes it once the camera is there).
+		/// The "Training" scene: the player in game on the training ground's floor at x 0, and the
+		/// target in game (its activator wakes it once the camera is there).
 		/// </summary>
-		private void EnterArena(float x)
+		private void StartTraining()
+		{
+			StartLevel(Scenes.TrainingScene);
+			RunUntil(() => Target != null && Target.IsInGame);
+		}
+
+		/// <summary>Moves the player along the training ground's floor to x (as a walk there would) and runs until it stands there.</summary>
+		private void StandAt(float x)
 		{
 			Player.Position = new Vector3(x, CombatParts.ArenaTop, 0f);
-			RunUntil(() => Player.IsGrounded && Player.Ground.name == "ArenaFloor" && Target != null && Target.IsInGame);
+			RunUntil(() => Player.IsGrounded && Player.Ground.name == "ArenaFloor");
 			m_runner.Frames(1);
+		}
+
+		/// <summary>Jumps under the Bravery animyth and takes it (burn on hit, the crystal destructor, a third strike).</summary>
+		private void TakeBraveryAnimyth()
+		{
+			StandAt(LootParts.BraveryAnimythX);
+			Run("press Jump");
+			Assert.Contains("event Loot Loot=Animyth_Bravery_1 Looter=Pankapu", m_output.ToString());
+			RunUntil(() => Player.IsGrounded);
 		}
 
 		/// <summary>Unlocks Ardour through its action data, then switches to it with NextAegis and waits for the change to end.</summary>
@@ -99,7 +115,7 @@ namespace Game.Tests
 		[Fact]
 		public void BlockingBravery_StopsHitsFromTheFacedSide()
 		{
-			StartLevel();
+			StartTraining();
 			Run("hold Block", "wait 2");
 			Assert.True(Player.IsBlocking);
 			Assert.Equal("OK_block", Display.BraveryBody.AnimationName);
@@ -109,7 +125,7 @@ namespace Game.Tests
 			Run("axis Horizontal 0");
 
 			// Blocking toward the target: its body and its bite do nothing.
-			EnterArena(2.2f);
+			StandAt(2.2f);
 			Run("wait 10");
 			Assert.Contains("event ActorHit Actors=Pankapu Actors=TargetGelath", m_output.ToString());
 			Bite.Use();
@@ -154,8 +170,8 @@ namespace Game.Tests
 		[Fact]
 		public void BraverySwordCombo_ChainsInsideTheWindowAndHitsWhileTheColliderIsActive()
 		{
-			StartLevel();
-			EnterArena(1.5f);
+			StartTraining();
+			StandAt(1.5f);
 			ComboWeapon sword = Bravery.BaseWeapon;
 			Run("press BaseAttack");
 			Assert.True(sword.IsAttacking);
@@ -182,8 +198,8 @@ namespace Game.Tests
 		[Fact]
 		public void BraverySwordThrow_FliesOutAndBack()
 		{
-			StartLevel();
-			EnterArena(-1f);
+			StartTraining();
+			StandAt(-1f);
 			BraverySwordThrow swordThrow = (BraverySwordThrow)Bravery.SpecialWeapon;
 			float rest = swordThrow.LocalPosition.x;
 			Run("press SpecialAttack");
@@ -204,8 +220,8 @@ namespace Game.Tests
 		[Fact]
 		public void BraveryChargedExplosion_PreparesExplodesAndThrowsFireballs()
 		{
-			StartLevel();
-			EnterArena(1.5f);
+			StartTraining();
+			StandAt(1.5f);
 			BraveryExplosion explosion = (BraveryExplosion)Bravery.ChargedSpecialWeapon;
 			Run("hold SpecialAttack", "wait 22");
 			Assert.True(explosion.IsPreparing);
@@ -255,9 +271,9 @@ namespace Game.Tests
 		[Fact]
 		public void ArdourBow_AimsAtTheNearestOpponentInViewAndHitsOncePerComboStep()
 		{
-			StartLevel();
+			StartTraining();
 			TakeArdour();
-			EnterArena(-2f);
+			StandAt(-2f);
 			ArdourBow bow = (ArdourBow)Ardour.BaseWeapon;
 			RunUntil(() => bow.NearestOpponent == Target, 5);
 			Assert.True(bow.Targeting.activeSelf);
@@ -318,8 +334,8 @@ namespace Game.Tests
 		[Fact]
 		public void WeaponHit_DamagesMakeDizzyPushBackAndGiveActionPoints()
 		{
-			StartLevel();
-			EnterArena(1.5f);
+			StartTraining();
+			StandAt(1.5f);
 			SetActionPoints(50);
 			Run("press BaseAttack");
 			RunUntil(() => Target.LifePointsFeature.Value < 100, 10);
@@ -348,17 +364,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void WeaponHit_BurnsTheTargetAfterABurnInfoChange()
+		public void WeaponHit_BurnsTheTargetOnceTheBraveryAnimythIsTaken()
 		{
-			StartLevel();
-			EnterArena(1.5f);
+			StartTraining();
+			StandAt(1.5f);
 			Run("press BaseAttack", "wait 30");
 			Assert.Equal(90, Target.LifePointsFeature.Value);
 			Assert.False(Target.IsBurning);
 
-			new BurnInfoChangeActionData { DamagesModifier = 5, DamagesIntervalModifier = 0.5f, DurationModifier = 2f, ChancesModifier = 1f }.CreateAction(Player).Start();
-			RunUntil(() => !Bravery.BaseWeapon.IsAttacking);
-			Run("wait 10", "press BaseAttack");
+			// Its burn info change: 5 damages every half second for 2 s, at every hit.
+			TakeBraveryAnimyth();
+			StandAt(1.5f);
+			Run("press BaseAttack");
 			RunUntil(() => Target.IsBurning, 10);
 			Assert.Equal(80, Target.LifePointsFeature.Value);
 			Assert.False(Player.IsBurning);
@@ -374,8 +391,7 @@ namespace Game.Tests
 		[Fact]
 		public void BodyContact_DamagesMakesDizzyThenGivesInvulnerability()
 		{
-			StartLevel();
-			EnterArena(0f);
+			StartTraining();
 			Run("axis Horizontal 1");
 			RunUntil(() => LifePoints < 300, 30);
 			Run("axis Horizontal 0");
@@ -396,8 +412,8 @@ namespace Game.Tests
 		[Fact]
 		public void Hazards_BrambleFallingBlocksAndSpikesHurt()
 		{
-			StartLevel();
-			EnterArena(CombatParts.BrambleX - 2f);
+			StartTraining();
+			StandAt(CombatParts.BrambleX - 2f);
 			Run("axis Horizontal 1");
 			RunUntil(() => LifePoints < 300, 30);
 			Run("axis Horizontal 0");
@@ -408,11 +424,11 @@ namespace Game.Tests
 			RunUntil(() => LifePoints < 275, 10);
 			Assert.Equal(250, LifePoints);
 
-			EnterArena(CombatParts.FallingBlocksX);
+			StandAt(CombatParts.FallingBlocksX);
 			RunUntil(() => LifePoints < 250, 130);
 			Assert.Equal(225, LifePoints);
 
-			EnterArena(CombatParts.SpikesX);
+			StandAt(CombatParts.SpikesX);
 			RunUntil(() => LifePoints < 225, 200);
 			Assert.Equal(200, LifePoints);
 			Assert.Equal("Spike_static_on", Find<SpawningSpikes>("Spikes").Body.AnimationName);
@@ -422,8 +438,8 @@ namespace Game.Tests
 		[Fact]
 		public void LightActivator_LightsTheLightForItsTimer()
 		{
-			StartLevel();
-			EnterArena(CombatParts.LightX - 2f);
+			StartTraining();
+			StandAt(CombatParts.LightX - 2f);
 			ActivableLight light = Find<ActivableLight>("Light");
 			Assert.Equal(1f, light.transform.localScale.x);
 			Run("axis Horizontal 1", "wait 12", "axis Horizontal 0");
@@ -439,8 +455,8 @@ namespace Game.Tests
 		[Fact]
 		public void BraveryCrystal_BreaksOnlyToACrystalDestructor()
 		{
-			StartLevel();
-			EnterArena(CombatParts.CrystalX + 1.5f);
+			StartTraining();
+			StandAt(CombatParts.CrystalX + 1.5f);
 			BraveryCrystal crystal = Find<BraveryCrystal>("BraveryCrystal");
 			Run("axis Horizontal -1", "wait 5", "axis Horizontal 0");
 			Assert.InRange(Player.Position.x, CombatParts.CrystalX + 0.85f, CombatParts.CrystalX + 0.95f);
@@ -459,12 +475,11 @@ namespace Game.Tests
 			Assert.False(crystal.gameObject.activeSelf);
 			RunUntil(() => !Bravery.ChargedSpecialWeapon.IsAttacking);
 
-			// Once the destructor power is gained, the sword breaks them too.
-			StartLevel();
-			new BraveryCrystalDestructorActionData().CreateAction(Player).Start();
-			EnterArena(CombatParts.CrystalX + 1.5f);
+			// Once the Bravery animyth gives the destructor power, the sword breaks them too.
+			StartTraining();
+			TakeBraveryAnimyth();
 			crystal = Find<BraveryCrystal>("BraveryCrystal");
-			Run("axis Horizontal -1", "wait 5", "axis Horizontal 0", "press BaseAttack");
+			Run("axis Horizontal -1", "wait 15", "axis Horizontal 0", "press BaseAttack");
 			RunUntil(() => !crystal.Collider.enabled, 20);
 			AssertNoError();
 		}
@@ -476,9 +491,9 @@ namespace Game.Tests
 		[Fact]
 		public void BlockFromBehindIsNotBlocked()
 		{
-			StartLevel();
+			StartTraining();
 			Run("hold Block", "wait 2");
-			EnterArena(2.2f);
+			StandAt(2.2f);
 			Run("wait 5");
 			Assert.Equal(300, LifePoints);
 
@@ -492,22 +507,25 @@ namespace Game.Tests
 		[Fact]
 		public void AComboPastMaxComboIsRefused()
 		{
-			StartLevel();
-			EnterArena(1.5f);
+			StartTraining();
+			StandAt(1.5f);
 			ComboWeapon sword = Bravery.BaseWeapon;
 			Assert.Equal(2, sword.MaxCombo);
 			Run("press BaseAttack", "wait 8", "press BaseAttack", "wait 8", "press BaseAttack");
 			Assert.Equal(1, sword.CurrentComboIndex);
 			Assert.Equal(2, Count("event AttackStart Weapon=Sword"));
 
-			// A max combo raise opens the third strike: 1.5 times the damage points, and a push-back.
+			// The Bravery animyth's max combo raise opens the third strike: 1.5 times the damage
+			// points (before the first burn tick), and a push-back.
 			RunUntil(() => !sword.IsAttacking);
-			new ComboMaxChangeActionData { AegisType = EAegisType.Bravery, Operation = EOperationType.Add, Modifier = 1 }.CreateAction(Player).Start();
+			TakeBraveryAnimyth();
 			Assert.Equal(3, sword.MaxCombo);
+			StandAt(1.5f);
 			Run("wait 30", "press BaseAttack", "wait 8", "press BaseAttack", "wait 8", "press BaseAttack");
 			Assert.Equal(2, sword.CurrentComboIndex);
-			RunUntil(() => !sword.IsAttacking);
+			RunUntil(() => Count("event LifePointsChange Target=TargetGelath Source=Pankapu Weapon=Sword") == 5, 10);
 			Assert.Equal(70 - 10 - 20 - 30, Target.LifePointsFeature.Value);
+			RunUntil(() => !sword.IsAttacking);
 			Assert.InRange(Target.Position.x - CombatParts.TargetX, 1.5f, 1.7f);
 		}
 

@@ -10,7 +10,8 @@ namespace Game.Tests
 	/// The level's PlayMaker machines (the example's scene data) running the game's conditions and
 	/// actions: the event each condition sends (the state its machine moves to), the game action
 	/// each action starts, the bridge finishing a state at once or when its action stops, and
-	/// StoryPlayMaker handing the dialog to its machine.
+	/// StoryPlayMaker handing the dialog to its machine. The yard's machines run in the "Machines"
+	/// scene, which starts there.
 	/// </summary>
 	public class MachineTests : RunnerTest
 	{
@@ -105,7 +106,7 @@ namespace Game.Tests
 		[Fact]
 		public void ActorTriggerEnterConditionFiresWhenThePlayersColliderTouchesTheZone()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.Equal(Scenes.YardX, Player.Position.x, 3);
 			Run("wait 10");
 			Assert.Equal("WaitPlayer", State("ZoneScript"));
@@ -120,7 +121,7 @@ namespace Game.Tests
 		[Fact]
 		public void PlaymakerLootConditionFiresWhenThePlayerTakesItsLoot()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.Equal("WaitLoot", State("LootScript"));
 
 			WalkTo(Scenes.YardX + 8f);
@@ -134,7 +135,7 @@ namespace Game.Tests
 		[Fact]
 		public void BraveryCrystalDestroyedConditionCountsHitsNotCrystals()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			// The crystal is solid: the player stops against it.
 			Run("axis Horizontal 1");
 			RunUntil(() => Player.Position.x > Scenes.YardX + 12f);
@@ -161,7 +162,7 @@ namespace Game.Tests
 		[Fact]
 		public void InGameDialogSetTextShowsTheBubbleWithItsLocalizedLine()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.False(Bubble.IsActive);
 
 			WalkTo(Scenes.YardX + 3.5f);
@@ -178,7 +179,7 @@ namespace Game.Tests
 		[Fact]
 		public void InGameDialogCloseHidesTheBubble()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			WalkTo(Scenes.YardX + 3.5f);
 			Run("wait 40");
 			InGameDialogDisplay display = UnityEngine.Object.FindObjectOfType<InGameDialogDisplay>();
@@ -194,7 +195,7 @@ namespace Game.Tests
 		[Fact]
 		public void CameraModeFixesTheCameraAndThenGivesItBackToThePlayer()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.Equal(GameCamera.ECameraType.Centered, Camera.CameraType);
 
 			WalkTo(Scenes.YardX + 3.5f);
@@ -213,7 +214,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnInstantActionFinishesItsStateAtOnceALastingOneWhenItStops()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Run("axis Horizontal 1");
 			RunUntil(() => State("ZoneScript") != "WaitPlayer");
 			Run("axis Horizontal 0");
