@@ -11,7 +11,8 @@ namespace Game.Tests
 	/// The level's PlayMaker machines (the example's scene data) running the game's conditions and
 	/// actions: the event each condition sends (the state its machine moves to), the game action
 	/// each action starts, the bridge finishing a state at once or when its action stops, and
-	/// StoryPlayMaker handing the dialog to its machine.
+	/// StoryPlayMaker handing the dialog to its machine. The yard's machines run in the "Machines"
+	/// scene, which starts there.
 	/// </summary>
 	public class MachineTests : RunnerTest
 	{
@@ -106,7 +107,7 @@ namespace Game.Tests
 		[Fact]
 		public void ActorTriggerEnterConditionFiresWhenThePlayersColliderTouchesTheZone()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.Equal(Scenes.YardX, Player.Position.x, 3);
 			Run("wait 10");
 			Assert.Equal("WaitPlayer", State("ZoneScript"));
@@ -121,7 +122,7 @@ namespace Game.Tests
 		[Fact]
 		public void PlaymakerLootConditionFiresWhenThePlayerTakesItsLoot()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.Equal("WaitLoot", State("LootScript"));
 
 			WalkTo(Scenes.YardX + 8f);
@@ -135,7 +136,7 @@ namespace Game.Tests
 		[Fact]
 		public void BraveryCrystalDestroyedConditionCountsHitsNotCrystals()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			// The crystal is solid: the player stops against it.
 			Run("axis Horizontal 1");
 			RunUntil(() => Player.Position.x > Scenes.YardX + 12f);
@@ -162,7 +163,7 @@ namespace Game.Tests
 		[Fact]
 		public void InGameDialogSetTextShowsTheBubbleWithItsLocalizedLine()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.False(Bubble.IsActive);
 
 			WalkTo(Scenes.YardX + 3.5f);
@@ -179,7 +180,7 @@ namespace Game.Tests
 		[Fact]
 		public void InGameDialogCloseHidesTheBubble()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			WalkTo(Scenes.YardX + 3.5f);
 			Run("wait 40");
 			InGameDialogDisplay display = UnityEngine.Object.FindObjectOfType<InGameDialogDisplay>();
@@ -195,7 +196,7 @@ namespace Game.Tests
 		[Fact]
 		public void CameraModeFixesTheCameraAndThenGivesItBackToThePlayer()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Assert.Equal(GameCamera.ECameraType.Centered, Camera.CameraType);
 
 			WalkTo(Scenes.YardX + 3.5f);
@@ -228,7 +229,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnInstantActionFinishesItsStateAtOnceALastingOneWhenItStops()
 		{
-			EnterAt(Scenes.MachinesEntry);
+			StartLevel(Scenes.MachinesScene);
 			Run("axis Horizontal 1");
 			RunUntil(() => State("ZoneScript") != "WaitPlayer");
 			Run("axis Horizontal 0", "wait 10");
