@@ -46,6 +46,12 @@ namespace Example
 		/// <summary>Parent of the level's objects (player, ground, checkpoints, camera...).</summary>
 		public GameObject Root;
 
+		/// <summary>
+		/// The lasting root (GameScene, kept across loads) holding the level's kept parts; the
+		/// title's DestroySingleton destroys it, and them with it.
+		/// </summary>
+		public Transform GameScene;
+
 		public InGameDialogManager Dialogs;
 		public Pankapu.HUD.HUD Hud;
 		public GameCamera Camera;
@@ -69,13 +75,16 @@ namespace Example
 		#region Building
 
 		/// <summary>
-		/// A root object of its own (singletons kept across loads), built inactive: setup adds its
-		/// components and children; it is activated with the level, after the roots added before it.
+		/// A root object of its own (singletons kept across loads), or under parent (GameScene),
+		/// built inactive: setup adds its components and children; it is activated with the level,
+		/// after the roots added before it.
 		/// </summary>
-		public GameObject AddRoot(string name, Action<GameObject> setup)
+		public GameObject AddRoot(string name, Action<GameObject> setup, Transform parent = null)
 		{
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
+			if (parent != null)
+				go.transform.parent = parent;
 			setup(go);
 			m_roots.Add(go);
 			return go;

@@ -77,6 +77,8 @@ namespace Example
 			case "wait": Frames(arg == null ? 1 : int.Parse(arg)); break;
 			case "show": Show(); break;
 			case "quit": return false;
+			case "save": GameDataManager.Singleton.CurrentData.Save(); break;
+			case "load": GameDataManager.Singleton.LoadSavedGame(); break;
 			default: Print("unknown command: " + line); break;
 			}
 			return !Host.QuitRequested;

@@ -216,7 +216,7 @@ namespace Example
 				go.transform.position = level.Camera.transform.position;
 				go.AddComponent<Camera>();
 				go.AddComponent<DarkenManager>().DarkenShader = new Shader { name = "Darken" };
-			});
+			}, level.GameScene);
 			level.AddRoot("DistortionCamera", go =>
 			{
 				go.transform.position = level.Camera.transform.position;
@@ -224,7 +224,7 @@ namespace Example
 				DistortionManager distortion = go.AddComponent<DistortionManager>();
 				distortion.DistortionShader = new Shader { name = "Distortion" };
 				distortion.Amplitude = 10f;
-			});
+			}, level.GameScene);
 		}
 
 		/// <summary>

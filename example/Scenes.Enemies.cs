@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using EngineHost;
+using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 using Pankapu;
+using Pankapu.Playmaker;
 using UnityEngine;
 
 namespace Example
@@ -199,6 +202,7 @@ namespace Example
 			data.m_combos = new[] { new AttackInfo { Damages = damages } };
 			data.ActivateOnAttackStart = true;
 			LevelBase.LockNothing(data);
+			data.AttackLockableByAttack = false;
 			return data;
 		}
 
@@ -501,7 +505,9 @@ namespace Example
 		/// <summary>
 		/// Boss with a hand weapon (in front of it, its sprite hidden until it attacks; its Animator
 		/// plays "Attack", whose end calls OnAttackAnimationEnded); it attacks when its controller's
-		/// UseWeapon is set, as the scene's machinery does.
+		/// UseWeapon is set, as its PlayMaker machine does once each time the player's ActorCollider
+		/// enters the zone in front of it (x 233, within the hand's reach): the machine then waits
+		/// for the player to step out (onto the zones a step away, x 231 or 235) before the next entry.
 		/// </summary>
 		private static void BuildGangreyn(LevelParts level, GameObject go)
 		{
@@ -525,7 +531,28 @@ namespace Example
 			controller.Gangreyn = gangreyn;
 			controller.HandWeapon = hand;
 
+			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+			fsm.AddState("Waiting", PlayerTouches(level, ZoneAt(level, "AttackZone", GangreynX - 3f, go)));
+			fsm.AddState("Attacking", new SetProperty { TargetObject = controller, PropertyName = "UseWeapon", Value = true });
+			fsm.AddState("Out", PlayerTouches(level, ZoneAt(level, "OutZone", GangreynX - 5f, go), ZoneAt(level, "OutZoneBehind", GangreynX - 1f, go)));
+			fsm.AddTransition("Waiting", "ENTER", "Attacking");
+			fsm.AddTransition("Attacking", "FINISHED", "Out");
+			fsm.AddTransition("Out", "ENTER", "Waiting");
+			fsm.SetStartState("Waiting");
+
 			FinishEnemy(level, go, gangreyn, animator, null, controller);
+		}
+
+		/// <summary>A trigger zone 1 wide and 3 high standing on the floor at x, under go.</summary>
+		private static Collider2D ZoneAt(LevelParts level, string name, float x, GameObject go)
+		{
+			return level.Add(name, new Vector3(x, 0f, 0f), zone => LevelParts.AddStandingTrigger(zone, 1f, 3f), go.transform).GetComponent<Collider2D>();
+		}
+
+		/// <summary>The game's condition sending ENTER once the player's ActorCollider touches one of the zones.</summary>
+		private static ActorTriggerEnterCondition PlayerTouches(LevelParts level, params Collider2D[] zones)
+		{
+			return new ActorTriggerEnterCondition { ActorsCollider = new[] { level.PlayerCollider }, Triggers = zones, TrueEvent = new FsmEvent("ENTER") };
 		}
 
 		#endregion

@@ -57,6 +57,14 @@ namespace Example
 			Ui.Wire(garden.gameObject, "click", garden.Use);
 			TitleMenuCrystalForestButton crystalForest = TextButton<TitleMenuCrystalForestButton>("CrystalForestButton", null, canvas);
 			Ui.Wire(crystalForest.gameObject, "click", crystalForest.Use);
+			// Back from a level: its music and its GameScene (HUD, pause menu, dialogs...) go; the cursor shows.
+			Build("DestroySingleton", go =>
+			{
+				DestroySingleton destroy = go.AddComponent<DestroySingleton>();
+				destroy.DestroyMusicPlayer = true;
+				destroy.DestroyGameScene = true;
+			});
+			Build("CursorManager", go => go.AddComponent<CursorManager>().ShowCursor = true);
 		}
 
 		private static void BuildControls()
@@ -141,7 +149,10 @@ namespace Example
 
 		#region Parts
 
-		/// <summary>The camera and the DataLoader every front-end scene holds (the Common texts).</summary>
+		/// <summary>
+		/// The camera and the DataLoader every front-end scene holds (the Common texts; in debug
+		/// mode the Ardour animyth counts as caught).
+		/// </summary>
 		private static void BuildCommon()
 		{
 			MainCamera();
@@ -149,7 +160,7 @@ namespace Example
 			{
 				DataLoader loader = go.AddComponent<DataLoader>();
 				loader.LocalizationGroup = new[] { ELocalizationGroup.Common };
-				loader.CaughtAnimyths = new AnimythData[0];
+				loader.CaughtAnimyths = new[] { Resources.Load<AnimythData>(ArdourAnimythPath) };
 			});
 		}
 

@@ -81,11 +81,11 @@ namespace Example
 			return level;
 		}
 
-		/// <summary>The scene's singletons, each its own root (kept across loads once found).</summary>
+		/// <summary>The scene's singletons, under the GameScene root (kept across loads once found).</summary>
 		private static void BuildManagers(LevelParts level)
 		{
-			level.AddRoot("GameManager", go => go.AddComponent<GameManager>());
-			level.AddRoot("GameScene", go => go.AddComponent<GameScene>());
+			level.GameScene = level.AddRoot("GameScene", go => go.AddComponent<GameScene>()).transform;
+			level.AddRoot("GameManager", go => go.AddComponent<GameManager>(), level.GameScene);
 			level.AddRoot("InGameDialogs", go =>
 			{
 				go.AddComponent<Canvas>();
@@ -96,19 +96,19 @@ namespace Example
 				level.Dialogs.Prefabs = new InGameDialogDisplay[0];
 				level.Dialogs.Container = container;
 				level.Dialogs.DialogContainer = dialogs.AddComponent<RectTransform>();
-			});
+			}, level.GameScene);
 			level.AddRoot("CameraFade", go =>
 			{
 				go.AddComponent<Canvas>();
 				go.AddComponent<Image>().color = new Color(0f, 0f, 0f, 1f);
 				go.AddComponent<CameraFade>();
-			});
+			}, level.GameScene);
 			level.AddRoot("HUD", go =>
 			{
 				go.AddComponent<Canvas>();
 				level.Hud = go.AddComponent<Pankapu.HUD.HUD>();
 				level.Hud.HUDAnimator = go.AddComponent<Animator>();
-			});
+			}, level.GameScene);
 			level.Add("SoundFXPlayer", Vector3.zero, go =>
 			{
 				SoundFXPlayer soundFX = go.AddComponent<SoundFXPlayer>();

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace Example
 {
 	/// <summary>
-	/// The level's pause menu: a root of its own (it is kept across loads) holding the background
+	/// The level's pause menu: a part of GameScene (it is kept across loads) holding the background
 	/// and the menu with its Continue and Quit entries, both hidden until the game is paused.
 	/// </summary>
 	public static partial class Scenes
@@ -36,7 +36,7 @@ namespace Example
 				menuObject.SetActive(false);
 				pauseMenu.PauseMainMenu = menuObject.GetComponent<PauseMainMenu>();
 				WirePauseButtons(kept != null ? kept.PauseMainMenu : pauseMenu.PauseMainMenu);
-			});
+			}, level.GameScene);
 		}
 
 		/// <summary>The entries' pointer events, as their EventTriggers call them.</summary>

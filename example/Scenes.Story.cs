@@ -14,12 +14,16 @@ namespace Example
 	/// dialog (Story, StoryDisplay and its two portraits), the speech bubbles, a sage at x 5 who
 	/// speaks a bubble while the player walks by (x 3.5 to 8.5: black bars, the camera leading
 	/// forward), the music (the level's own, and a darker one from x 14 on, before the pit), and
-	/// the Sandbox's debug keys: F1 opens DIALOG_01, G with a left click drops a Gelath pair.
+	/// the Sandbox's debug keys: F1 opens DIALOG_01, G with a left click drops a Gelath pair. In
+	/// debug mode (the title's debug starts) the DataLoader counts the Ardour animyth as caught.
 	/// </summary>
 	public static partial class Scenes
 	{
 		/// <summary>The chapter's dialogs, shipped as Resources/Dialog/Chapter01.json.</summary>
 		public const string DialogAssetPath = "Dialog/Chapter01";
+
+		/// <summary>The Ardour animyth's data, shipped as Resources/Animyths/Animyth_Ardour_1.json.</summary>
+		public const string ArdourAnimythPath = "Animyths/Animyth_Ardour_1";
 
 		/// <summary>The music clips, shipped as Resources/Sound/Music/&lt;name&gt;.*.</summary>
 		public const string LevelMusic = "Forest", PitMusic = "Danger";
@@ -33,7 +37,7 @@ namespace Example
 			{
 				DataLoader loader = go.AddComponent<DataLoader>();
 				loader.LocalizationGroup = new[] { ELocalizationGroup.Common, ELocalizationGroup.Dialog_Chapter1 };
-				loader.CaughtAnimyths = new AnimythData[0];
+				loader.CaughtAnimyths = new[] { Resources.Load<AnimythData>(ArdourAnimythPath) };
 				loader.DialogAsset = LoadDialogs();
 			});
 			AddStoryDialog(level);
@@ -73,7 +77,7 @@ namespace Example
 		}
 
 		/// <summary>
-		/// Story (kept across loads) and its StoryDisplay, hidden until a dialog opens:
+		/// Story (kept across loads, under GameScene) and its StoryDisplay, hidden until a dialog opens:
 		/// the two portraits, the names over them, the dialog box with its text and arrow.
 		/// </summary>
 		private static void AddStoryDialog(LevelParts level)
@@ -104,7 +108,7 @@ namespace Example
 				}, go.transform);
 				displayObject.SetActive(false);
 				story.StoryDisplay = displayObject.GetComponent<StoryDisplay>();
-			});
+			}, level.GameScene);
 		}
 
 		/// <summary>A portrait: its image, and its Animator fading it in and out.</summary>

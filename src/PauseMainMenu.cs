@@ -91,7 +91,6 @@ namespace Pankapu
 			}
 			else if( SelectedButton == QuitButton )
 			{
-				UnitySingleton<PauseMenu>.Singleton.Close();
 				UnityEngine.Application.LoadLevel( "MainScreen_Kickstarter" );
 			}
 		}

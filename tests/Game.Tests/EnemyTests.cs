@@ -661,7 +661,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void GangreynFiresItsHandWhenToldAndTheHandsAnimationEndsTheAttack()
+		public void GangreynFiresItsHandOnceEachTimeThePlayerEntersTheZoneInFrontOfIt()
 		{
 			StartScene();
 			GangreynActor gangreyn = Find<GangreynActor>("Gangreyn");
@@ -672,10 +672,10 @@ namespace Game.Tests
 			Assert.Equal("static", BodyAnimation(gangreyn));
 			Assert.False(hand.Renderer.enabled);
 
-			PutPlayer(EnemyScene.GangreynX - 3.2f, 0f, true, 1);
-			controller.UseWeapon = true;
-			Run("wait 2");
-			Assert.True(hand.IsAttacking);
+			// Walking into the zone in front of it: its machine sets UseWeapon.
+			Run("axis Horizontal 1");
+			RunUntil(() => hand.IsAttacking, 120);
+			Run("axis Horizontal 0", "wait 1");
 			Assert.False(controller.UseWeapon);
 			Assert.True(hand.Renderer.enabled);
 			Assert.Equal("Attack", hand.Animator.lastPlayedState);
@@ -687,6 +687,12 @@ namespace Game.Tests
 			Assert.False(hand.Renderer.enabled);
 			Run("wait 2");
 			Assert.Equal("static", BodyAnimation(gangreyn));
+
+			// Pushed out by the hit, the player walks in again: one more attack, then none while it stands.
+			Run("axis Horizontal 1");
+			RunUntil(() => AttackFrames(hand).Length == 2, 120);
+			Run("axis Horizontal 0", "wait 150");
+			Assert.Equal(2, AttackFrames(hand).Length);
 			AssertNoError();
 		}
 

@@ -73,7 +73,13 @@ namespace Game.Tests
 			Assert.Equal(PauseOverColor, Find<Text>("Quit").color);
 			Run("press Validate");
 			Assert.Equal(Scenes.TitleScene, Application.loadedLevelName);
-			Assert.False(MenuShown);
+			// The title's DestroySingleton takes the level's GameScene (pause menu, HUD) and music; the cursor shows.
+			Assert.Null(Menu);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<HUD>());
+			Assert.Null(MusicPlayer.Singleton);
+			Assert.True(Cursor.visible);
+			Run("press Pause");
+			Assert.Equal(1, Count("event PauseStart"));
 
 			Run("press Validate", "press Validate");
 			RunUntil(() => Application.loadedLevelName == "Ch1_00_intro");

@@ -17,7 +17,7 @@ namespace Game.Tests
 		protected readonly StringWriter m_output = new StringWriter();
 		protected readonly Runner m_runner;
 
-		/// <param name="newGame">Whether the test starts with a new game's data and no level to load.</param>
+		/// <param name="newGame">Whether the test starts with a new game's data, no level to load and no debug mode.</param>
 		protected RunnerTest(bool newGame = true)
 		{
 			m_runner = new Runner(m_output);
@@ -25,6 +25,7 @@ namespace Game.Tests
 			{
 				GameDataManager.Singleton.NewGame();
 				Loading.LevelToLoad = null;
+				DataLoader.DebugMode = false;
 			}
 		}
 

@@ -38,7 +38,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SaveWritesTheGameDataUnderPersistentDataAndLoadSavedGameReadsItBack()
+		public void TheSaveAndLoadCommandsWriteTheGameDataUnderPersistentDataAndReadItBack()
 		{
 			m_runner.Start("Ch1_00_intro");
 			m_runner.Execute("wait 40");
@@ -48,11 +48,11 @@ namespace Game.Tests
 			GameDataManager.GameData played = GameDataManager.Singleton.CurrentData;
 			Assert.Contains("DIALOG_01", played.DialogsSeen);
 
-			played.Save();
+			m_runner.Execute("save");
 			Assert.True(File.Exists(Path.Combine(m_dataPath, "save", "pankapu.bin")));
 
 			GameDataManager.Singleton.NewGame();
-			GameDataManager.Singleton.LoadSavedGame();
+			m_runner.Execute("load");
 			AssertSameSavedData(played, GameDataManager.Singleton.CurrentData);
 			AssertSameSavedData(played, GameDataManager.Singleton.CheckpointData);
 			Assert.NotSame(GameDataManager.Singleton.CurrentData, GameDataManager.Singleton.CheckpointData);
