@@ -112,7 +112,7 @@ namespace Game.Tests
 		#region HUD and damage numbers
 
 		[Fact]
-		public void TheHudShowsThePlayersLifeOrbsFromTheLevelStart()
+		public void TheHudShowsThePlayersLifeOrbsAndActionPointsFromTheLevelStart()
 		{
 			StartLevel();
 			Assert.True(HUD.Singleton.IsVisible);
@@ -120,6 +120,9 @@ namespace Game.Tests
 			// 300 of the largest 2400 life: 3 of the 24 orbs, each full.
 			Assert.Equal(3, orbs.Count(orb => orb.gameObject.activeSelf));
 			Assert.All(orbs.Take(3), orb => Assert.Equal(0.8f, orb.uvRect.x));
+			Material bar = Find<Image>("Bar").material;
+			Assert.Equal(100f / 1200f, bar.GetFloat("_Fill"), 4);
+			Assert.Equal(100f / 1200f, bar.GetFloat("_Width"), 4);
 
 			Run("axis Horizontal 1");
 			RunUntil(() => Player.LifePointsFeature.Value <= 0);
@@ -152,6 +155,9 @@ namespace Game.Tests
 			// Over its box's top (the Gelath, 0.9 high, may have moved on since).
 			Assert.InRange(number.OriginalPosition.y - hit.Position.y, 0.4f, 1.4f);
 			Assert.InRange(number.OriginalPosition.x - hit.Position.x, -1f, 1f);
+
+			// The hit's action point gain reaches the bar.
+			Assert.Equal(Player.ActionPointsFeature.Value / 1200f, Find<Image>("Bar").material.GetFloat("_Fill"), 4);
 
 			Run("wait 6");
 			Assert.Equal(number.LifeTime / 0.2f, text.color.a, 3);
