@@ -1,4 +1,5 @@
 using EngineHost;
+using HutongGames.PlayMaker.Actions;
 using Pankapu;
 using UnityEngine;
 
@@ -22,7 +23,7 @@ namespace Example
 	/// throw, the charged explosion with its fireball satellites, the air attack; Ardour: the
 	/// auto-aiming bow). High above the level (floor top at ArenaTop, walls at x -11 and 40), a
 	/// training ground holding, from left to right: a Bravery crystal (x -4), the target enemy,
-	/// a Gelath without its controller that only bites when told (x 3, facing left), a lethal
+	/// a Gelath without its controller that bites when the player comes up in front of it (x 3, facing left), a lethal
 	/// bramble (x 10), timed spikes (x 14), falling blocks (x 18) and a light (x 22) with its
 	/// activator. In the "Training" scene its checkpoint "Training" (x 0) is the Default one.
 	/// </summary>
@@ -239,7 +240,8 @@ namespace Example
 		/// <summary>
 		/// The target: a Gelath (100 life points, 1 x 1) facing left, woken by its activator when
 		/// the camera comes near; no controller moves it. Its bite (40 damages, dizziness and a
-		/// push-back) reaches 1.2 on both sides; its burn effect plays while it burns.
+		/// push-back) reaches 1.2 on both sides, told by its machine; it lasts until the target is
+		/// made dizzy. Its burn effect plays while it burns.
 		/// </summary>
 		private static void AddTarget(LevelParts level)
 		{
@@ -262,6 +264,15 @@ namespace Example
 				AttackInfo attack = Strike(bite.Data, 0, 40, 0);
 				attack.CausePushBack = true;
 				attack.PushBackDistance = 1.5f;
+
+				// It bites as the player comes up in front of it on the floor (PlayMaker's Send Message
+				// calling the bite's Use), then again once the player has stepped back to x 0.5.
+				Collider2D biteZone = level.Add("BiteZone", new Vector3(TargetX - 0.5f, ArenaTop, 0f), zone => LevelParts.AddStandingTrigger(zone, 1f, 1f), go.transform).GetComponent<Collider2D>();
+				PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
+				fsm.AddState("Waiting", Scenes.Entered(level.PlayerCollider, biteZone, "ENTER"));
+				fsm.AddState("Biting", new SendMessageAction { Target = bite.gameObject, MethodName = "Use" });
+				fsm.AddState("Out", Scenes.Entered(level.PlayerCollider, Scenes.Zone(level, "BackZone", new Vector3(TargetX - 2.5f, ArenaTop, 0f), go.transform), "ENTER"));
+				Scenes.Chain(fsm, "Waiting", "ENTER", "Biting", "FINISHED", "Out", "ENTER", "Waiting");
 
 				level.Add("BurnFX", go.transform.position, child =>
 				{

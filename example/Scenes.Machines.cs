@@ -183,7 +183,7 @@ namespace Example
 		/// Joins states one after the other and starts at the first: path alternates state names
 		/// and the events leading on (state, event, state, event, state...).
 		/// </summary>
-		private static void Chain(PlayMakerFSM fsm, params string[] path)
+		internal static void Chain(PlayMakerFSM fsm, params string[] path)
 		{
 			for (int i = 0; i + 2 < path.Length; i += 2)
 			{

@@ -202,13 +202,13 @@ namespace Example
 		}
 
 		/// <summary>A trigger zone 1 wide and 3 high standing at position (under parent, or the level).</summary>
-		private static Collider2D Zone(LevelParts level, string name, Vector3 position, Transform parent = null)
+		internal static Collider2D Zone(LevelParts level, string name, Vector3 position, Transform parent = null)
 		{
 			return level.Add(name, position, go => LevelParts.AddStandingTrigger(go, 1f, 3f), parent).GetComponent<Collider2D>();
 		}
 
 		/// <summary>The condition sending trueEvent once the player's ActorCollider touches the zone.</summary>
-		private static ActorTriggerEnterCondition Entered(ActorCollider player, Collider2D zone, string trueEvent)
+		internal static ActorTriggerEnterCondition Entered(ActorCollider player, Collider2D zone, string trueEvent)
 		{
 			return new ActorTriggerEnterCondition
 			{

@@ -124,18 +124,16 @@ namespace Game.Tests
 			Assert.Equal(0f, Player.Position.x, 3);
 			Run("axis Horizontal 0");
 
-			// Blocking toward the target: its body and its bite do nothing.
+			// Blocking toward the target: its bite, told by its machine as the player comes up, and its body do nothing.
 			StandAt(2.2f);
-			Run("wait 10");
-			Assert.Contains("event ActorHit Actors=Pankapu Actors=TargetGelath", m_output.ToString());
-			Bite.Use();
-			Run("wait 2");
+			RunUntil(() => m_hits.Any(hit => hit.Weapon == Bite), 5);
 			Assert.True(m_hits.Single(hit => hit.Weapon == Bite).IsBlocked);
 			Assert.Equal("OK_block_hit", Display.BraveryBody.AnimationName);
 			Assert.True(SoundPlayed("BlockHit"));
+			Run("wait 10");
+			Assert.Contains("event ActorHit Actors=Pankapu Actors=TargetGelath", m_output.ToString());
 			Assert.Equal(300, LifePoints);
 			Assert.True(Player.IsBlocking);
-			Bite.EndAttack();
 			AssertNoError();
 		}
 
@@ -350,17 +348,15 @@ namespace Game.Tests
 			Assert.Equal(70, Target.LifePointsFeature.Value);
 			Assert.Equal(60, ActionPoints);
 
-			// The bite's 40 damages are capped at 25 on the player, who is pushed back.
+			// Come up in front of it, its bite's 40 damages are capped at 25 on the player, who is pushed back.
 			RunUntil(() => !Bravery.BaseWeapon.IsAttacking && !Target.IsDizzy);
-			float x = Player.Position.x;
-			Bite.Use();
+			StandAt(2f);
 			RunUntil(() => LifePoints < 300, 5);
 			Assert.Equal(275, LifePoints);
 			Assert.True(Player.IsDizzy);
 			Assert.Equal("OK_hit", Display.BraveryBody.AnimationName);
 			Run("wait 15");
-			Assert.InRange(x - Player.Position.x, 1.5f, 1.7f);
-			Bite.EndAttack();
+			Assert.InRange(2f - Player.Position.x, 1.5f, 1.7f);
 			AssertNoError();
 		}
 
@@ -392,8 +388,10 @@ namespace Game.Tests
 		[Fact]
 		public void BodyContact_DamagesMakesDizzyThenGivesInvulnerability()
 		{
+			// From behind the target, out of its bite's machine's zone.
 			StartTraining();
-			Run("axis Horizontal 1");
+			StandAt(5f);
+			Run("axis Horizontal -1");
 			RunUntil(() => LifePoints < 300, 30);
 			Run("axis Horizontal 0");
 			Assert.Equal(275, LifePoints);
