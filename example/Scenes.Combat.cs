@@ -269,9 +269,9 @@ namespace Example
 				// calling the bite's Use), then again once the player has stepped back to x 0.5.
 				Collider2D biteZone = level.Add("BiteZone", new Vector3(TargetX - 0.5f, ArenaTop, 0f), zone => LevelParts.AddStandingTrigger(zone, 1f, 1f), go.transform).GetComponent<Collider2D>();
 				PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-				fsm.AddState("Waiting", Scenes.Entered(level.PlayerCollider, biteZone, "ENTER"));
+				fsm.AddState("Waiting", Scenes.Entered(level.PlayerCollider, "ENTER", biteZone));
 				fsm.AddState("Biting", new SendMessageAction { Target = bite.gameObject, MethodName = "Use" });
-				fsm.AddState("Out", Scenes.Entered(level.PlayerCollider, Scenes.Zone(level, "BackZone", new Vector3(TargetX - 2.5f, ArenaTop, 0f), go.transform), "ENTER"));
+				fsm.AddState("Out", Scenes.Entered(level.PlayerCollider, "ENTER", Scenes.Zone(level, "BackZone", new Vector3(TargetX - 2.5f, ArenaTop, 0f), go.transform)));
 				Scenes.Chain(fsm, "Waiting", "ENTER", "Biting", "FINISHED", "Out", "ENTER", "Waiting");
 
 				level.Add("BurnFX", go.transform.position, child =>

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using EngineHost;
-using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using Pankapu;
-using Pankapu.Playmaker;
 using UnityEngine;
 
 namespace Example
@@ -532,27 +530,12 @@ namespace Example
 			controller.HandWeapon = hand;
 
 			PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-			fsm.AddState("Waiting", PlayerTouches(level, ZoneAt(level, "AttackZone", GangreynX - 3f, go)));
+			fsm.AddState("Waiting", Scenes.Entered(level.PlayerCollider, "ENTER", Scenes.Zone(level, "AttackZone", new Vector3(GangreynX - 3f, 0f, 0f), go.transform)));
 			fsm.AddState("Attacking", new SetProperty { TargetObject = controller, PropertyName = "UseWeapon", Value = true });
-			fsm.AddState("Out", PlayerTouches(level, ZoneAt(level, "OutZone", GangreynX - 5f, go), ZoneAt(level, "OutZoneBehind", GangreynX - 1f, go)));
-			fsm.AddTransition("Waiting", "ENTER", "Attacking");
-			fsm.AddTransition("Attacking", "FINISHED", "Out");
-			fsm.AddTransition("Out", "ENTER", "Waiting");
-			fsm.SetStartState("Waiting");
+			fsm.AddState("Out", Scenes.Entered(level.PlayerCollider, "ENTER", Scenes.Zone(level, "OutZone", new Vector3(GangreynX - 5f, 0f, 0f), go.transform), Scenes.Zone(level, "OutZoneBehind", new Vector3(GangreynX - 1f, 0f, 0f), go.transform)));
+			Scenes.Chain(fsm, "Waiting", "ENTER", "Attacking", "FINISHED", "Out", "ENTER", "Waiting");
 
 			FinishEnemy(level, go, gangreyn, animator, null, controller);
-		}
-
-		/// <summary>A trigger zone 1 wide and 3 high standing on the floor at x, under go.</summary>
-		private static Collider2D ZoneAt(LevelParts level, string name, float x, GameObject go)
-		{
-			return level.Add(name, new Vector3(x, 0f, 0f), zone => LevelParts.AddStandingTrigger(zone, 1f, 3f), go.transform).GetComponent<Collider2D>();
-		}
-
-		/// <summary>The game's condition sending ENTER once the player's ActorCollider touches one of the zones.</summary>
-		private static ActorTriggerEnterCondition PlayerTouches(LevelParts level, params Collider2D[] zones)
-		{
-			return new ActorTriggerEnterCondition { ActorsCollider = new[] { level.PlayerCollider }, Triggers = zones, TrueEvent = new FsmEvent("ENTER") };
 		}
 
 		#endregion

@@ -123,7 +123,7 @@ namespace Example
 
 			AddFsm(level, "ZoneScript", new Vector3(YardX, YardY, 0f), fsm =>
 			{
-				fsm.AddState("WaitPlayer", Entered(level.PlayerCollider, zone, "ENTERED"));
+				fsm.AddState("WaitPlayer", Entered(level.PlayerCollider, "ENTERED", zone));
 				fsm.AddState("Speak", new InGameDialogSetText
 				{
 					Dialog = bubble,

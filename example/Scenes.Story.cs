@@ -186,12 +186,12 @@ namespace Example
 				Collider2D leaveZone = Zone(level, "LeaveZone", new Vector3(8.5f, 0f, 0f), go.transform);
 
 				PlayMakerFSM fsm = go.AddComponent<PlayMakerFSM>();
-				fsm.AddState("Waiting", Entered(level.PlayerCollider, talkZone, "ENTER"));
+				fsm.AddState("Waiting", Entered(level.PlayerCollider, "ENTER", talkZone));
 				fsm.AddState("Talking",
 					new SendMessageAction { Target = bars, MethodName = "Show" },
 					new CameraMode { Camera = level.Camera, Mode = GameCamera.ECameraType.Forward, CameraTarget = level.Player.gameObject },
 					new InGameDialogSetText { Dialog = dialog, LocalizationGroup = ELocalizationGroup.Dialog_Chapter1, LocalizationKey = "BUBBLE_HELLO" });
-				fsm.AddState("Listening", Entered(level.PlayerCollider, leaveZone, "ENTER"));
+				fsm.AddState("Listening", Entered(level.PlayerCollider, "ENTER", leaveZone));
 				fsm.AddState("Leaving",
 					new InGameDialogClose { Dialog = dialog },
 					new SendMessageAction { Target = bars, MethodName = "Hide" },
@@ -207,13 +207,13 @@ namespace Example
 			return level.Add(name, position, go => LevelParts.AddStandingTrigger(go, 1f, 3f), parent).GetComponent<Collider2D>();
 		}
 
-		/// <summary>The condition sending trueEvent once the player's ActorCollider touches the zone.</summary>
-		internal static ActorTriggerEnterCondition Entered(ActorCollider player, Collider2D zone, string trueEvent)
+		/// <summary>The condition sending trueEvent once the player's ActorCollider touches one of the zones.</summary>
+		internal static ActorTriggerEnterCondition Entered(ActorCollider player, string trueEvent, params Collider2D[] zones)
 		{
 			return new ActorTriggerEnterCondition
 			{
 				ActorsCollider = new[] { player },
-				Triggers = new[] { zone },
+				Triggers = zones,
 				TrueEvent = new FsmEvent(trueEvent),
 			};
 		}
@@ -240,7 +240,7 @@ namespace Example
 
 			AddFsm(level, "MusicZone", Vector3.zero, fsm =>
 			{
-				fsm.AddState("Waiting", Entered(level.PlayerCollider, Zone(level, "PitMusicZone", new Vector3(14f, 0f, 0f), fsm.transform), "ENTER"));
+				fsm.AddState("Waiting", Entered(level.PlayerCollider, "ENTER", Zone(level, "PitMusicZone", new Vector3(14f, 0f, 0f), fsm.transform)));
 				fsm.AddState("Playing", new SetMusic { Clip = Resources.Load<AudioClip>("Sound/Music/" + PitMusic), Fade = true });
 				fsm.AddState("Done");
 				Chain(fsm, "Waiting", "ENTER", "Playing", "FINISHED", "Done");
