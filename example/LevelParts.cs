@@ -138,15 +138,21 @@ namespace Example
 			return renderer;
 		}
 
-		/// <summary>Particles on the object, turning it off once played (a burst of 0.5 s, its particles living 0.5 s).</summary>
+		/// <summary>Particles on the object, a short burst (see Burst), turning it off once played.</summary>
 		public static ParticleSystemController AddParticles(GameObject go)
 		{
 			ParticleSystemController controller = go.AddComponent<ParticleSystemController>();
-			controller.ParticleSystems = new[] { go.GetComponent<ParticleSystem>() };
-			controller.ParticleSystems[0].loop = false;
-			controller.ParticleSystems[0].duration = 0.5f;
-			controller.ParticleSystems[0].startLifetime = 0.5f;
+			controller.ParticleSystems = new[] { Burst(go.GetComponent<ParticleSystem>()) };
 			return controller;
+		}
+
+		/// <summary>The system made a short burst: 0.5 s of emission, its particles living 0.5 s more.</summary>
+		public static ParticleSystem Burst(ParticleSystem system)
+		{
+			system.loop = false;
+			system.duration = 0.5f;
+			system.startLifetime = 0.5f;
+			return system;
 		}
 
 		/// <summary>

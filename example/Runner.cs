@@ -151,7 +151,7 @@ namespace Example
 			foreach (Transform transform in UnityEngine.Object.FindObjectsOfType<Transform>())
 			{
 				Vector3 p = transform.position, s = transform.localScale;
-				string line = "  " + transform.gameObject.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.##}, {1:0.##})", p.x, p.y);
+				string line = "  " + transform.gameObject.name + Format(" ({0:0.##}, {1:0.##})", p.x, p.y);
 				string scale = Format(" scale ({0:0.##}, {1:0.##}, {2:0.##})", s.x, s.y, s.z);
 				if (scale != " scale (1, 1, 1)")
 					line += scale;
@@ -161,7 +161,7 @@ namespace Example
 						continue;
 					Text text = graphic as Text;
 					line += text != null ? " text \"" + text.text + "\"" : " " + graphic.GetType().Name;
-					line += string.Format(CultureInfo.InvariantCulture, " colour ({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", graphic.color.r, graphic.color.g, graphic.color.b, graphic.color.a);
+					line += Format(" colour ({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", graphic.color.r, graphic.color.g, graphic.color.b, graphic.color.a);
 					// How full a bar or orb is: a material's fill, a sprite-sheet frame, a resized rect.
 					if (graphic.material != null)
 						line += Format(" fill {0:0.##}", graphic.material.GetFloat("_Fill"));

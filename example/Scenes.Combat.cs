@@ -176,10 +176,7 @@ namespace Example
 			loop.AddComponent<ParticleSystemRenderer>();
 			item.Loop = loop.AddComponent<FireballSatelliteFXItemLoop>();
 			item.Explosion = LevelParts.PrefabChild(go, "Explosion");
-			ParticleSystem explosion = item.Explosion.AddComponent<ParticleSystem>();
-			explosion.loop = false;
-			explosion.duration = 0.5f;
-			explosion.startLifetime = 0.5f;
+			LevelParts.Burst(item.Explosion.AddComponent<ParticleSystem>());
 		}
 
 		/// <summary>
