@@ -174,8 +174,12 @@ namespace Example
 				if (skeleton != null && skeleton.state != null && skeleton.state.GetCurrent(0) != null)
 					line += " animation " + skeleton.state.GetCurrent(0).Animation.Name;
 				Animator animator = transform.GetComponent<Animator>();
-				if (animator != null && animator.lastPlayedState != null)
-					line += " animator " + animator.lastPlayedState;
+				if (animator != null && (animator.lastPlayedState != null || animator.boolParameters.Count > 0))
+				{
+					line += " animator" + (animator.lastPlayedState != null ? " " + animator.lastPlayedState : "");
+					foreach (KeyValuePair<string, bool> parameter in animator.boolParameters)
+						line += " " + parameter.Key + "=" + parameter.Value;
+				}
 				foreach (PlayMakerFSM fsm in transform.GetComponents<PlayMakerFSM>())
 					if (fsm.ActiveStateName != null)
 						line += " fsm " + fsm.ActiveStateName;

@@ -304,7 +304,8 @@ namespace Example
 			controller.Actor = zoldate;
 			controller.Behaviour = movement;
 			controller.ObstacleLayer = LevelParts.SolidMask;
-			controller.ClawRange = new Rect(1.1f, 0.95f, 1.4f, 1.9f);
+			// The range is the box the claw strikes, below.
+			controller.ClawRange = new Rect(1f, 0.95f, 1.4f, 1.6f);
 			controller.Eye = level.Add("Eye", go.transform.position + new Vector3(-0.3f, 1.6f, 0f), eye => { }, go.transform).transform;
 
 			zoldate.Weapon = LevelBase.AddMelee<MeleeWeapon>(level, go, "Claw", zoldate, body, new Vector2(1f, 0.95f), new Vector2(1.4f, 1.6f), EnemyWeaponData(25));

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	/// <summary>
-	/// Remembers the last state it was told to play; its bool parameters move it between the
+	/// Remembers the last state it was told to play and the bool parameters set; these move it between the
 	/// states of its placeholder controller, which play in time (see Animation.cs).
 	/// </summary>
 	public partial class Animator : Behaviour
@@ -20,8 +20,14 @@ namespace UnityEngine
 			EnterState(stateName);
 		}
 
+		/// <summary>
+		/// The bool parameters as SetBool last set them, in the order first set.
+		/// </summary>
+		public Dictionary<string, bool> boolParameters { get; } = new Dictionary<string, bool>();
+
 		public void SetBool(string name, bool value)
 		{
+			boolParameters[name] = value;
 			OnBoolSet(name, value);
 		}
 	}

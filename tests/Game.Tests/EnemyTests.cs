@@ -302,8 +302,9 @@ namespace Game.Tests
 			PutPlayer(EnemyScene.ZoldateX - 12f, 0f, true, 30);
 			RunUntil(() => zoldate.IsInGame);
 
-			PutPlayer(zoldate.Position.x - 1.6f, 1f, true, 1);
-			RunUntil(() => zoldate.Weapon.IsAttacking, 30);
+			// It walks up to the player standing still ahead of it and claws him.
+			PutPlayer(zoldate.Position.x - 4f, 1f, true, 1);
+			RunUntil(() => zoldate.Weapon.IsAttacking, 150);
 			Assert.False(zoldate.IsMoving);
 			Assert.Equal("OK_attack_01", BodyAnimation(zoldate));
 			Assert.Contains("event AttackStart Weapon=Claw", m_output.ToString());

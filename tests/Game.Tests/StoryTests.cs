@@ -29,7 +29,8 @@ namespace Game.Tests
 			Run("key F1");
 			Assert.Contains("event DialogOpen", m_output.ToString());
 			Assert.True(GameManager.Singleton.IsPaused);
-			Assert.False(Pankapu.HUD.HUD.Singleton.IsVisible);
+			Run("show");
+			Assert.Contains("  HUD (0, 0) animator visible=False", m_output.ToString());
 			Assert.True(Camera.GetComponent<BlurOptimized>().enabled);
 
 			Text text = Find<Text>("DialogText");
@@ -52,7 +53,8 @@ namespace Game.Tests
 			RunUntil(() => m_output.ToString().Contains("event DialogClosed"));
 			Assert.Contains("DIALOG_01", GameDataManager.Singleton.CurrentData.DialogsSeen);
 			Assert.False(GameManager.Singleton.IsPaused);
-			Assert.True(Pankapu.HUD.HUD.Singleton.IsVisible);
+			Run("show");
+			Assert.Contains("  HUD (0, 0) animator visible=True", m_output.ToString());
 			Assert.False(Camera.GetComponent<BlurOptimized>().enabled);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<StoryDisplay>());
 			AssertNoError();
