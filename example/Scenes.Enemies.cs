@@ -304,11 +304,12 @@ namespace Example
 			controller.Actor = zoldate;
 			controller.Behaviour = movement;
 			controller.ObstacleLayer = LevelParts.SolidMask;
-			// The range is the box the claw strikes, below.
+			// The range is the box the claw strikes.
 			controller.ClawRange = new Rect(1f, 0.95f, 1.4f, 1.6f);
 			controller.Eye = level.Add("Eye", go.transform.position + new Vector3(-0.3f, 1.6f, 0f), eye => { }, go.transform).transform;
 
-			zoldate.Weapon = LevelBase.AddMelee<MeleeWeapon>(level, go, "Claw", zoldate, body, new Vector2(1f, 0.95f), new Vector2(1.4f, 1.6f), EnemyWeaponData(25));
+			zoldate.Weapon = LevelBase.AddMelee<MeleeWeapon>(level, go, "Claw", zoldate, body, new Vector2(controller.ClawRange.x, controller.ClawRange.y),
+				new Vector2(controller.ClawRange.width, controller.ClawRange.height), EnemyWeaponData(25));
 
 			ZoldateSoundManager sounds = go.AddComponent<ZoldateSoundManager>();
 			sounds.Zoldate = zoldate;
