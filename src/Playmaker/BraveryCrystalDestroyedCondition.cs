@@ -38,6 +38,9 @@ namespace Pankapu.Playmaker
 		{
 			base.OnEnter();
 
+			// Hits counted during an earlier stay in the state do not count again.
+			m_crystalDestroyed = 0;
+
 			// The handler removed on exit is a new delegate on the same method and instance, so
 			// delegate equality lets the removal match.
 			EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, new PankapuEventHandler(OnWeaponHitEventHandler));

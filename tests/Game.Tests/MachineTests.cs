@@ -156,6 +156,32 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		[Fact]
+		public void BraveryCrystalDestroyedConditionCountsAfreshWhenItsStateIsEnteredAgain()
+		{
+			StartLevel(Scenes.MachinesScene);
+			Run("axis Horizontal 1");
+			RunUntil(() => Player.Position.x > Scenes.YardX + 12f);
+			Run("wait 10", "axis Horizontal 0", "wait 2", "press BaseAttack");
+			RunUntil(() => Count("event WeaponHit") == 1);
+
+			// Left after one hit and entered again: two more hits are needed.
+			PlayMakerFSM machine = Machine("CrystalScript");
+			machine.AddState("Away");
+			machine.AddTransition("WaitCrystals", "AWAY", "Away");
+			machine.AddTransition("Away", "BACK", "WaitCrystals");
+			machine.Fsm.Event("AWAY");
+			machine.Fsm.Event("BACK");
+			Run("wait 10", "press BaseAttack");
+			RunUntil(() => Count("event WeaponHit") == 2);
+			Run("wait 2");
+			Assert.Equal("WaitCrystals", State("CrystalScript"));
+
+			Run("wait 60", "press BaseAttack");
+			RunUntil(() => State("CrystalScript") == "CrystalsHit");
+			AssertNoError();
+		}
+
 		#endregion
 
 		#region Actions and the bridge
