@@ -36,6 +36,16 @@ namespace Pankapu.Playmaker
 			}
 		}
 		
+		public override void OnExit ()
+		{
+			// A state left before its lasting action stops lets go of it: the action's later stop
+			// finishes nothing.
+			if (m_actionThrowed != null) {
+				m_actionThrowed.OnStopped -= OnActionStoppedEventHandler;
+				m_actionThrowed = null;
+			}
+		}
+		
 		private void OnActionStoppedEventHandler (object sender, EventArgs e)
 		{
 			Finish ();

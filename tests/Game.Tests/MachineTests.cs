@@ -284,6 +284,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALastingActionStoppingAfterItsStateWasLeftDoesNotFinishTheStateEnteredAgain()
+		{
+			StartLevel(Scenes.MachinesScene);
+			PlayMakerFSM machine = Machine("ZoneScript");
+			LockMovement hold = new LockMovement { Actor = Player };
+			machine.AddState("Hold", hold);
+			machine.AddState("Away");
+			machine.AddTransition("WaitPlayer", "HOLD", "Hold");
+			machine.AddTransition("Hold", "LEAVE", "Away");
+			machine.AddTransition("Away", "HOLD", "Hold");
+			machine.AddTransition("Hold", "FINISHED", "Away");
+			machine.Fsm.Event("HOLD");
+			IAbstractAction first = hold.Lock;
+
+			// Left while its lock lasts, then entered again with a new lock: the old lock's stop
+			// is not the state's.
+			machine.Fsm.Event("LEAVE");
+			machine.Fsm.Event("HOLD");
+			first.Stop();
+			Run("wait 2");
+			Assert.Equal("Hold", State("ZoneScript"));
+
+			hold.Lock.Stop();
+			Run("wait 2");
+			Assert.Equal("Away", State("ZoneScript"));
+			AssertNoError();
+		}
+
+		[Fact]
 		public void StoryPlayMakerPassesTheDialogIDInAndSendsClosedWhenTheDialogCloses()
 		{
 			StartLevel();
