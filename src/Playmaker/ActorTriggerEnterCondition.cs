@@ -26,8 +26,7 @@ namespace Pankapu.Playmaker
 
 		public override void OnUpdate()
 		{
-			// Fires once per overlap found in a frame; a second touching pair in the same pass
-			// raises the event again before the state leaves.
+			// Fires once, at the first touching pair found in the frame.
 			for (int i = 0; i < Triggers.Length; ++i)
 			{
 				UnityEngine.Collider2D trigger = Triggers[i];
@@ -38,6 +37,7 @@ namespace Pankapu.Playmaker
 					{
 						Fsm.Event(TrueEvent);
 						this.Finish();
+						return;
 					}
 				}
 			}
