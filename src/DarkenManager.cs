@@ -48,6 +48,18 @@ namespace Pankapu
 		}
 
 		/// <summary>
+		/// OnEnable: makes again the material OnDisable destroyed, since Awake does not run again.
+		/// </summary>
+		private void OnEnable()
+		{
+			if (!this.m_material && DarkenShader)
+			{
+				this.m_material = new Material(DarkenShader);
+				this.m_material.hideFlags = HideFlags.DontSave;
+			}
+		}
+
+		/// <summary>
 		/// Ondisable.
 		/// </summary>
 		private void OnDisable()

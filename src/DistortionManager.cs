@@ -46,6 +46,19 @@ namespace Pankapu
 		}
 		
 		/// <summary>
+		/// OnEnable: makes again the material OnDisable destroyed, since Awake does not run again.
+		/// </summary>
+		private void OnEnable()
+		{
+			if (!this.m_material && DistortionShader)
+			{
+				this.m_material = new Material(DistortionShader);
+				this.m_material.SetFloat("_Amplitude",Amplitude);
+				this.m_material.hideFlags = HideFlags.DontSave;
+			}
+		}
+		
+		/// <summary>
 		/// Ondisable.
 		/// </summary>
 		private void OnDisable()
