@@ -52,7 +52,8 @@ namespace Pankapu.Helper
 			for (int i = 0; i<precision; i++)
 			{			
 				float t = i / (float)(precision - 1);			
-				Vector3 p = ComputeBezierPosition (p1, controlPoint, p2, t);			
+				// Computed in 3D: the 2D ComputeBezierPosition would drop z.
+				Vector3 p = (1f - t) * (1f - t) * p1 + 2f * (1f - t) * t * controlPoint + t * t * p2;			
 				points [i] = p;		
 			}		
 			return points;	
