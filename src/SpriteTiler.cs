@@ -74,6 +74,16 @@ namespace Pankapu
 		{
 			SpriteRenderer sprite = GetComponent<SpriteRenderer> ();
 
+			// Backs up the existing tiles' sprites by cell: the children were made row by row,
+			// skipping cell (1,1).
+			if (KeepExistingSprites && m_childs.Count > 0) {
+				m_spritesBackup = new Sprite[(int)Tile.x, (int)Tile.y];
+				for (int k = 0; k < m_childs.Count && k + 1 < m_spritesBackup.Length; k++) {
+					if (m_childs [k])
+						m_spritesBackup [(k + 1) % (int)Tile.x, (k + 1) / (int)Tile.x] = m_childs [k].GetComponent<SpriteRenderer> ().sprite;
+				}
+			}
+
 			// Play mode has to use Destroy; in edit mode Destroy is not allowed and objects must
 			// go at once.
 			for (int i = 0; i < m_childs.Count; i++) {
@@ -129,7 +139,7 @@ namespace Pankapu
 				}
 			}
 			
-			// The backup is used for a single rebuild only, so later refreshes pick sprites again.
+			// The backup serves this rebuild only; the next refresh backs up the tiles again.
 			m_spritesBackup = null;
 		}
 	}

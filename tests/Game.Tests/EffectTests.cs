@@ -8,7 +8,8 @@ namespace Game.Tests
 	/// <summary>
 	/// The effects whose result is computed from the game's state, in the example's level: the
 	/// shadow on the ground below the player, the parallax offset, the sky and the UI fitted to the
-	/// (letterboxed) screen, the darken and distortion cameras following the main camera.
+	/// (letterboxed) screen, the darken and distortion cameras following the main camera, the hills'
+	/// tiles rebuilt.
 	/// </summary>
 	public class EffectTests : RunnerTest
 	{
@@ -48,6 +49,22 @@ namespace Game.Tests
 			Assert.True(moved.x > 5f);
 			Assert.Equal(layer0.x + moved.x * (1f - Scenes.FarLayerSpeed.x), layer.position.x, 3);
 			Assert.Equal(layer0.y + moved.y * (1f - Scenes.FarLayerSpeed.y), layer.position.y, 3);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheHillsBandRebuiltDownwardsKeepsItsTilesSprites()
+		{
+			StartLevel();
+			SpriteTiler hills = Find<SpriteTiler>("Hills");
+			Sprite hill = hills.GetComponent<SpriteRenderer>().sprite;
+			hills.LoopSprites.Add(EngineHost.Host.CreateSprite(new Rect(0f, 0f, 1920f, 400f)));
+
+			hills.GenerateUpwards = false;
+			Run("wait 1");
+			SpriteRenderer[] tiles = hills.GetComponentsInChildren<SpriteRenderer>(false);
+			Assert.Equal(3, tiles.Length);
+			Assert.All(tiles, tile => Assert.Same(hill, tile.sprite));
 			AssertNoError();
 		}
 
