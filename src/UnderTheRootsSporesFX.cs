@@ -24,9 +24,9 @@ namespace Pankapu
 		{
 			base.Awake ();
 			
-			// Shared buffer for both systems; GetParticles returns at most 100, so any particles
-			// past that are not moved.
-			m_particles = new ParticleSystem.Particle[100];
+			// Shared buffer for both systems, as large as either can hold: SetParticles keeps only
+			// the particles it is given, so every live particle must be read.
+			m_particles = new ParticleSystem.Particle[Mathf.Max (Foreground.maxParticles, Median.maxParticles)];
 			
 			// A ratio of 1 gives a multiplier of 0, so particles stay fixed in the world; other
 			// ratios shift particles relative to the world.

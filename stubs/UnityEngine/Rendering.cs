@@ -247,6 +247,9 @@ namespace UnityEngine
 
 		public float startLifetime { get; set; } = 5f;
 
+		/// <summary>Most particles alive at once (the engine's default 1000).</summary>
+		public int maxParticles { get; set; } = 1000;
+
 		public void Play()
 		{
 			isPlaying = true;
