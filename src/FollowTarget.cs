@@ -23,11 +23,10 @@ namespace Pankapu
 		/// </summary>
 		void LateUpdate()
 		{
-			// The offset is added on every axis, including axes not followed, so an unfollowed
-			// axis drifts by TargetOffset each frame unless that component is zero.
-			this.Transform.position = new Vector3 (this.FollowX ? this.Target.position.x : this.Transform.position.x, 
-				this.FollowY ? this.Target.position.y : this.Transform.position.y, 
-				this.FollowZ ? this.Target.position.z : this.Transform.position.z) + this.TargetOffset;
+			// The offset applies to the followed axes only; an axis not followed keeps its value.
+			this.Transform.position = new Vector3 (this.FollowX ? this.Target.position.x + this.TargetOffset.x : this.Transform.position.x, 
+				this.FollowY ? this.Target.position.y + this.TargetOffset.y : this.Transform.position.y, 
+				this.FollowZ ? this.Target.position.z + this.TargetOffset.z : this.Transform.position.z);
 		}
 	}
 }
