@@ -35,15 +35,14 @@ namespace Pankapu
         }
 
         /// <summary>
-        /// Operation is always Add on the created action; the stored Operation field is not passed
-        /// on.
+        /// The stored aegis, operation and modifier are passed on to the created action.
         /// </summary>
         protected override IAbstractAction createActionImpl(GameElement sender, List<GameElement> targets)
         {
             return new ComboMaxChangeAction()
             {
                 Aegis = AegisType,
-                Operation = EOperationType.Add,
+                Operation = Operation,
                 Modifier = Modifier,
             };
         }

@@ -525,6 +525,10 @@ namespace Game.Tests
 			Assert.Equal(70 - 10 - 20 - 30, Target.LifePointsFeature.Value);
 			RunUntil(() => !sword.IsAttacking);
 			Assert.InRange(Target.Position.x - CombatParts.TargetX, 1.5f, 1.7f);
+
+			// Max combo data that sets the maximum rather than adding to it.
+			new ComboMaxChangeActionData { AegisType = EAegisType.Bravery, Operation = EOperationType.Set, Modifier = 1 }.CreateAction(Player).Start();
+			Assert.Equal(1, sword.MaxCombo);
 		}
 
 		[Fact]
