@@ -141,15 +141,16 @@ namespace Pankapu
             }
             else if (Input.GetButtonUp("SpecialAttack"))
             {
-                // A release before 0.3 seconds is a tap and fires the plain special attack; a
-                // later release cancels the charge preparation.
+                // A release before 0.3 seconds is a tap and fires the plain special attack (on the
+                // ground only; in the air it is dropped); a later release cancels the charge
+                // preparation.
                 if (m_specialAttackTimerEnabled)
                 {
                     if (m_player.IsGrounded)
                     {
                         m_player.SpecialAttack();
-                        m_specialAttackTimerEnabled = false;
                     }
+                    m_specialAttackTimerEnabled = false;
                 }
                 else
                 {

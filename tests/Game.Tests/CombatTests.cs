@@ -264,6 +264,15 @@ namespace Game.Tests
 			Assert.DoesNotContain("event AttackStart Weapon=Explosion", m_output.ToString());
 			Assert.Equal(100, ActionPoints);
 			Assert.Equal("OK_static", Display.BraveryBody.AnimationName);
+
+			// Held on the ground, released in a jump onto the moving platform (2.4 up) that lands
+			// within the 0.3 s: no preparation once landed.
+			Run("axis Horizontal -1", "wait 40", "axis Horizontal 0", "hold SpecialAttack", "wait 1", "hold Jump", "wait 4", "release Jump", "release SpecialAttack");
+			Assert.False(Player.IsGrounded);
+			RunUntil(() => Player.IsGrounded, 15);
+			Run("wait 30");
+			Assert.False(explosion.IsPreparing);
+			Assert.Equal(1, Count("event AttackPreparationStart"));
 		}
 
 		[Fact]
