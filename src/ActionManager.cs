@@ -43,8 +43,8 @@ namespace Pankapu
 		}
 		
 		/// <summary>
-		/// Index loop: an action stopping itself in Run removes itself from the list and the next
-		/// one is skipped for that frame.
+		/// Index loop: an action stopping itself in Run removes itself from the list, so the index
+		/// steps back and the next one, now at that index, still runs that frame.
 		/// </summary>
 		public void Run()
 		{
@@ -53,6 +53,9 @@ namespace Pankapu
 				IAbstractAction action = ThrowedActions[i];
 				
 				action.Run();
+				
+				if (i < ThrowedActions.Count && ThrowedActions[i] != action)
+					i--;
 			}
 		}
 	}

@@ -88,6 +88,16 @@ namespace Game.Tests
 			Assert.False(timed.IsRunning);
 			Assert.True(endless.IsRunning);
 			endless.Stop();
+
+			// Two started together stop in the same run: the second is not skipped as the first
+			// leaves the manager's list.
+			DizzinessInvulnerabilityAction first = new DizzinessInvulnerabilityAction(gelath) { Duration = 0.1f };
+			DizzinessInvulnerabilityAction second = new DizzinessInvulnerabilityAction(gelath) { Duration = 0.1f };
+			Assert.True(first.Start());
+			Assert.True(second.Start());
+			while (first.IsRunning)
+				ActionManager.Singleton.Run();
+			Assert.False(second.IsRunning);
 		}
 
 		[Fact]
