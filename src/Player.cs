@@ -584,7 +584,7 @@ namespace Pankapu
 					
 					Aegis destinationAegis = GetAegisByType(aegisChangeStart.AegisType);
 					
-					if(!destinationAegis.IsUnlocked)
+					if(destinationAegis == null || !destinationAegis.IsUnlocked)
 					{
 						aegisChangeStart.IsCancelled = true;
 					}
