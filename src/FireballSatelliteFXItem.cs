@@ -73,6 +73,7 @@ namespace Pankapu
             m_progress = 0;
             Loop.gameObject.SetActive(true);
             m_isExploding = false;
+            m_isStopped = false;
             Explosion.SetActive(false);
             
         }
