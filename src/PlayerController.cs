@@ -114,7 +114,9 @@ namespace Pankapu
             Behaviour.HoldJump = Input.GetButton("Jump");
 
             // Holding SpecialAttack for more than 0.3 seconds switches from a plain special attack
-            // to the charged preparation.
+            // to the charged preparation. The timer is Bravery's: a switch to another aegis drops
+            // it, as a switch cancels a charge.
+            if (m_player.CurrentAegis.AegisType != EAegisType.Bravery) m_specialAttackTimerEnabled = false;
             if (m_specialAttackTimerEnabled)
             {
                 m_specialAttackTimer += Time.deltaTime;

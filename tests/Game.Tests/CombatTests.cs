@@ -336,6 +336,10 @@ namespace Game.Tests
 			Run("axis PreviousAegis 0", "axis NextAegis -1", "wait 30", "axis NextAegis 0");
 			Assert.Same(Ardour, Player.CurrentAegis);
 			Assert.Equal(3, Count("event AegisChangeApply"));
+
+			// SpecialAttack held through a switch to Ardour: the switch drops it.
+			Run("press PreviousAegis", "wait 30", "hold SpecialAttack", "wait 2", "press NextAegis", "wait 30", "release SpecialAttack", "wait 2");
+			Assert.Same(Ardour, Player.CurrentAegis);
 			AssertNoError();
 		}
 
