@@ -114,7 +114,9 @@ namespace Pankapu
             Behaviour.HoldJump = Input.GetButton("Jump");
 
             // Holding SpecialAttack for more than 0.3 seconds switches from a plain special attack
-            // to the charged preparation.
+            // to the charged preparation. The timer is Bravery's: a switch to another aegis drops
+            // it, as a switch cancels a charge.
+            if (m_player.CurrentAegis.AegisType != EAegisType.Bravery) m_specialAttackTimerEnabled = false;
             if (m_specialAttackTimerEnabled)
             {
                 m_specialAttackTimer += Time.deltaTime;
@@ -141,15 +143,16 @@ namespace Pankapu
             }
             else if (Input.GetButtonUp("SpecialAttack"))
             {
-                // A release before 0.3 seconds is a tap and fires the plain special attack; a
-                // later release cancels the charge preparation.
+                // A release before 0.3 seconds is a tap and fires the plain special attack (on the
+                // ground only; in the air it is dropped); a later release cancels the charge
+                // preparation.
                 if (m_specialAttackTimerEnabled)
                 {
                     if (m_player.IsGrounded)
                     {
                         m_player.SpecialAttack();
-                        m_specialAttackTimerEnabled = false;
                     }
+                    m_specialAttackTimerEnabled = false;
                 }
                 else
                 {

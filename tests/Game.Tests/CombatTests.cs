@@ -264,6 +264,15 @@ namespace Game.Tests
 			Assert.DoesNotContain("event AttackStart Weapon=Explosion", m_output.ToString());
 			Assert.Equal(100, ActionPoints);
 			Assert.Equal("OK_static", Display.BraveryBody.AnimationName);
+
+			// Held on the ground, released in a jump onto the moving platform (2.4 up) that lands
+			// within the 0.3 s: no preparation once landed.
+			Run("axis Horizontal -1", "wait 40", "axis Horizontal 0", "hold SpecialAttack", "wait 1", "hold Jump", "wait 4", "release Jump", "release SpecialAttack");
+			Assert.False(Player.IsGrounded);
+			RunUntil(() => Player.IsGrounded, 15);
+			Run("wait 30");
+			Assert.False(explosion.IsPreparing);
+			Assert.Equal(1, Count("event AttackPreparationStart"));
 		}
 
 		[Fact]
@@ -327,6 +336,10 @@ namespace Game.Tests
 			Run("axis PreviousAegis 0", "axis NextAegis -1", "wait 30", "axis NextAegis 0");
 			Assert.Same(Ardour, Player.CurrentAegis);
 			Assert.Equal(3, Count("event AegisChangeApply"));
+
+			// SpecialAttack held through a switch to Ardour: the switch drops it.
+			Run("press PreviousAegis", "wait 30", "hold SpecialAttack", "wait 2", "press NextAegis", "wait 30", "release SpecialAttack", "wait 2");
+			Assert.Same(Ardour, Player.CurrentAegis);
 			AssertNoError();
 		}
 
@@ -525,6 +538,10 @@ namespace Game.Tests
 			Assert.Equal(70 - 10 - 20 - 30, Target.LifePointsFeature.Value);
 			RunUntil(() => !sword.IsAttacking);
 			Assert.InRange(Target.Position.x - CombatParts.TargetX, 1.5f, 1.7f);
+
+			// Max combo data that sets the maximum rather than adding to it.
+			new ComboMaxChangeActionData { AegisType = EAegisType.Bravery, Operation = EOperationType.Set, Modifier = 1 }.CreateAction(Player).Start();
+			Assert.Equal(1, sword.MaxCombo);
 		}
 
 		[Fact]
