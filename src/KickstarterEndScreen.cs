@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using Pankapu;
 
@@ -14,11 +15,12 @@ namespace Pankapu
 
 		private float m_movieUsedRatio = 16f / 9f;
 
-		void Start()
+		IEnumerator Start()
 		{
 			m_movieTexture = (MovieTexture)this.VideoRenderer.material.mainTexture;
 
-			while (!m_movieTexture.isReadyToPlay) ;
+			while (!m_movieTexture.isReadyToPlay)
+				yield return null;
 
 			this.AudioSource.clip = m_movieTexture.audioClip;
 			this.AudioSource.Play ();

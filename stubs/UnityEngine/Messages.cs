@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): messages (Awake, Start, Update...) found by name on MonoBehaviours and sent each frame.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -108,7 +109,13 @@ namespace UnityEngine
 					{
 						behaviour.m_started = true;
 						started = true;
-						Send(behaviour, "Start");
+						// A Start that is a coroutine runs as one.
+						MethodInfo start = Find(behaviour.GetType(), "Start", NoArgument);
+						IEnumerator routine = start != null ? Invoke(behaviour, start, NoArgument) as IEnumerator : null;
+						if (routine != null)
+						{
+							behaviour.StartCoroutine(routine);
+						}
 					}
 				}
 			}
