@@ -177,11 +177,12 @@ namespace Pankapu
                 string file = UnityEngine.Application.persistentDataPath + "/save/pankapu.bin";
                 if (File.Exists(file))
                 {
-                    BinaryReader f = new BinaryReader(File.Open(file, FileMode.Open));
-                    var data = new GameData();
-                    data.Read(f);
-                    f.Close();
-                    return data;
+                    using (BinaryReader f = new BinaryReader(File.Open(file, FileMode.Open)))
+                    {
+                        var data = new GameData();
+                        data.Read(f);
+                        return data;
+                    }
                 }
 
                 else

@@ -57,5 +57,17 @@ namespace Game.Tests
 			AssertSameSavedData(played, GameDataManager.Singleton.CheckpointData);
 			Assert.NotSame(GameDataManager.Singleton.CurrentData, GameDataManager.Singleton.CheckpointData);
 		}
+
+		[Fact]
+		public void ATruncatedSaveFileFailsToLoadButLeavesTheFileFreeForTheNextSave()
+		{
+			string file = Path.Combine(m_dataPath, "save", "pankapu.bin");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllBytes(file, new byte[] { 1, 0, 0, 0, 44, 1 });
+
+			Assert.Throws<EndOfStreamException>(() => m_runner.Execute("load"));
+			m_runner.Execute("save");
+			Assert.Equal(300, GameDataManager.GameData.Load().LifePoints);
+		}
 	}
 }
