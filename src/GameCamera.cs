@@ -353,8 +353,8 @@ namespace Pankapu
         var boxForwardOffset = screenWidth / 10;
 
         // Leads a tenth of the screen width in the facing direction, taken from the sign of the
-        // target's scale.
-        viewPosition.x = targetPosition.x + TargetXOffset + (this.Target.transform.lossyScale.x > 0 ? boxForwardOffset : -boxForwardOffset);
+        // target's scale (to the right without a target).
+        viewPosition.x = targetPosition.x + TargetXOffset + (this.Target == null || this.Target.transform.lossyScale.x > 0 ? boxForwardOffset : -boxForwardOffset);
 
         if (this.LookDown)
         {
@@ -397,7 +397,7 @@ namespace Pankapu
             {
               // Lead direction is locked when the box is first pushed, so turning round while
               // pushing does not swing the view.
-              m_lookingAtRightWhenTouchedBox = m_target.transform.lossyScale.x > 0;
+              m_lookingAtRightWhenTouchedBox = m_target == null || m_target.transform.lossyScale.x > 0;
               m_alreadyTouchedBox = true;
             }
 
@@ -409,7 +409,7 @@ namespace Pankapu
           {
             if (!m_alreadyTouchedBox)
             {
-              m_lookingAtRightWhenTouchedBox = m_target.transform.lossyScale.x > 0;
+              m_lookingAtRightWhenTouchedBox = m_target == null || m_target.transform.lossyScale.x > 0;
               m_alreadyTouchedBox = true;
             }
 

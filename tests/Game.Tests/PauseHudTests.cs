@@ -203,6 +203,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheForwardCameraWithoutATargetLeadsFromTheOrigin()
+		{
+			StartLevel();
+			new CameraModeAction(Camera) { Mode = GameCamera.ECameraType.Forward }.Start();
+			Run("wait 120");
+			Assert.Equal(UnityEngine.Camera.main.orthographicSize * 2f * UnityEngine.Camera.main.aspect / 10f, Camera.Position.x, 1);
+			AssertNoError();
+		}
+
+		[Fact]
 		public void TheScreenFadesInAtTheLevelStartAndOutBeforeTheLevelChange()
 		{
 			m_runner.Start("Ch1_00_intro");
