@@ -53,7 +53,12 @@ namespace Pankapu
 			                                             EventDispatcher.EPriority.Condition, 
 			                                             onDodgeStartEventHandler);	
 			
-			Skeleton.state.Event -= OnSkeletonAnimationEvent;
+			// The state may not exist yet: the handler may still be waiting for StateCreated.
+			Skeleton.StateCreated -= OnSkeletonStateCreatedEventHandler;
+			if(Skeleton.state != null)
+			{
+				Skeleton.state.Event -= OnSkeletonAnimationEvent;
+			}
 		}
 
 		private void AddSkeletonEventHandler()

@@ -64,8 +64,12 @@ namespace Pankapu
             EventDispatcher.Singleton.removeEventHandler(EEventType.AttackEnd, EventDispatcher.EPriority.Condition, onAttackEndEventHandler);
             EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, onWeaponHitEventHandler);
 
-            // This assumes the state exists by the time the component is disabled.
-            Skeleton.state.Event -= OnSkeletonAnimationEvent;
+            // The state may not exist yet: the handler may still be waiting for StateCreated.
+            Skeleton.StateCreated -= OnSkeletonStateCreatedEventHandler;
+            if (Skeleton.state != null)
+            {
+                Skeleton.state.Event -= OnSkeletonAnimationEvent;
+            }
         }
 
         private void Update()
