@@ -72,12 +72,13 @@ namespace Pankapu
 		public void FadeIn()
 		{
 			// Starts from the current alpha, so interrupting a fade-out reverses smoothly instead
-			// of jumping.
+			// of jumping, and the interrupted fade-out no longer ends in a level change.
 			m_fadeBegin = FadeValue;
 			m_fadeTarget = 0.0f;
 			m_fadeTimer = 0.0f;
 			m_fadeTimerDuration = 0.5f;
 			m_isFadingIn = true;
+			m_isFadingOut = false;
 		}
 
 		public void FadeOut()

@@ -235,6 +235,20 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		[Fact]
+		public void AFadeInDuringTheFadeOutReversesItWithoutALevelChange()
+		{
+			StartLevel();
+			Image fade = Find<Image>("CameraFade");
+			Run("axis Horizontal 1");
+			RunUntil(() => m_output.ToString().Contains("event LevelEnd"));
+			Run("axis Horizontal 0", "wait 15");
+			UnitySingleton<CameraFade>.Singleton.FadeIn();
+			Run("wait 60");
+			Assert.Equal(0f, fade.color.a);
+			Assert.DoesNotContain("event LevelChange", m_output.ToString());
+		}
+
 		#endregion
 	}
 }
