@@ -27,17 +27,26 @@ namespace Pankapu
 		}
 		
 		/// <summary>
-		/// Runs on every enable, so handlers are added again each time the menu opens and the
-		/// selection resets to the first button.
+		/// Runs on every enable, so handlers are added each time the menu opens (and removed as it
+		/// closes) and the selection resets to the first button.
 		/// </summary>
 		void OnEnable()
 		{
-			SelectedButton = ButtonsOrder[ 0 ];
+			SelectButton( 0 );
 			for( int i = 0; i < ButtonsOrder.Length; ++i )
 			{
 				ButtonsOrder[ i ].Index = i;
 				ButtonsOrder[ i ].MouseOver += OnButtonMouseOverEventHandler;
 				ButtonsOrder[ i ].MouseClick += OnButtonMouseClickEventHandler;
+			}
+		}
+		
+		void OnDisable()
+		{
+			for( int i = 0; i < ButtonsOrder.Length; ++i )
+			{
+				ButtonsOrder[ i ].MouseOver -= OnButtonMouseOverEventHandler;
+				ButtonsOrder[ i ].MouseClick -= OnButtonMouseClickEventHandler;
 			}
 		}
 		

@@ -91,6 +91,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheReopenedMenuStepsFromItsFirstButton()
+		{
+			StartLevel();
+			Run("press Pause", "axis Vertical -1", "wait 2", "axis Vertical 0", "press Pause");
+			Run("press Pause", "axis Vertical -1", "wait 2", "axis Vertical 0");
+			Assert.Equal(PauseOverColor, Find<Text>("Quit").color);
+			Run("press Validate");
+			Assert.Equal(Scenes.TitleScene, Application.loadedLevelName);
+		}
+
+		[Fact]
 		public void ADialogPauseBlocksThePauseButtonUntilItEnds()
 		{
 			StartLevel();
