@@ -147,6 +147,12 @@ namespace Pankapu
 				m_rightCharacter.Character = null;
 				m_dialogContainerAnimator.SetBool( "showed", false );
 			}
+			// A portrait that leaves the step without a new sprite does not fade in again, so the
+			// step's text is shown now.
+			else if( m_fadingCharacters == 0 && ( sender as StoryCharacter ).Character == null )
+			{
+				UpdateDialog();
+			}
 		}
 
 		private void OnDialogContainerFadeInFinished( object sender, System.EventArgs e )
@@ -198,7 +204,7 @@ namespace Pankapu
 			m_leftCharacter.Character = m_currentStep.LeftCharacter.Sprite;
 			m_rightCharacter.Character = m_currentStep.RightCharacter.Sprite;
 
-			// If portraits are fading, OnCharacterFadeInFinished calls UpdateDialog later.
+			// If portraits are fading, the last one to finish calls UpdateDialog later.
 			if( m_fadingCharacters == 0 )
 				UpdateDialog();
 		}

@@ -60,6 +60,23 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		[Fact]
+		public void AStepWhosePortraitLeavesShowsItsLineOnceItIsOut()
+		{
+			StartLevel();
+			Run("key F1");
+			Text text = Find<Text>("DialogText");
+			RunUntil(() => text.text != "");
+			UnityEngine.Object.FindObjectOfType<StoryDisplay>().DialogData[1].RightCharacter.Sprite = null;
+
+			Run("press Validate");
+			RunUntil(() => !Find<Image>("RightCharacter").enabled, 60);
+			Run("wait 1");
+			Assert.Equal("Then I will jump over it.", text.text);
+			Assert.Equal("Hero", Find<Text>("LeftName").text);
+			AssertNoError();
+		}
+
 		#endregion
 
 		#region Speech bubbles
