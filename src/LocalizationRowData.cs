@@ -24,10 +24,9 @@ namespace Pankapu
         {
             get
             {
-                string value = string.Empty;
-                Data.TryGetValue(i, out value);
-
-                return value;
+                string value;
+                // A language without an entry reads as an empty string.
+                return Data.TryGetValue(i, out value) ? value : string.Empty;
             }
             set
             {
