@@ -75,9 +75,9 @@ namespace Pankapu
 
             if( m_isFadingOut )
             {
-                // Fades at 0.5 per second; with Volume at 1, going from 1 to 0 takes two seconds.
-                float newVolume = Mathf.Max(0.0f, MusicAudioSource.volume - 0.5f * Time.deltaTime);
-                MusicAudioSource.volume = newVolume * Volume;
+                // Fades at half of Volume per second: going from Volume to 0 takes two seconds.
+                float newVolume = Mathf.Max(0.0f, MusicAudioSource.volume - 0.5f * Time.deltaTime * Volume);
+                MusicAudioSource.volume = newVolume;
 
                 if( newVolume == 0.0f )
                 {
@@ -102,10 +102,10 @@ namespace Pankapu
             }
             else if( m_isFadingIn )
             {
-                float newVolume = Mathf.Min(1.0f, MusicAudioSource.volume + 0.5f * Time.deltaTime);
-                MusicAudioSource.volume = newVolume * Volume;
+                float newVolume = Mathf.Min(Volume, MusicAudioSource.volume + 0.5f * Time.deltaTime * Volume);
+                MusicAudioSource.volume = newVolume;
 
-                if( newVolume == 1.0f )
+                if( newVolume == Volume )
                 {
                     m_isFadingIn = false;
                 }

@@ -135,6 +135,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AtHalfTheMusicVolumeTheTracksFadeOutFromHalfAndInToHalf()
+		{
+			StartLevel();
+			MusicPlayer music = MusicPlayer.Singleton;
+			music.Volume = 0.5f;
+
+			Run("axis Horizontal 1");
+			RunUntil(() => m_output.ToString().Contains("event SetMusic Clip=" + Scenes.PitMusic));
+			Run("axis Horizontal 0", "wait 30");
+			Assert.InRange(music.MusicAudioSource.volume, 0.3f, 0.45f);
+			RunUntil(() => music.MusicAudioSource.clip.name == Scenes.PitMusic);
+			RunUntil(() => music.MusicAudioSource.volume == 0.5f, 150);
+		}
+
+		[Fact]
 		public void TheGameEventsPlayTheirSoundsQuietly()
 		{
 			StartLevel();
