@@ -207,9 +207,9 @@ namespace Pankapu
 				
 				else
 				{
-					// Lerp factor runs 0 at ratio 0.1 to about 0.89 at 0.9; the remaining jump to
-					// the end size happens when the last 10% begins.
-					UpdateDialogDisplay( Vector2.Lerp( m_transitionStartSize, m_transitionEndSize, ( timeRatio - 0.1f ) / 0.9f ) );
+					// Lerp factor runs 0 at ratio 0.1 to 1 at 0.9, where the last 10% holds the end
+					// size.
+					UpdateDialogDisplay( Vector2.Lerp( m_transitionStartSize, m_transitionEndSize, ( timeRatio - 0.1f ) / 0.8f ) );
 				
 					TextDisplay.color = new Color( TextDisplay.color.r, TextDisplay.color.g, TextDisplay.color.b, 0.0f );
 				}

@@ -109,6 +109,29 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		[Fact]
+		public void ANewLineResizesTheShownBubbleAllTheWayBeforeItShows()
+		{
+			StartLevel();
+			Run("axis Horizontal 1");
+			RunUntil(() => Bubble != null);
+			Run("axis Horizontal 0", "wait 30");
+			InGameDialogDisplay bubble = Bubble;
+			bubble.TransitionDuration = 3f;
+			float start = bubble.TextDisplay.rectTransform.sizeDelta.x;
+			Find<InGameDialog>("BubbleAnchor").SetText(ELocalizationGroup.Dialog_Chapter1, "DIALOG_DIALOG_01_STEP_001");
+
+			float width = start;
+			for (int i = 0; i < 200 && bubble.TextDisplay.text != "Then I will jump over it."; i++)
+			{
+				width = bubble.TextDisplay.rectTransform.sizeDelta.x;
+				Run("wait 1");
+			}
+			float end = bubble.TextDisplay.rectTransform.sizeDelta.x;
+			Assert.NotEqual(start, end);
+			Assert.InRange((width - start) / (end - start), 0.97f, 1f);
+		}
+
 		#endregion
 
 		#region Music and sounds
