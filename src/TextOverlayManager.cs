@@ -60,6 +60,10 @@ namespace Pankapu
 				{
 					textOverlay.Alpha = 1.0f - ((textOverlay.LifeTime - 0.5f) / 0.5f);
 				}
+				else
+				{
+					textOverlay.Alpha = 1.0f;
+				}
 
 				// Deactivating returns the item to the pool, since the pool treats inactive
 				// objects as free.

@@ -174,6 +174,8 @@ namespace Game.Tests
 			Assert.Equal(number.LifeTime / 0.2f, text.color.a, 3);
 			Vector3 viewport = UnityEngine.Camera.main.WorldToViewportPoint(number.OriginalPosition);
 			Assert.Equal((viewport.y - 0.5f) * 1080f + 20f * number.LifeTime, number.Transform.anchoredPosition.y, 0);
+			RunUntil(() => number.LifeTime > 0.3f, 20);
+			Assert.Equal(1f, text.color.a);
 			RunUntil(() => !number.gameObject.activeSelf, 60);
 			AssertNoError();
 		}
