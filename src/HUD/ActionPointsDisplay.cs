@@ -68,9 +68,9 @@ namespace Pankapu.HUD
         /// </summary>
         void Awake()
         {
-            // Reading Image.material gives the bar's material, which is the one the shader
-            // parameters below are written to.
-            this.m_barMaterial = this.Bar.material;
+            // Image.material is the shared material asset, so the bar gets its own copy, which is
+            // the one the shader parameters below are written to.
+            this.m_barMaterial = this.Bar.material = new Material(this.Bar.material);
         }
 
         /// <summary>

@@ -51,6 +51,15 @@ namespace UnityEngine
 		{
 		}
 
+		/// <summary>
+		/// A copy of the source's texture and values.
+		/// </summary>
+		public Material(Material source)
+		{
+			mainTexture = source.mainTexture;
+			m_floats = new Dictionary<string, float>(source.m_floats);
+		}
+
 		public Texture mainTexture { get; set; }
 
 		public void SetFloat(string name, float value)
