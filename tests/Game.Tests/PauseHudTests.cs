@@ -91,6 +91,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheReopenedMenuStepsFromItsFirstButton()
+		{
+			StartLevel();
+			Run("press Pause", "axis Vertical -1", "wait 2", "axis Vertical 0", "press Pause");
+			Run("press Pause", "axis Vertical -1", "wait 2", "axis Vertical 0");
+			Assert.Equal(PauseOverColor, Find<Text>("Quit").color);
+			Run("press Validate");
+			Assert.Equal(Scenes.TitleScene, Application.loadedLevelName);
+		}
+
+		[Fact]
 		public void ADialogPauseBlocksThePauseButtonUntilItEnds()
 		{
 			StartLevel();
@@ -163,6 +174,8 @@ namespace Game.Tests
 			Assert.Equal(number.LifeTime / 0.2f, text.color.a, 3);
 			Vector3 viewport = UnityEngine.Camera.main.WorldToViewportPoint(number.OriginalPosition);
 			Assert.Equal((viewport.y - 0.5f) * 1080f + 20f * number.LifeTime, number.Transform.anchoredPosition.y, 0);
+			RunUntil(() => number.LifeTime > 0.3f, 20);
+			Assert.Equal(1f, text.color.a);
 			RunUntil(() => !number.gameObject.activeSelf, 60);
 			AssertNoError();
 		}
@@ -203,6 +216,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheForwardCameraWithoutATargetLeadsFromTheOrigin()
+		{
+			StartLevel();
+			new CameraModeAction(Camera) { Mode = GameCamera.ECameraType.Forward }.Start();
+			Run("wait 120");
+			Assert.Equal(UnityEngine.Camera.main.orthographicSize * 2f * UnityEngine.Camera.main.aspect / 10f, Camera.Position.x, 1);
+			AssertNoError();
+		}
+
+		[Fact]
 		public void TheScreenFadesInAtTheLevelStartAndOutBeforeTheLevelChange()
 		{
 			m_runner.Start("Ch1_00_intro");
@@ -223,6 +246,20 @@ namespace Game.Tests
 			RunUntil(() => m_output.ToString().Contains("event LevelChange"));
 			Assert.Equal(1f, fade.color.a);
 			AssertNoError();
+		}
+
+		[Fact]
+		public void AFadeInDuringTheFadeOutReversesItWithoutALevelChange()
+		{
+			StartLevel();
+			Image fade = Find<Image>("CameraFade");
+			Run("axis Horizontal 1");
+			RunUntil(() => m_output.ToString().Contains("event LevelEnd"));
+			Run("axis Horizontal 0", "wait 15");
+			UnitySingleton<CameraFade>.Singleton.FadeIn();
+			Run("wait 60");
+			Assert.Equal(0f, fade.color.a);
+			Assert.DoesNotContain("event LevelChange", m_output.ToString());
 		}
 
 		#endregion

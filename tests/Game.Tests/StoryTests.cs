@@ -60,6 +60,23 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		[Fact]
+		public void AStepWhosePortraitLeavesShowsItsLineOnceItIsOut()
+		{
+			StartLevel();
+			Run("key F1");
+			Text text = Find<Text>("DialogText");
+			RunUntil(() => text.text != "");
+			UnityEngine.Object.FindObjectOfType<StoryDisplay>().DialogData[1].RightCharacter.Sprite = null;
+
+			Run("press Validate");
+			RunUntil(() => !Find<Image>("RightCharacter").enabled, 60);
+			Run("wait 1");
+			Assert.Equal("Then I will jump over it.", text.text);
+			Assert.Equal("Hero", Find<Text>("LeftName").text);
+			AssertNoError();
+		}
+
 		#endregion
 
 		#region Speech bubbles
@@ -92,6 +109,29 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		[Fact]
+		public void ANewLineResizesTheShownBubbleAllTheWayBeforeItShows()
+		{
+			StartLevel();
+			Run("axis Horizontal 1");
+			RunUntil(() => Bubble != null);
+			Run("axis Horizontal 0", "wait 30");
+			InGameDialogDisplay bubble = Bubble;
+			bubble.TransitionDuration = 3f;
+			float start = bubble.TextDisplay.rectTransform.sizeDelta.x;
+			Find<InGameDialog>("BubbleAnchor").SetText(ELocalizationGroup.Dialog_Chapter1, "DIALOG_DIALOG_01_STEP_001");
+
+			float width = start;
+			for (int i = 0; i < 200 && bubble.TextDisplay.text != "Then I will jump over it."; i++)
+			{
+				width = bubble.TextDisplay.rectTransform.sizeDelta.x;
+				Run("wait 1");
+			}
+			float end = bubble.TextDisplay.rectTransform.sizeDelta.x;
+			Assert.NotEqual(start, end);
+			Assert.InRange((width - start) / (end - start), 0.97f, 1f);
+		}
+
 		#endregion
 
 		#region Music and sounds
@@ -115,6 +155,21 @@ namespace Game.Tests
 			Assert.True(music.MusicAudioSource.volume < 0.1f);
 			RunUntil(() => music.MusicAudioSource.volume == 1f);
 			AssertNoError();
+		}
+
+		[Fact]
+		public void AtHalfTheMusicVolumeTheTracksFadeOutFromHalfAndInToHalf()
+		{
+			StartLevel();
+			MusicPlayer music = MusicPlayer.Singleton;
+			music.Volume = 0.5f;
+
+			Run("axis Horizontal 1");
+			RunUntil(() => m_output.ToString().Contains("event SetMusic Clip=" + Scenes.PitMusic));
+			Run("axis Horizontal 0", "wait 30");
+			Assert.InRange(music.MusicAudioSource.volume, 0.3f, 0.45f);
+			RunUntil(() => music.MusicAudioSource.clip.name == Scenes.PitMusic);
+			RunUntil(() => music.MusicAudioSource.volume == 0.5f, 150);
 		}
 
 		[Fact]
