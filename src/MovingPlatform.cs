@@ -259,13 +259,15 @@ namespace Pankapu
                 case MovingPlatformPath.Edge.EType.Bezier:
                 {
                     // The curve is walked as a polyline of precomputed points until the covered
-                    // distance falls inside one segment.
+                    // distance falls inside one segment; past its end (during a pause) the
+                    // platform stays on the end point.
                     Vector2[] points = m_currentEdge.BezierPoints;
 
                     float distance_computed = 0;
 
                     if(Direction == EDirection.Forward)
                     {
+                        final_position = Path.Position + points[points.Length - 1];
                         Vector2 p1 = points[0];
 
                         for (int i = 1; i < points.Length; ++i)
@@ -289,6 +291,7 @@ namespace Pankapu
                     {
                         // Going backward the polyline is walked from its last point toward its
                         // first.
+                        final_position = Path.Position + points[0];
                         Vector2 p1 = points[points.Length - 1];
                         for (int i = points.Length - 2; i > -1; --i)
                         {
@@ -348,12 +351,16 @@ namespace Pankapu
             }
 
 
-            // With no next edge and no reversal, edge_index stays -1 and SetCurrentEdge is passed
-            // -1.
+            // With no next edge and no reversal, the platform stays at the end of its edge.
             if(edge_index == -1 && ReverseDirectionAtEnd)
             {
                 edge_index = m_currentEdgeIndex;
                 Direction = Direction == EDirection.Forward ? EDirection.Backward : EDirection.Forward;
+            }
+            else if(edge_index == -1)
+            {
+                m_positionTimer = m_duration;
+                return;
             }
 
             SetCurrentEdge(edge_index);

@@ -229,6 +229,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WithoutReversalTheMovingPlatformStaysAtTheEndOfItsCurve()
+		{
+			m_runner.Start("Ch1_00_intro");
+			MovingPlatform platform = Named<MovingPlatform>("MovingPlatform");
+			MovingPlatformPath.Edge edge = platform.Edges[0];
+			edge.Type = MovingPlatformPath.Edge.EType.Bezier;
+			edge.ControlPoint = new Vector2(2f, 5f);
+			edge.ComputeDistance();
+			platform.ReverseDirectionAtEnd = false;
+			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
+
+			BoardTheMovingPlatform();
+			RunUntil(() => platform.Position.y == 12.3f);
+			// Through its 2 s pause on the end point and on.
+			for (int i = 0; i < 200; i++)
+			{
+				Run("wait 1");
+				Assert.Equal(new Vector3(-3f, 12.3f, 0f), platform.Position);
+			}
+			AssertNoError();
+		}
+
+		[Fact]
 		public void ABreakingPlatformFadesOutInASecondDropsItsRiderAndComesBack()
 		{
 			StartLevel();
