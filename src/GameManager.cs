@@ -339,11 +339,15 @@ namespace Pankapu
             }
           }
 
-          // A level with no checkpoint matching EntryPoint and no default leaves this null, and
-          // the lines below then dereference it.
           if (checkpointToActivate == null)
           {
             checkpointToActivate = defaultCheckpoint;
+          }
+
+          // A level with no checkpoint matching EntryPoint and no default keeps the spawn as asked.
+          if (checkpointToActivate == null)
+          {
+            return;
           }
 
           // Player spawns with a sprint if last level end was not due to player death

@@ -74,6 +74,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WithoutADefaultCheckpointThePlayerSpawnsWhereAsked()
+		{
+			m_runner.Start("Ch1_00_intro");
+			foreach (Checkpoint checkpoint in UnityEngine.Object.FindObjectsOfType<Checkpoint>())
+				checkpoint.Default = false;
+			RunUntil(() => Player.IsInGame);
+			Assert.Equal(0f, Player.Position.x);
+			AssertNoError();
+		}
+
+		[Fact]
 		public void APauseBeforeTheFirstSpawnHoldsTheLevel()
 		{
 			m_runner.Start("Ch1_00_intro");
