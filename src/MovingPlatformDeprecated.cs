@@ -67,6 +67,9 @@ namespace Pankapu
 
 			public Edge (Edge other)
 			{
+				Point1 = other.Point1;
+				Point2 = other.Point2;
+				Type = other.Type;
 				Duration = other.Duration;
 				DurationReverse = other.DurationReverse;
 				Direction = other.Direction;
@@ -231,8 +234,6 @@ namespace Pankapu
 				}
 				
 				for (int i = index; i < Points.Length - 1; ++i) {
-					if (i == 0)
-						continue;
 					Points [i] = Points [i + 1];
 				}
 
@@ -251,8 +252,6 @@ namespace Pankapu
 		{
 			if (Edges.Length > 0 && index >= 0 && index < Edges.Length) {
 				for (int i = index; i < Edges.Length - 1; ++i) {
-					if (i == 0)
-						continue;
 					Edges [i] = Edges [i + 1];
 				}
 
@@ -428,11 +427,13 @@ namespace Pankapu
                             {
                                 float progress = m_positionTimer / m_duration;
                                 // Bezier progress is linear in time, turned into a distance along
-                                // the precomputed curve.
+                                // the precomputed curve; past its end (during a pause) the platform
+                                // stays on the end point.
                                 float position = m_currentEdge.Distance * progress;
                                 Vector2[] points = m_currentEdge.BezierPoints;
                                 float dist = 0;
 
+                                final_position = points[points.Length - 1];
                                 Vector2 p1 = points[0];
                                 for (int i = 0; i < points.Length; ++i)
                                 {

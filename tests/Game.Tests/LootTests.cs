@@ -251,6 +251,54 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		/// <summary>An old-style platform at (-10, 5) in the level, on points (0, 0), (4, 0) and (4, 4), one edge between each two.</summary>
+		private static MovingPlatformDeprecated OldPlatform()
+		{
+			GameObject go = new GameObject("OldPlatform");
+			go.transform.position = new Vector3(-10f, 5f, 0f);
+			go.AddComponent<BoxCollider2D>();
+			MovingPlatformDeprecated platform = go.AddComponent<MovingPlatformDeprecated>();
+			platform.Points = new MovingPlatformDeprecated.Point[] { new MovingPlatformDeprecated.Point() };
+			platform.Edges = new MovingPlatformDeprecated.Edge[0];
+			platform.AddPoint(new Vector2(4f, 0f), 0);
+			platform.AddPoint(new Vector2(4f, 4f), 1);
+			return platform;
+		}
+
+		[Fact]
+		public void TheOldMovingPlatformPausesOnTheEndOfABezierEdge()
+		{
+			StartLevel();
+			MovingPlatformDeprecated platform = OldPlatform();
+			platform.Points[1].Pause = 1f;
+			platform.Edges[0].Type = MovingPlatformDeprecated.Edge.EType.Bezier;
+			platform.Edges[0].ControlPoint = new Vector2(2f, 2f);
+			platform.Edges[0].Duration = 1f;
+			platform.IsActive = true;
+			Run("wait 70");
+			Assert.Equal(new Vector3(-6f, 5f, 0f), platform.Position);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheOldMovingPlatformsPathIsEditedPointByPointAndEdgeByEdge()
+		{
+			StartLevel();
+			MovingPlatformDeprecated platform = OldPlatform();
+			MovingPlatformDeprecated.Edge second = platform.Edges[1];
+			second.Type = MovingPlatformDeprecated.Edge.EType.SemiCircle;
+			MovingPlatformDeprecated.Edge copy = new MovingPlatformDeprecated.Edge(second);
+			Assert.Equal(new[] { 1, 2 }, new[] { copy.Point1, copy.Point2 });
+			Assert.Equal(MovingPlatformDeprecated.Edge.EType.SemiCircle, copy.Type);
+
+			platform.RemoveEdge(0);
+			Assert.Same(second, platform.Edges.Single());
+
+			platform.RemovePoint(0);
+			Assert.Equal(new[] { new Vector2(4f, 0f), new Vector2(4f, 4f) }, platform.Points.Select(p => p.Position));
+			Assert.Equal(new[] { 0, 1 }, new[] { second.Point1, second.Point2 });
+		}
+
 		[Fact]
 		public void ABreakingPlatformFadesOutInASecondDropsItsRiderAndComesBack()
 		{
