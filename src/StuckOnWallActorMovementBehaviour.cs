@@ -277,13 +277,12 @@ namespace Pankapu
 		}
 		
 		/// <summary>
-		/// When the end index is lower than the start index (moving backward, or wrapping from the
-		/// last point to 0), the vector is reversed, so the actor keeps the orientation of forward
-		/// travel. This includes the closing segment on forward travel.
+		/// Moving backward the vector is reversed, so the actor keeps the orientation of forward
+		/// travel, the closing segment from the last point to 0 included.
 		/// </summary>
 		private float ComputeAngle(Vector2 startPoint, int startPointIndex, Vector2 endPoint, int endPointIndex)
 		{
-			if(endPointIndex > startPointIndex)
+			if(SpeedFactor >= 0.0f)
 			{
 				return Mathf.Atan2(endPoint.y-startPoint.y, endPoint.x-startPoint.x);
 			}

@@ -537,12 +537,15 @@ namespace Game.Tests
 			Assert.InRange(crystal.Position.x, 176f, 176.6f);
 			Assert.Equal(2f, crystal.Position.y);
 
-			// Round the left corner, turning, down the side to the floor, and back up.
+			// Round the left corner, turning its back to the left (up to 90), down the side to
+			// the floor, and back up with the same turn.
 			RunUntil(() => crystal.Position.y < 1.5f, 600);
 			Assert.Equal(174f, crystal.Position.x, 3);
-			Assert.NotEqual(0f, crystal.transform.eulerAngles.z);
+			Assert.InRange(crystal.transform.eulerAngles.z, 1f, 90f);
 			RunUntil(() => crystal.LookingToTheRight, 300);
 			Assert.Equal(174f, crystal.Position.x, 3);
+			Run("wait 30");
+			Assert.InRange(crystal.transform.eulerAngles.z, 1f, 90f);
 			AssertNoError();
 		}
 
