@@ -161,9 +161,8 @@ namespace Pankapu
 				if(checkCollisions(loopNb == 0?(Vector2)Actor.Position:m_startPoint, possiblityNewPosition, out distance))
 				{
 					Collision = true;
-					// The hit distance is measured from the cast origin of this pass, so
-					// previousDistanceProgress has already been shifted by whole segments at line
-					// 151 to match.
+					// The hit distance is measured from the cast origin of this pass, whose
+					// progress on the segment previousDistanceProgress holds (0 past a corner).
 					m_distanceProgress = previousDistanceProgress + distance;
 					// A hit closer than half the box width gives a negative progress, which walks
 					// back over earlier segments.
@@ -180,9 +179,8 @@ namespace Pankapu
 				if(m_distanceProgress > m_distance)
 				{
 					m_distanceProgress -= m_distance;
-					// Keeps previousDistanceProgress relative to the new segment start. It may go
-					// negative.
-					previousDistanceProgress -= m_distance;
+					// The next pass casts from the new segment start.
+					previousDistanceProgress = 0.0f;
 					NextPoint();
 
 					loopNb++;

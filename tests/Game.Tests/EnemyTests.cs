@@ -550,6 +550,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheCrystalGelathCrossingACornerInOneStepStopsAtTheFloorBelow()
+		{
+			StartScene();
+			CrystalGelath crystal = Find<CrystalGelath>("CrystalGelath");
+			PutPlayer(EnemyScene.CrystalGelathX - 12f, 0f, true, 30);
+			RunUntil(() => crystal.IsInGame);
+			RunUntil(() => !crystal.LookingToTheRight && crystal.Position.x < 174.2f, 600);
+
+			// A 2 long step round the corner and down the side: it stops half its width (0.5)
+			// above the floor.
+			crystal.Speed = 120f;
+			Run("wait 1");
+			Assert.Equal(new Vector3(174f, 0.5f, 0f), crystal.Position);
+			AssertNoError();
+		}
+
+		[Fact]
 		public void TheCrystalShellBlocksHitsUntilACrystalDestructorBreaksIt()
 		{
 			StartScene();
