@@ -52,6 +52,7 @@ namespace Pankapu
 			ActivatedFX.Stop();
 			ActivatedFX.Play();
 			this.m_betweenTriggerTimerEnabled = true;
+			this.m_betweenTriggerTimer = 0f;
 			Animator.Play("LightActivatorEnabled");
 
 		}

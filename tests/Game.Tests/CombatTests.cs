@@ -449,6 +449,18 @@ namespace Game.Tests
 			RunUntil(() => !light.LightIsOn, 200);
 			Run("wait 70");
 			Assert.Equal(1f, light.transform.localScale.x);
+
+			// A second visit lights it again for its timer: stepping out and back in at once,
+			// within the half-second between triggers, does not start it anew.
+			StandAt(CombatParts.LightX - 2f);
+			StandAt(CombatParts.LightX);
+			Assert.True(light.LightIsOn);
+			int lit = Time.frameCount;
+			Run("wait 15");
+			StandAt(CombatParts.LightX - 2f);
+			StandAt(CombatParts.LightX);
+			RunUntil(() => !light.LightIsOn, 200);
+			Assert.InRange(Time.frameCount - lit, 178, 182);
 		}
 
 		[Fact]
