@@ -288,7 +288,8 @@ namespace Pankapu {
 		public int GetColliderIndexByLocalPosition(float localPosition)
 		{
 			float posPercent = localPosition / m_lineRenderer.bounds.size.x;
-			int index = (int)Mathf.Round(posPercent * CollidersCount);
+			// Collider i spans the slot from i to i + 1 widths, so the slot is floored.
+			int index = (int)Mathf.Floor(posPercent * CollidersCount);
 			index = Mathf.Max(0, Mathf.Min(CollidersCount-1, index));
 			return index;
 		}

@@ -480,6 +480,20 @@ namespace Game.Tests
 			AssertNoError();
 		}
 
+		[Fact]
+		public void TheLogRidesTheSurfaceOfTheSlotItFloatsIn()
+		{
+			StartLevel();
+			Water water = Named<Water>("Water");
+			Transform log = Named("FloatingLog").transform;
+			// In the right half of the slot 4.8..5.6 (ten slots 0.8 wide), whose surface point is 5.2.
+			log.localPosition = new Vector3(5.5f, 0f, 0f);
+			Vector3 viewport = UnityEngine.Camera.main.WorldToViewportPoint(water.transform.position + new Vector3(5.2f, 0f, 0f));
+			Run(FormattableString.Invariant($"click {viewport.x * Screen.width} {viewport.y * Screen.height}"), "wait 5");
+			Assert.True(log.localPosition.y < -0.5f);
+			AssertNoError();
+		}
+
 		#endregion
 	}
 }
