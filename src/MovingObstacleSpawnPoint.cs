@@ -86,9 +86,9 @@ namespace Pankapu
             newObstacle.EndPosition = Position + (Vector3)EndPosition;
             newObstacle.Duration = MoveDuration;
 
-            // Passes the negative overshoot as the elapsed time; for example, spawning 0.05 s late
-            // gives -0.05.
-            newObstacle.Initialize(m_nextSpawn - m_spawnTimerProgress);
+            // Passes the overshoot as the elapsed time; for example, spawning 0.05 s late starts
+            // 0.05 s into the move.
+            newObstacle.Initialize(m_spawnTimerProgress - m_nextSpawn);
 
             NextSpawnIndex++;
 

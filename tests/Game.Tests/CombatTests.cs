@@ -435,6 +435,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Hazards_FallingBlocksKeepToTheirSchedule()
+		{
+			StartTraining();
+			MovingBlock block = UnityEngine.Object.FindObjectOfType<MovingBlock>();
+			RunUntil(() => !block.gameObject.activeSelf, 130);
+			RunUntil(() => block.gameObject.activeSelf, 130);
+			int spawn = Time.frameCount;
+			// Spawned a frame after its time (each 2 s), it starts that frame into its 1 s fall.
+			RunUntil(() => !block.gameObject.activeSelf, 130);
+			Assert.Equal(59, Time.frameCount - spawn);
+		}
+
+		[Fact]
 		public void LightActivator_LightsTheLightForItsTimer()
 		{
 			StartTraining();
