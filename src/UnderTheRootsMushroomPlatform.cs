@@ -130,7 +130,7 @@ namespace Pankapu
 					float val = m_idleRandomOffset + m_timerProgress / m_idleLoopDuration * 2 * Mathf.PI ; 
 					val = Mathf.Sin( val ) ;
 					
-					Position = new Vector3( Position.x, m_idlePositionOrigin + val * PositionOffset, Position.z) ;
+					Position = new Vector3( Position.x, m_idlePositionOrigin + val * IdlePositionOffset, Position.z) ;
 					
 					Stem.localScale = new Vector3( Stem.localScale.x, m_stemInitialScale * (1+( Position.y - m_idlePositionOrigin )/StemHeight ), Stem.localScale.z ) ;
 				}

@@ -407,6 +407,16 @@ namespace Game.Tests
 			UnderTheRootsMushroomPlatform mushroom = Named<UnderTheRootsMushroomPlatform>("MushroomPlatform");
 			ParticleSystem spores = mushroom.SporesFX.GetComponent<ParticleSystem>();
 			Transform stem = mushroom.Stem;
+			// At rest it bobs 0.04 about its rest height, a loop in 5 to 6 s.
+			float rest = PlatformParts.SkyTop - 0.35f, top = rest, bottom = rest;
+			for (int i = 0; i < 360; i++)
+			{
+				Run("wait 1");
+				top = Mathf.Max(top, mushroom.Position.y);
+				bottom = Mathf.Min(bottom, mushroom.Position.y);
+			}
+			Assert.InRange(top - rest, 0.035f, 0.041f);
+			Assert.InRange(rest - bottom, 0.035f, 0.041f);
 			RideUp();
 			WalkOnto(Named<SpringPlatform>("SpringPlatform"));
 			Run("axis Horizontal 1", "press Jump");
