@@ -448,6 +448,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Hazards_FallingBlocksKeepToTheirSchedule()
+		{
+			StartTraining();
+			MovingBlock block = UnityEngine.Object.FindObjectOfType<MovingBlock>();
+			RunUntil(() => !block.gameObject.activeSelf, 130);
+			RunUntil(() => block.gameObject.activeSelf, 130);
+			int spawn = Time.frameCount;
+			// Spawned a frame after its time (each 2 s), it starts that frame into its 1 s fall.
+			RunUntil(() => !block.gameObject.activeSelf, 130);
+			Assert.Equal(59, Time.frameCount - spawn);
+		}
+
+		[Fact]
 		public void LightActivator_LightsTheLightForItsTimer()
 		{
 			StartTraining();
@@ -462,6 +475,18 @@ namespace Game.Tests
 			RunUntil(() => !light.LightIsOn, 200);
 			Run("wait 70");
 			Assert.Equal(1f, light.transform.localScale.x);
+
+			// A second visit lights it again for its timer: stepping out and back in at once,
+			// within the half-second between triggers, does not start it anew.
+			StandAt(CombatParts.LightX - 2f);
+			StandAt(CombatParts.LightX);
+			Assert.True(light.LightIsOn);
+			int lit = Time.frameCount;
+			Run("wait 15");
+			StandAt(CombatParts.LightX - 2f);
+			StandAt(CombatParts.LightX);
+			RunUntil(() => !light.LightIsOn, 200);
+			Assert.InRange(Time.frameCount - lit, 178, 182);
 		}
 
 		[Fact]

@@ -229,6 +229,77 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WithoutReversalTheMovingPlatformStaysAtTheEndOfItsCurve()
+		{
+			m_runner.Start("Ch1_00_intro");
+			MovingPlatform platform = Named<MovingPlatform>("MovingPlatform");
+			MovingPlatformPath.Edge edge = platform.Edges[0];
+			edge.Type = MovingPlatformPath.Edge.EType.Bezier;
+			edge.ControlPoint = new Vector2(2f, 5f);
+			edge.ComputeDistance();
+			platform.ReverseDirectionAtEnd = false;
+			RunUntil(() => Player.IsInGame && Player.GetComponent<PlayerController>().enabled);
+
+			BoardTheMovingPlatform();
+			RunUntil(() => platform.Position.y == 12.3f);
+			// Through its 2 s pause on the end point and on.
+			for (int i = 0; i < 200; i++)
+			{
+				Run("wait 1");
+				Assert.Equal(new Vector3(-3f, 12.3f, 0f), platform.Position);
+			}
+			AssertNoError();
+		}
+
+		/// <summary>An old-style platform at (-10, 5) in the level, on points (0, 0), (4, 0) and (4, 4), one edge between each two.</summary>
+		private static MovingPlatformDeprecated OldPlatform()
+		{
+			GameObject go = new GameObject("OldPlatform");
+			go.transform.position = new Vector3(-10f, 5f, 0f);
+			go.AddComponent<BoxCollider2D>();
+			MovingPlatformDeprecated platform = go.AddComponent<MovingPlatformDeprecated>();
+			platform.Points = new MovingPlatformDeprecated.Point[] { new MovingPlatformDeprecated.Point() };
+			platform.Edges = new MovingPlatformDeprecated.Edge[0];
+			platform.AddPoint(new Vector2(4f, 0f), 0);
+			platform.AddPoint(new Vector2(4f, 4f), 1);
+			return platform;
+		}
+
+		[Fact]
+		public void TheOldMovingPlatformPausesOnTheEndOfABezierEdge()
+		{
+			StartLevel();
+			MovingPlatformDeprecated platform = OldPlatform();
+			platform.Points[1].Pause = 1f;
+			platform.Edges[0].Type = MovingPlatformDeprecated.Edge.EType.Bezier;
+			platform.Edges[0].ControlPoint = new Vector2(2f, 2f);
+			platform.Edges[0].Duration = 1f;
+			platform.IsActive = true;
+			Run("wait 70");
+			Assert.Equal(new Vector3(-6f, 5f, 0f), platform.Position);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheOldMovingPlatformsPathIsEditedPointByPointAndEdgeByEdge()
+		{
+			StartLevel();
+			MovingPlatformDeprecated platform = OldPlatform();
+			MovingPlatformDeprecated.Edge second = platform.Edges[1];
+			second.Type = MovingPlatformDeprecated.Edge.EType.SemiCircle;
+			MovingPlatformDeprecated.Edge copy = new MovingPlatformDeprecated.Edge(second);
+			Assert.Equal(new[] { 1, 2 }, new[] { copy.Point1, copy.Point2 });
+			Assert.Equal(MovingPlatformDeprecated.Edge.EType.SemiCircle, copy.Type);
+
+			platform.RemoveEdge(0);
+			Assert.Same(second, platform.Edges.Single());
+
+			platform.RemovePoint(0);
+			Assert.Equal(new[] { new Vector2(4f, 0f), new Vector2(4f, 4f) }, platform.Points.Select(p => p.Position));
+			Assert.Equal(new[] { 0, 1 }, new[] { second.Point1, second.Point2 });
+		}
+
+		[Fact]
 		public void ABreakingPlatformFadesOutInASecondDropsItsRiderAndComesBack()
 		{
 			StartLevel();
@@ -336,6 +407,16 @@ namespace Game.Tests
 			UnderTheRootsMushroomPlatform mushroom = Named<UnderTheRootsMushroomPlatform>("MushroomPlatform");
 			ParticleSystem spores = mushroom.SporesFX.GetComponent<ParticleSystem>();
 			Transform stem = mushroom.Stem;
+			// At rest it bobs 0.04 about its rest height, a loop in 5 to 6 s.
+			float rest = PlatformParts.SkyTop - 0.35f, top = rest, bottom = rest;
+			for (int i = 0; i < 360; i++)
+			{
+				Run("wait 1");
+				top = Mathf.Max(top, mushroom.Position.y);
+				bottom = Mathf.Min(bottom, mushroom.Position.y);
+			}
+			Assert.InRange(top - rest, 0.035f, 0.041f);
+			Assert.InRange(rest - bottom, 0.035f, 0.041f);
 			RideUp();
 			WalkOnto(Named<SpringPlatform>("SpringPlatform"));
 			Run("axis Horizontal 1", "press Jump");
@@ -406,6 +487,20 @@ namespace Game.Tests
 			Vector3[] surface = water.GetComponent<MeshFilter>().mesh.vertices;
 			Assert.True(surface[4 * water.GetPointIndexByLocalPosition(5.2f)].y < -0.5f);
 			Assert.InRange(surface[4 * water.GetPointIndexByLocalPosition(1f)].y, -0.3f, 0.3f);
+			AssertNoError();
+		}
+
+		[Fact]
+		public void TheLogRidesTheSurfaceOfTheSlotItFloatsIn()
+		{
+			StartLevel();
+			Water water = Named<Water>("Water");
+			Transform log = Named("FloatingLog").transform;
+			// In the right half of the slot 4.8..5.6 (ten slots 0.8 wide), whose surface point is 5.2.
+			log.localPosition = new Vector3(5.5f, 0f, 0f);
+			Vector3 viewport = UnityEngine.Camera.main.WorldToViewportPoint(water.transform.position + new Vector3(5.2f, 0f, 0f));
+			Run(FormattableString.Invariant($"click {viewport.x * Screen.width} {viewport.y * Screen.height}"), "wait 5");
+			Assert.True(log.localPosition.y < -0.5f);
 			AssertNoError();
 		}
 
