@@ -46,16 +46,13 @@ namespace Pankapu
 		}
 		
 		/// <summary>
-		/// OnEnable: makes again the material OnDisable destroyed, since Awake does not run again.
+		/// OnEnable: makes again, as Awake does, the material OnDisable destroyed, since Awake does
+		/// not run again.
 		/// </summary>
 		private void OnEnable()
 		{
-			if (!this.m_material && DistortionShader)
-			{
-				this.m_material = new Material(DistortionShader);
-				this.m_material.SetFloat("_Amplitude",Amplitude);
-				this.m_material.hideFlags = HideFlags.DontSave;
-			}
+			if (!this.m_material)
+				AwakeImpl();
 		}
 		
 		/// <summary>

@@ -52,20 +52,17 @@ namespace UnityEngine
 			return found;
 		}
 
-		/// <summary>Sends a message if the behaviour declares it; an exception is logged and swallowed.</summary>
-		internal static void Send(MonoBehaviour behaviour, string methodName)
+		/// <summary>Sends a message if the behaviour declares it and gives what it returns; an exception is logged and swallowed.</summary>
+		internal static object Send(MonoBehaviour behaviour, string methodName)
 		{
-			Send(behaviour, methodName, NoArgument);
+			return Send(behaviour, methodName, NoArgument);
 		}
 
 		/// <summary>With an argument (null allowed), or NoArgument.</summary>
-		internal static void Send(MonoBehaviour behaviour, string methodName, object argument)
+		internal static object Send(MonoBehaviour behaviour, string methodName, object argument)
 		{
 			MethodInfo method = Find(behaviour.GetType(), methodName, argument);
-			if (method != null)
-			{
-				Invoke(behaviour, method, argument);
-			}
+			return method != null ? Invoke(behaviour, method, argument) : null;
 		}
 
 		/// <summary>Calls a parameterless method by name (Invoke, StartCoroutine); a missing one is logged.</summary>
@@ -110,8 +107,7 @@ namespace UnityEngine
 						behaviour.m_started = true;
 						started = true;
 						// A Start that is a coroutine runs as one.
-						MethodInfo start = Find(behaviour.GetType(), "Start", NoArgument);
-						IEnumerator routine = start != null ? Invoke(behaviour, start, NoArgument) as IEnumerator : null;
+						IEnumerator routine = Send(behaviour, "Start") as IEnumerator;
 						if (routine != null)
 						{
 							behaviour.StartCoroutine(routine);
