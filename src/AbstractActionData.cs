@@ -101,7 +101,7 @@ namespace Pankapu {
         public virtual void Write(BinaryWriter writer)
         {
             writer.Write((int)Type);
-            writer.Write((short)VERSION);
+            writer.Write(VERSION);
             writer.Write((uint)TargetingType);
 
         }
