@@ -23,9 +23,9 @@ namespace Pankapu
 
 			public ListByPriority()
 			{
-				foreach (EPriority type in Enum.GetValues(typeof(EPriority)))
+				foreach (EPriority priority in Enum.GetValues(typeof(EPriority)))
 				{
-					this[type] = new List<Delegate>();
+					this[priority] = new List<Delegate>();
 				}
 			}
 
