@@ -40,23 +40,17 @@ namespace Pankapu
 			{
 				case EConditionType.FeatureChanged:
 				{
-					FeatureChangedCondition condition = new FeatureChangedCondition();
-
-					return condition;
+					return new FeatureChangedCondition();
 				}
 
 				case EConditionType.IsAttacking:
 				{
-					IsAttackingCondition condition = new IsAttackingCondition();
-
-					return condition;
+					return new IsAttackingCondition();
 				}
 
 				case EConditionType.IsPreparingAttack:
 				{
-					IsPreparingAttackCondition condition = new IsPreparingAttackCondition();
-
-					return condition;
+					return new IsPreparingAttackCondition();
 				}
 
 				default:
