@@ -480,7 +480,7 @@ namespace Pankapu
 			// The cycle makes at most Length-1 tries, which skips locked or rejected aegises. A
 			// request cancelled by the validator leaves CurrentAegis unchanged, so the loop tries
 			// the next one.
-			int maxIeteration = AegisCollection.Length-1;
+			int maxIteration = AegisCollection.Length-1;
 			
 			do
 			{
@@ -490,13 +490,13 @@ namespace Pankapu
 				}
 				else
 				{
-					currentAegisIndex = maxIeteration;
+					currentAegisIndex = maxIteration;
 				}
 				
 				SelectAegis(AegisCollection[currentAegisIndex].AegisType);
 				
 				++iterationNb;
-			} while(initialAegis == CurrentAegis && iterationNb < maxIeteration);
+			} while(initialAegis == CurrentAegis && iterationNb < maxIteration);
 		}
 		
 		public void SelectNextAegis()
