@@ -114,7 +114,7 @@ namespace Pankapu
 			EventDispatcher.Singleton.addEventHandler(
 				EEventType.DizzinessStart,
 				EventDispatcher.EPriority.Condition,
-				OnDizzinesssStartEventHandler);	
+				OnDizzinessStartEventHandler);	
 			
 			EventDispatcher.Singleton.addEventHandler(
 				EEventType.SpawnEnd,
@@ -216,7 +216,7 @@ namespace Pankapu
 			EventDispatcher.Singleton.removeEventHandler(
 				EEventType.DizzinessStart,
 				EventDispatcher.EPriority.Condition,
-				OnDizzinesssStartEventHandler);	
+				OnDizzinessStartEventHandler);	
 
 			EventDispatcher.Singleton.removeEventHandler(
 				EEventType.SpawnEnd,
@@ -365,7 +365,7 @@ namespace Pankapu
 			}
 		}
 		
-		private void OnDizzinesssStartEventHandler(PankapuEventArgs args)
+		private void OnDizzinessStartEventHandler(PankapuEventArgs args)
 		{
 			DizzinnessStartEvent dizzinessStartArgs = args.Event as DizzinnessStartEvent;
 			
