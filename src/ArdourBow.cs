@@ -24,7 +24,7 @@ namespace Pankapu
             }
         }
 
-        public LayerMask ObstacleLayer = (LayerMask)0;
+        public LayerMask ObstacleLayer = 0;
         public float Height = 6f;
 
         public Actor NearestOpponent { get; set; }
