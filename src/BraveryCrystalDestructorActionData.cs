@@ -30,8 +30,7 @@ namespace Pankapu
         /// </summary>
         protected override IAbstractAction createActionImpl(GameElement sender, List<GameElement> targets)
         {
-            var action = new BraveryCrystalDestructorAction();
-            return action;
+            return new BraveryCrystalDestructorAction();
         }
     }
 }
