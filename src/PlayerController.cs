@@ -239,12 +239,10 @@ namespace Pankapu
         {
             // On level end a disable action is started so the player stops taking part in the
             // game.
-            GameElementDisableAction a;
             switch (args.Priority)
             {
                 case EventDispatcher.EPriority.Condition:
-                    a = new GameElementDisableAction(this);
-                    a.Start();
+                    new GameElementDisableAction(this).Start();
                     break;
             }
         }
