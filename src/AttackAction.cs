@@ -59,10 +59,10 @@ namespace Pankapu
 				}
 				
 				// Attack event
-				AttackStartEvent captainHookAttackEvent = new AttackStartEvent ();
-				captainHookAttackEvent.Weapon = target;
-				captainHookAttackEvent.AttackId = ID;
-				StartEvents.Add (captainHookAttackEvent);
+				AttackStartEvent attackStartEvent = new AttackStartEvent ();
+				attackStartEvent.Weapon = target;
+				attackStartEvent.AttackId = ID;
+				StartEvents.Add (attackStartEvent);
 				
 				// ActionPoints changes
 				if(ActionPointsCost > 0)
@@ -89,11 +89,11 @@ namespace Pankapu
 			base.CreateStopEvents ();
 
 			foreach (AbstractWeapon target in Targets) {
-				AttackEndEvent captainHookAttackEvent = new AttackEndEvent ();
-				captainHookAttackEvent.Weapon = target;
-				captainHookAttackEvent.AttackId = ID;
-				captainHookAttackEvent.InterruptedByCombo = InterruptedByCombo;
-				StopEvents.Add (captainHookAttackEvent);
+				AttackEndEvent attackEndEvent = new AttackEndEvent ();
+				attackEndEvent.Weapon = target;
+				attackEndEvent.AttackId = ID;
+				attackEndEvent.InterruptedByCombo = InterruptedByCombo;
+				StopEvents.Add (attackEndEvent);
 			}
 		}
 
