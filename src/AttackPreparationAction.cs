@@ -78,10 +78,10 @@ namespace Pankapu
 			base.CreateStopEvents ();
 
 			foreach (AbstractWeapon target in Targets) {
-				AttackPreparationEndEvent AttackPreparationEndEvent = new AttackPreparationEndEvent ();
-				AttackPreparationEndEvent.PreparationCanceled = HasBeenCancelled;
-				AttackPreparationEndEvent.Weapon = target;
-				StopEvents.Add (AttackPreparationEndEvent);
+				AttackPreparationEndEvent attackPreparationEndEvent = new AttackPreparationEndEvent ();
+				attackPreparationEndEvent.PreparationCanceled = HasBeenCancelled;
+				attackPreparationEndEvent.Weapon = target;
+				StopEvents.Add (attackPreparationEndEvent);
 			}
 		}
 	}

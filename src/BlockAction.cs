@@ -32,9 +32,9 @@ namespace Pankapu
 			
 			foreach(Actor target in Targets)
 			{
-				BlockStartEvent BlockStartEvent = new BlockStartEvent ();
-				BlockStartEvent.Actor = target;
-				StartEvents.Add (BlockStartEvent);
+				BlockStartEvent blockStartEvent = new BlockStartEvent ();
+				blockStartEvent.Actor = target;
+				StartEvents.Add (blockStartEvent);
 			}
 		}
 		
@@ -57,9 +57,9 @@ namespace Pankapu
 			
 			foreach(Actor target in Targets)
 			{
-				BlockEndEvent BlockEndEvent = new BlockEndEvent ();
-				BlockEndEvent.Actor = target;
-				StopEvents.Add (BlockEndEvent);
+				BlockEndEvent blockEndEvent = new BlockEndEvent ();
+				blockEndEvent.Actor = target;
+				StopEvents.Add (blockEndEvent);
 			}
 		}
 		
