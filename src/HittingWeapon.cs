@@ -152,13 +152,13 @@ namespace Pankapu
                 // Iterates backwards because entries are removed during the loop.
                 for (int i = this.TargetsHit.Count - 1; i >= 0; i--)
                 {
-                    TargetHitInfo thi = this.TargetsHit[i];
+                    TargetHitInfo targetHit = this.TargetsHit[i];
 
-                    thi.Run();
-                    if (thi.Timer > this.AttackInfo.HitDelay &&
+                    targetHit.Run();
+                    if (targetHit.Timer > this.AttackInfo.HitDelay &&
                         this.AttackInfo.HitDelay > 0.0f)
                     {
-                        this.TargetsHit.Remove(thi);
+                        this.TargetsHit.Remove(targetHit);
                     }
                 }
             }
@@ -410,14 +410,14 @@ namespace Pankapu
                                 // State
                                 foreach (KeyValuePair<EState, StateActionData> pair in this.OpponentStatesOnHit)
                                 {
-                                    StateActionData sad = pair.Value;
+                                    StateActionData stateData = pair.Value;
                                     // Each on-hit state rolls independently; a state with zero
                                     // duration never applies, and Chances acts as a probability
                                     // since Random.value lies in 0..1.
-                                    if (sad.Duration > 0.0f &&
-                                        UnityEngine.Random.value < sad.Chances)
+                                    if (stateData.Duration > 0.0f &&
+                                        UnityEngine.Random.value < stateData.Chances)
                                     {
-                                        StateAction stateAction = sad.CreateAction(this.Owner) as StateAction;
+                                        StateAction stateAction = stateData.CreateAction(this.Owner) as StateAction;
                                         stateAction.Targets = new List<GameElement> { actor };
                                         stateAction.Start();
                                     }
@@ -441,11 +441,11 @@ namespace Pankapu
             {
                 // Burn modifiers are added cumulatively to this weapon's burn data whenever the
                 // weapon's owner is the event target.
-                BurnStateActionData bad = this.OpponentStatesOnHit[EState.Burn] as BurnStateActionData;
-                bad.Damages += burnEvent.DamagesModifier;
-                bad.Duration += burnEvent.DurationModifier;
-                bad.Interval += burnEvent.DamagesIntervalModifier;
-                bad.Chances += burnEvent.ChancesModifier;
+                BurnStateActionData burnData = this.OpponentStatesOnHit[EState.Burn] as BurnStateActionData;
+                burnData.Damages += burnEvent.DamagesModifier;
+                burnData.Duration += burnEvent.DurationModifier;
+                burnData.Interval += burnEvent.DamagesIntervalModifier;
+                burnData.Chances += burnEvent.ChancesModifier;
             }
         }
         #endregion
