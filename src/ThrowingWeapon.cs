@@ -134,10 +134,10 @@ namespace Pankapu
             // projectile is active.
             for(int i = 0; i < this.m_projectilePool.Count; i++)
             {
-                Projectile pj = this.m_projectilePool[i];
-                if (!pj.gameObject.activeSelf)
+                Projectile pooledProjectile = this.m_projectilePool[i];
+                if (!pooledProjectile.gameObject.activeSelf)
                 {
-                    projectile = pj;
+                    projectile = pooledProjectile;
                 }
             }
 
