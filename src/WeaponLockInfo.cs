@@ -206,12 +206,12 @@ namespace Pankapu
             switch (conditionType)
             {
                 case EConditionType.IsAttacking:
-                    IsAttackingCondition iac = this.Condition as IsAttackingCondition;
-                    iac.Weapons.Add(this.Owner);
+                    IsAttackingCondition attackingCondition = this.Condition as IsAttackingCondition;
+                    attackingCondition.Weapons.Add(this.Owner);
                     break;
                 case EConditionType.IsPreparingAttack:
-                    IsPreparingAttackCondition ipac = this.Condition as IsPreparingAttackCondition;
-                    ipac.Weapons.Add(this.Owner);
+                    IsPreparingAttackCondition preparingCondition = this.Condition as IsPreparingAttackCondition;
+                    preparingCondition.Weapons.Add(this.Owner);
                     break;
             }
 
