@@ -58,7 +58,7 @@ public bool InstantBreakPlatform
 // -------------------------------------------------
 // Lethal Obstacles
 // -------------------------------------------------
-protected LethalObstacle m_lethalOsbtacle;
+protected LethalObstacle m_lethalObstacle;
 public bool AffectedByLethalObstacles;
 private bool m_lethalObstacleDamagesTimerEnabled = false;
 private float m_lethalObstacleDamagesTimer;
@@ -69,7 +69,7 @@ private float m_lethalObstacleDamagesTimer;
 /// </summary>
 public void StartLethalObstacleDamages(LethalObstacle obstacle)
 {
-	m_lethalOsbtacle = obstacle;
+	m_lethalObstacle = obstacle;
 	m_lethalObstacleDamagesTimerEnabled = true;
 	m_lethalObstacleDamagesTimer = 0;
 	ApplyLethalObstacleDamages();
@@ -97,10 +97,10 @@ protected void ApplyLethalObstacleDamages()
 	// Apply damages
 	FeatureChangeAction action = new FeatureChangeAction(this);
 	action.FeatureType = EFeatureType.LifePoints;
-	action.Operation = m_lethalOsbtacle.CauseDeath ? EOperationType.Divide : EOperationType.Add;
+	action.Operation = m_lethalObstacle.CauseDeath ? EOperationType.Divide : EOperationType.Add;
 	// Negative modifier turns the obstacle's damage into a life-point loss.
-	action.BaseModifier = m_lethalOsbtacle.CauseDeath ? 0 : -m_lethalOsbtacle.DamagesPerHit;
-	action.Source = m_lethalOsbtacle;
+	action.BaseModifier = m_lethalObstacle.CauseDeath ? 0 : -m_lethalObstacle.DamagesPerHit;
+	action.Source = m_lethalObstacle;
 	action.Reason = EFeatureChangeReason.ObstacleHit;
 	action.Start();
 }
@@ -109,10 +109,10 @@ public void StopLethalObstacleDamages(LethalObstacle obstacle)
 {
 	// Only the obstacle currently dealing damage can stop it, so leaving an older one does not
 	// cancel a newer one.
-	if (m_lethalOsbtacle == obstacle)
+	if (m_lethalObstacle == obstacle)
 	{
 		m_lethalObstacleDamagesTimerEnabled = false;
-		m_lethalOsbtacle = null;
+		m_lethalObstacle = null;
 	}
 }
 
