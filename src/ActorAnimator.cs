@@ -538,9 +538,9 @@ namespace Pankapu
 
 		private void OnDespawnStartEventHandler(PankapuEventArgs args)
 		{
-			DespawnStartEvent spawnEndEvent = args.Event as DespawnStartEvent;
+			DespawnStartEvent despawnStartEvent = args.Event as DespawnStartEvent;
 
-			if (spawnEndEvent.Target == Actor && spawnEndEvent.DespawnType == EDespawnType.Death)
+			if (despawnStartEvent.Target == Actor && despawnStartEvent.DespawnType == EDespawnType.Death)
 			{
 				// Death blocks other animations until DespawnEnd releases it at Display priority.
 				BlockingAnimationCount++;

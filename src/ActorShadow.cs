@@ -76,9 +76,9 @@ namespace Pankapu
 		#region
 		private void OnDespawnStartEventHandler(PankapuEventArgs args)
 		{
-			DespawnStartEvent spawnEndEvent = args.Event as DespawnStartEvent;
+			DespawnStartEvent despawnStartEvent = args.Event as DespawnStartEvent;
 
-			if (spawnEndEvent.Target == Actor && spawnEndEvent.DespawnType == EDespawnType.Death)
+			if (despawnStartEvent.Target == Actor && despawnStartEvent.DespawnType == EDespawnType.Death)
 			{
 				// Only death hides the shadow; other despawns leave it active.
 				gameObject.SetActive(false);
