@@ -499,10 +499,9 @@ namespace Pankapu
 
 		private void OnPauseStartEventHandler(PankapuEventArgs args)
 		{
-			EventDispatcher.EPriority step = args.Priority;
 			// The handler is registered at the Display priority only; other priorities are
 			// ignored.
-			if (step != EventDispatcher.EPriority.Display || Skeleton == null)
+			if (args.Priority != EventDispatcher.EPriority.Display || Skeleton == null)
 			{
 				return;
 			}
@@ -513,8 +512,7 @@ namespace Pankapu
 
 		private void OnPauseEndEventHandler(PankapuEventArgs args)
 		{
-			EventDispatcher.EPriority step = args.Priority;
-			if (step != EventDispatcher.EPriority.Display || Skeleton == null)
+			if (args.Priority != EventDispatcher.EPriority.Display || Skeleton == null)
 			{
 				return;
 			}
@@ -605,8 +603,7 @@ namespace Pankapu
 
 			if (lifePointsChangeEvent.Target == Actor)
 			{
-				EventDispatcher.EPriority step = args.Priority;
-				if (step != EventDispatcher.EPriority.Display)
+				if (args.Priority != EventDispatcher.EPriority.Display)
 				{
 					return;
 				}
