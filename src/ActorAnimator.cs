@@ -430,8 +430,8 @@ namespace Pankapu
 			for (int i = 1; i < animations.Length; i++)
 			{
 				// Later entries queue on track 0 with zero delay, each after the previous one.
-				TrackEntry currentTrackEntry = Skeleton.state.AddAnimation(0, animations[i].Name, animations[i].Loop, 0);
-				currentTrackEntry.Time = animations[i].StartAt;
+				TrackEntry queuedTrackEntry = Skeleton.state.AddAnimation(0, animations[i].Name, animations[i].Loop, 0);
+				queuedTrackEntry.Time = animations[i].StartAt;
 			}
 
 			CurrentAnimationIsFinished = false;
