@@ -40,13 +40,13 @@ public bool InstantBreakPlatform
 	
 	set
 	{
-		bool breakState = value != m_instantBreakPlatform;
+		bool valueIsChanging = value != m_instantBreakPlatform;
 
 		m_instantBreakPlatform = value;
 		
 		// Ground is read only when grounded, so it is expected to be set whenever IsGrounded is
 		// true.
-		if (IsGrounded && value && breakState && Ground.tag == "InstantBreakingPlatform")
+		if (IsGrounded && value && valueIsChanging && Ground.tag == "InstantBreakingPlatform")
 		{
 			Ground.GetComponent<InstantBreakingPlatform>().Break();
 		}
