@@ -430,8 +430,8 @@ namespace Pankapu
 			for (int i = 1; i < animations.Length; i++)
 			{
 				// Later entries queue on track 0 with zero delay, each after the previous one.
-				TrackEntry currentTrackEntry = Skeleton.state.AddAnimation(0, animations[i].Name, animations[i].Loop, 0);
-				currentTrackEntry.Time = animations[i].StartAt;
+				TrackEntry queuedTrackEntry = Skeleton.state.AddAnimation(0, animations[i].Name, animations[i].Loop, 0);
+				queuedTrackEntry.Time = animations[i].StartAt;
 			}
 
 			CurrentAnimationIsFinished = false;
@@ -499,10 +499,9 @@ namespace Pankapu
 
 		private void OnPauseStartEventHandler(PankapuEventArgs args)
 		{
-			EventDispatcher.EPriority step = args.Priority;
 			// The handler is registered at the Display priority only; other priorities are
 			// ignored.
-			if (step != EventDispatcher.EPriority.Display || Skeleton == null)
+			if (args.Priority != EventDispatcher.EPriority.Display || Skeleton == null)
 			{
 				return;
 			}
@@ -513,8 +512,7 @@ namespace Pankapu
 
 		private void OnPauseEndEventHandler(PankapuEventArgs args)
 		{
-			EventDispatcher.EPriority step = args.Priority;
-			if (step != EventDispatcher.EPriority.Display || Skeleton == null)
+			if (args.Priority != EventDispatcher.EPriority.Display || Skeleton == null)
 			{
 				return;
 			}
@@ -538,9 +536,9 @@ namespace Pankapu
 
 		private void OnDespawnStartEventHandler(PankapuEventArgs args)
 		{
-			DespawnStartEvent spawnEndEvent = args.Event as DespawnStartEvent;
+			DespawnStartEvent despawnStartEvent = args.Event as DespawnStartEvent;
 
-			if (spawnEndEvent.Target == Actor && spawnEndEvent.DespawnType == EDespawnType.Death)
+			if (despawnStartEvent.Target == Actor && despawnStartEvent.DespawnType == EDespawnType.Death)
 			{
 				// Death blocks other animations until DespawnEnd releases it at Display priority.
 				BlockingAnimationCount++;
@@ -605,8 +603,7 @@ namespace Pankapu
 
 			if (lifePointsChangeEvent.Target == Actor)
 			{
-				EventDispatcher.EPriority step = args.Priority;
-				if (step != EventDispatcher.EPriority.Display)
+				if (args.Priority != EventDispatcher.EPriority.Display)
 				{
 					return;
 				}
