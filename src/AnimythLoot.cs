@@ -26,7 +26,7 @@ namespace Pankapu
 
     #endregion
 
-    #region MonoBehavedObject methods
+    #region MonoBehaviour methods
 
     /// <summary>
     /// Called when start is called by unity before the first update

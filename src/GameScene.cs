@@ -7,7 +7,7 @@ namespace Pankapu
   /// </summary>
   public class GameScene : UnitySingleton<GameScene>
   {
-    #region MonoBehavedObject methods
+    #region MonoBehaviour methods
 
     /// <summary>
     /// Called on game object awake is called

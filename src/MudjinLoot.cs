@@ -45,7 +45,7 @@ namespace Pankapu
 
     #endregion
 
-    #region MonoBehavedObject methods
+    #region MonoBehaviour methods
 
     /// <summary>
     /// Called on game object awake is called
