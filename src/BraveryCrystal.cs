@@ -74,7 +74,7 @@ namespace Pankapu
 
     #endregion
 
-    #region HitableHazard overriden methods
+    #region HitableObstacle overriden methods
 
     /// <summary>
     /// Called when object is hit by weapon
