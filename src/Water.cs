@@ -147,11 +147,11 @@ namespace Pankapu {
 			for (int i = 0; i < m_count; i++) {
 				Point p = m_points[i];
 				// apply some friction force
-				float Force;
+				float force;
 				//@ apply Hook Law + friction
-				Force = 0.025f * p.Y + p.Velocity * Damping;
+				force = 0.025f * p.Y + p.Velocity * Damping;
 				
-				p.Acceleration = - Force;
+				p.Acceleration = - force;
 				
 				//@ Update the position and the velocity
 				p.Y += p.Velocity;
@@ -230,25 +230,25 @@ namespace Pankapu {
 			}
 		}
 		//@ When a body collide with the trigger activated by the water, apply a force depending on it's velocity
-		private void OnTriggerEnter2D(Collider2D Hit) 
+		private void OnTriggerEnter2D(Collider2D hit) 
 		{
-			if (Hit.GetComponent<Rigidbody2D>() != null)
+			if (hit.GetComponent<Rigidbody2D>() != null)
 			{
 				float velocity = 0f;
 				// A falling body makes a strong splash. A body moving only sideways makes a weak
 				// one.
-				if (Hit.GetComponent<Rigidbody2D>().velocity.y < 0)
+				if (hit.GetComponent<Rigidbody2D>().velocity.y < 0)
 				{
 					velocity = -0.4f;
 				}
-				else if (Hit.GetComponent<Rigidbody2D>().velocity.x != 0)
+				else if (hit.GetComponent<Rigidbody2D>().velocity.x != 0)
 				{
 					velocity = -0.15f;
 				}
 				
 				if (velocity < 0)
 				{
-					Splash(m_lineRenderer.transform.InverseTransformPoint(Hit.transform.position).x, velocity);
+					Splash(m_lineRenderer.transform.InverseTransformPoint(hit.transform.position).x, velocity);
 				}
 			}
 		}
