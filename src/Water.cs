@@ -166,24 +166,24 @@ namespace Pankapu {
 				wave.PhaseOffset += Time.deltaTime * wave.Speed;
 			}
 			//@ propagation of the waves
-			float[] leftDeltas = new float[m_count];
+			float[] neighbourDeltas = new float[m_count];
 			for (int i = 0; i < m_count; i++) 
 			{
 				Point p = m_points[i];
 				if (i > 0){
 					Point leftP = m_points[i-1];
-					leftDeltas[i] += Spread*(leftP.Y-p.Y);
+					neighbourDeltas[i] += Spread*(leftP.Y-p.Y);
 				}
 				if (i < m_count-1){
 					Point rightP = m_points[i+1];
-					leftDeltas[i] += Spread*(rightP.Y-p.Y);
+					neighbourDeltas[i] += Spread*(rightP.Y-p.Y);
 				}
-				p.Velocity += leftDeltas[i];
+				p.Velocity += neighbourDeltas[i];
 			}
 			for (int i = 0; i < m_count; i++) 
 			{
 				Point p = m_points[i];
-				p.Y += leftDeltas[i];
+				p.Y += neighbourDeltas[i];
 			}
 			int length = m_count - 1;
 			int left = 0;
