@@ -68,7 +68,7 @@ namespace Pankapu {
 			int count = m_count = (int) Mathf.Round(Width*100* PointsByPixel)+1;
 			m_lineRenderer.SetVertexCount(count);
 			
-			float delta = (float)Width / (float)(count-1) ;
+			float delta = (float)Width / (count-1) ;
 			
 			
 			m_points = new Point[m_count];
