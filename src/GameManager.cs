@@ -146,7 +146,7 @@ namespace Pankapu
       for (int i = 0; i < Elements.Count; i++)
       {
         // An element runs only when its pause mask shares no bit with the active pauses; for
-        // example, a mask of Menu is skipped during a Menu pause but keeps running during any
+        // example, a mask of Dialog is skipped during a Dialog pause but keeps running during any
         // other pause type.
         GameElement element = Elements[i];
 
