@@ -352,10 +352,10 @@ namespace Pankapu
 
           // Player spawns with a sprint if last level end was not due to player death
           spawnStartEvent.SpawnType = (LevelEndReason == ELevelEndReason.EndReached) ? ESpawnType.Sprint : checkpointToActivate.SpawnType;
-          // The action is updated too, because it was built before this handler changed the spawn
-          // type.
           spawnStartEvent.Position  = checkpointToActivate.Position;
 
+          // The action is updated too, because it was built before this handler changed the spawn
+          // type.
           SpawnAction spawnAction = spawnStartEvent.Action as SpawnAction;
           spawnAction.SpawnType = spawnStartEvent.SpawnType;
         }
