@@ -69,7 +69,7 @@ namespace Pankapu
 
     #endregion
 
-    #region MonoBehavedObject methods
+    #region MonoBehaviour methods
 
     /// <summary>
     /// Called on game object awake is called
@@ -146,7 +146,7 @@ namespace Pankapu
       for (int i = 0; i < Elements.Count; i++)
       {
         // An element runs only when its pause mask shares no bit with the active pauses; for
-        // example, a mask of Menu is skipped during a Menu pause but keeps running during any
+        // example, a mask of Dialog is skipped during a Dialog pause but keeps running during any
         // other pause type.
         GameElement element = Elements[i];
 
@@ -352,10 +352,10 @@ namespace Pankapu
 
           // Player spawns with a sprint if last level end was not due to player death
           spawnStartEvent.SpawnType = (LevelEndReason == ELevelEndReason.EndReached) ? ESpawnType.Sprint : checkpointToActivate.SpawnType;
-          // The action is updated too, because it was built before this handler changed the spawn
-          // type.
           spawnStartEvent.Position  = checkpointToActivate.Position;
 
+          // The action is updated too, because it was built before this handler changed the spawn
+          // type.
           SpawnAction spawnAction = spawnStartEvent.Action as SpawnAction;
           spawnAction.SpawnType = spawnStartEvent.SpawnType;
         }
