@@ -54,7 +54,7 @@ namespace Pankapu
 		{
 			// Instantiated before being added, so InitializeObject can deactivate it before any
 			// caller sees it.
-			T copy = (T)GameObject.Instantiate (this.PooledObject);
+			T copy = GameObject.Instantiate (this.PooledObject);
 			this.InitializeObject (copy);
 
 			this.m_pool.Add (copy);	
