@@ -31,8 +31,7 @@ namespace Pankapu
 
 			if (dizzinnessStartEvent.Actor == Actor)
 			{
-				EventDispatcher.EPriority step = args.Priority;
-				if (step != EventDispatcher.EPriority.Display)
+				if (args.Priority != EventDispatcher.EPriority.Display)
 				{
 					return;
 				}
@@ -78,8 +77,7 @@ namespace Pankapu
 
 			if (dizzinnessEndEvent.Actor == Actor)
 			{
-				EventDispatcher.EPriority step = args.Priority;
-				if (step != EventDispatcher.EPriority.Display)
+				if (args.Priority != EventDispatcher.EPriority.Display)
 				{
 					return;
 				}
