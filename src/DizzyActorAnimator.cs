@@ -48,21 +48,21 @@ namespace Pankapu
 					case EDizzinessReason.ActorHit:
 						// The facing axis is the local x axis rotated by z and signed by the world
 						// x scale, so a mirrored or rotated actor still turns to face the source.
-						float hitAngle = m_transform.eulerAngles.z * Mathf.Deg2Rad;
-						Vector2 hitSide = new Vector2(Mathf.Cos(hitAngle) * m_transform.lossyScale.x, Mathf.Sin(hitAngle) * m_transform.lossyScale.x);
+						float rotationAngle = m_transform.eulerAngles.z * Mathf.Deg2Rad;
+						Vector2 facingAxis = new Vector2(Mathf.Cos(rotationAngle) * m_transform.lossyScale.x, Mathf.Sin(rotationAngle) * m_transform.lossyScale.x);
 
 						// For an actor mostly upright the horizontal offset decides the turn; for
 						// one rotated near 90 degrees the vertical offset decides it.
-						if (Mathf.Abs(hitSide.x) > Mathf.Abs(hitSide.y))
+						if (Mathf.Abs(facingAxis.x) > Mathf.Abs(facingAxis.y))
 						{
 							if (Mathf.Sign(dizzinnessStartEvent.Source.Position.x - Position.x) !=
-								Mathf.Sign(hitSide.x))
+								Mathf.Sign(facingAxis.x))
 							{
 								LookingToTheRight = !LookingToTheRight;
 							}
 						}
 						else if (Mathf.Sign(dizzinnessStartEvent.Source.Position.y - Position.y) !=
-							Mathf.Sign(hitSide.y))
+							Mathf.Sign(facingAxis.y))
 						{
 							LookingToTheRight = !LookingToTheRight;
 						}
