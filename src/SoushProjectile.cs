@@ -31,8 +31,8 @@ namespace Pankapu
             if (m_isAlive)
             {
                 Vector3 newPosition = Position;
-                float positionXOption = LookingToTheRight ? Speed : -Speed;
-                newPosition.x += positionXOption * Time.deltaTime;
+                float xSpeed = LookingToTheRight ? Speed : -Speed;
+                newPosition.x += xSpeed * Time.deltaTime;
                 Position = newPosition;
 
                 m_lifeTimer += Time.deltaTime;
