@@ -133,7 +133,7 @@ public override void Run()
 				// -------------------------------------
 				// Vision
 				// -------------------------------------
-				bool temp = m_isSeeingTarget;
+				bool wasSeeingTarget = m_isSeeingTarget;
 				
 				
 				// He need to look in the right direction to see, right ?
@@ -149,7 +149,7 @@ public override void Run()
 				m_isSeeingTarget = GameManager.Singleton.Player.Position.x < Position.x && !LookingToTheRight || GameManager.Singleton.Player.Position.x > Position.x && LookingToTheRight;
 
 				// Turn on himself immediately if he lost track of target
-				if (!m_isSeeingTarget && temp)
+				if (!m_isSeeingTarget && wasSeeingTarget)
 				{
 					// Flips facing on the frame the player passes behind, then checks the side
 					// again with the new facing.
