@@ -59,7 +59,7 @@ namespace Pankapu
         {
             base.LateRun();
 
-            // orientationalSize is half the visible height, so doubling it gives the full height.
+            // orthographicSize is half the visible height, so doubling it gives the full height.
             // For example, a size of 5 with a 16:9 aspect gives a view about 10 by 17.8.
             float cameraOrthographicSize = Camera.main.orthographicSize * 2f;
             float cameraOrthographicWidth = cameraOrthographicSize * Camera.main.aspect;
