@@ -125,13 +125,13 @@ namespace Pankapu
                     if (option >= 0.75f && Actor.CanJump())
                     {
                         LookingToTheRight = xSpeed > 0;
-                        Animator.PlayAnimation("OK_jump_00_startup", false);
+                        Animator.PlayAnimation(ActorAnimator.JUMP_STARTUP, false);
                         m_isJumping = true;
                     }
                     else if (Actor.CanMove())
                     {
                         LookingToTheRight = xSpeed > 0;
-                        Animator.PlayAnimation("OK_run", false);
+                        Animator.PlayAnimation(ActorAnimator.RUN, false);
                         m_isRunning = true;
                     }
                 }
@@ -199,7 +199,7 @@ namespace Pankapu
         private void OnAnimationEnded(Spine.AnimationState state, int trackIndex)
         {
             var anim = state.GetCurrent(trackIndex).Animation.Name;
-            if (anim == "OK_run")
+            if (anim == ActorAnimator.RUN)
             {
                 m_isRunning = false;
             }
@@ -208,8 +208,8 @@ namespace Pankapu
             {
                 // A hit while grounded also ends the jump, since the recover animation may be
                 // replaced by the hit animation.
-                if (anim == "OK_jump_04_recover" ||
-                    (anim == "OK_hit" && Actor.IsGrounded))
+                if (anim == ActorAnimator.JUMP_RECOVER ||
+                    (anim == ActorAnimator.HIT && Actor.IsGrounded))
                 {
                     m_isJumping = false;
 

@@ -71,7 +71,7 @@ namespace Pankapu
                 if (!m_isRunning && Actor.CanMove())
                 {
                     LookingToTheRight = xSpeed > 0;
-                    Animator.PlayAnimation("OK_run", false); 
+                    Animator.PlayAnimation(ActorAnimator.RUN, false); 
                     m_isRunning = true;
                 }
             }
@@ -108,7 +108,7 @@ namespace Pankapu
         private void OnAnimationEnded(Spine.AnimationState state, int trackIndex)
         {
             var anim = state.GetCurrent(trackIndex).Animation.Name;
-            if (anim == "OK_run")
+            if (anim == ActorAnimator.RUN)
             {
                 m_isRunning = false;
             }
