@@ -7,7 +7,7 @@ namespace Pankapu
 	{
 		public Vector2 NewPivot;
 
-		private RectTransform m_placeholder;
+		private RectTransform m_caret;
 
 		/// <summary>
 		/// Searches each frame until the caret child exists, then sets its pivot once and disables
@@ -15,17 +15,17 @@ namespace Pankapu
 		/// </summary>
 		void Update()
 		{
-			if (m_placeholder) 
+			if (m_caret) 
 			{
-				m_placeholder.pivot = NewPivot;
+				m_caret.pivot = NewPivot;
 				this.enabled = false;
 			} 
 			else 
 			{
-				Transform transform = gameObject.transform.FindChild ("InputField Input Caret");
-				if (transform) 
+				Transform caret = gameObject.transform.FindChild ("InputField Input Caret");
+				if (caret) 
 				{
-					m_placeholder = transform.GetComponent<RectTransform> ();
+					m_caret = caret.GetComponent<RectTransform> ();
 				}
 			}
 		}
