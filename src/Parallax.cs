@@ -15,7 +15,7 @@ namespace Pankapu
 
     public Vector2          SpeedRatio          = Vector2.one;
 
-    Vector2                 m_positionMulitplier;
+    Vector2                 m_positionMultiplier;
     Vector2                 m_previousCameraPosition;
 
     protected override void Awake()
@@ -25,7 +25,7 @@ namespace Pankapu
       m_previousCameraPosition = (Vector2)Camera.main.transform.position;
       // Ratio 1 gives no correction and moves with the world; ratio 0 cancels camera motion,
       // keeping the layer fixed on screen.
-      m_positionMulitplier = new Vector2(this.SpeedRatio.x - 1, this.SpeedRatio.y - 1);
+      m_positionMultiplier = new Vector2(this.SpeedRatio.x - 1, this.SpeedRatio.y - 1);
     }
 
     public override void LateRun()
@@ -36,13 +36,11 @@ namespace Pankapu
 
     public void ComputePosition()
     {
-      var transform = this.Transform;
-
-      var position = transform.position;
+      var position = this.Transform.position;
       // Example: camera moves +10 with ratio 0.5, the layer shifts -5 and appears to move at half
       // speed.
-      position.x += ((m_previousCameraPosition.x - this.GameCameraTransform.position.x) * m_positionMulitplier.x);
-      position.y += ((m_previousCameraPosition.y - this.GameCameraTransform.position.y) * m_positionMulitplier.y);
+      position.x += ((m_previousCameraPosition.x - this.GameCameraTransform.position.x) * m_positionMultiplier.x);
+      position.y += ((m_previousCameraPosition.y - this.GameCameraTransform.position.y) * m_positionMultiplier.y);
 
       this.UpdatePosition(position);
 
