@@ -27,7 +27,7 @@ namespace Pankapu
         protected float m_progress;
         protected float m_verticalOffset;
         protected float m_sinus;
-        protected bool m_frontedPaticles;
+        protected bool m_frontedParticles;
         protected bool m_isStopped = false;
 
         /// <summary>
@@ -142,18 +142,18 @@ namespace Pankapu
                 // Depth effect
                 if (m_sinus > previousSinus)
                 {
-                    if (!m_frontedPaticles)
+                    if (!m_frontedParticles)
                     {
                         Loop.SortingOrder = AegisRenderer.sortingOrder + 1;
-                        m_frontedPaticles = true;
+                        m_frontedParticles = true;
                     }
                 }
                 else
                 {
-                    if (m_frontedPaticles)
+                    if (m_frontedParticles)
                     {
                         Loop.SortingOrder = AegisRenderer.sortingOrder - 1;
-                        m_frontedPaticles = false;
+                        m_frontedParticles = false;
                     }
                 }
             }
