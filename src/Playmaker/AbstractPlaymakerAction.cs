@@ -17,7 +17,7 @@ namespace Pankapu.Playmaker
 		
 		public abstract IAbstractAction CreateAction ();
 		
-		private IAbstractAction m_actionThrowed;
+		private IAbstractAction m_lastingAction;
 		
 		public override void OnEnter ()
 		{
@@ -29,7 +29,7 @@ namespace Pankapu.Playmaker
 				action.Start ();
 				Finish ();
 			} else {
-				m_actionThrowed = action;
+				m_lastingAction = action;
 				// Subscribed before Start, so a stop that happens during Start is still seen.
 				action.OnStopped += OnActionStoppedEventHandler;
 				action.Start ();
@@ -40,9 +40,9 @@ namespace Pankapu.Playmaker
 		{
 			// A state left before its lasting action stops lets go of it: the action's later stop
 			// finishes nothing.
-			if (m_actionThrowed != null) {
-				m_actionThrowed.OnStopped -= OnActionStoppedEventHandler;
-				m_actionThrowed = null;
+			if (m_lastingAction != null) {
+				m_lastingAction.OnStopped -= OnActionStoppedEventHandler;
+				m_lastingAction = null;
 			}
 		}
 		
@@ -51,8 +51,8 @@ namespace Pankapu.Playmaker
 			Finish ();
 			
 			// Unsubscribing releases the action so that a reused state does not finish twice.
-			m_actionThrowed.OnStopped -= OnActionStoppedEventHandler;
-			m_actionThrowed = null;
+			m_lastingAction.OnStopped -= OnActionStoppedEventHandler;
+			m_lastingAction = null;
 		}
 	}
 }
