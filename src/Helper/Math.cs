@@ -326,15 +326,14 @@ namespace Pankapu.Helper
 			else
 			{
 				// Distance from the chord midpoint to each center along the perpendicular.
-				float temp = Mathf.Sqrt (Mathf.Pow (radius, 2) - Mathf.Pow (distance/2, 2));
+				float centerDistance = Mathf.Sqrt (Mathf.Pow (radius, 2) - Mathf.Pow (distance/2, 2));
 
-				// The names are swapped: yDelta is the x offset and xDelta the y offset of the
-				// perpendicular unit vector times temp.
-				float yDelta = temp * (pt1.y - pt2.y) / distance;
-				float xDelta = temp * (pt2.x - pt1.x) / distance;
+				// The perpendicular unit vector times centerDistance.
+				float xDelta = centerDistance * (pt1.y - pt2.y) / distance;
+				float yDelta = centerDistance * (pt2.x - pt1.x) / distance;
 
-				results.Add (new Vector2 (middle.x + yDelta, middle.y + xDelta));
-				results.Add (new Vector2 (middle.x - yDelta, middle.y - xDelta));
+				results.Add (new Vector2 (middle.x + xDelta, middle.y + yDelta));
+				results.Add (new Vector2 (middle.x - xDelta, middle.y - yDelta));
 			}
 		}
 
