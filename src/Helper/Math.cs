@@ -396,25 +396,25 @@ namespace Pankapu.Helper
 			// Bounding box rejection avoids the edge loop for far points.
 			if (point.x < minX || point.x > maxX || point.y < minY || point.y > maxY) return false;
 
-			int intersetions = 0;
+			int intersections = 0;
 			Vector2 start = new Vector2(minX, point.y);
-			// element is always the next vertex after pi, wrapping to 0 so the last edge closes
-			// the polygon.
-			int element = 1;
+			// next is always the vertex after pi, wrapping to 0 so the last edge closes the
+			// polygon.
+			int next = 1;
 
 			for (int pi = 0; pi < polygon.Count; pi++)
 			{
 				Vector2 intersection;
-				if (LinesIntersection(polygon[pi], polygon[element], start, point, true, out intersection))
+				if (LinesIntersection(polygon[pi], polygon[next], start, point, true, out intersection))
 				{
-					intersetions++;
+					intersections++;
 				}
-				element++;
-				if (element == polygon.Count)
-					element = 0;
+				next++;
+				if (next == polygon.Count)
+					next = 0;
 			}
 
-			bool isInside = ((intersetions & 1) == 1);
+			bool isInside = ((intersections & 1) == 1);
 			return isInside;
 		}
 
@@ -424,13 +424,13 @@ namespace Pankapu.Helper
 		/// </summary>
 		public static Rect ConvertFromLocalToWorldSpace(Transform transform, Rect source)
 		{
-			Vector3 localPostion = new Vector3(source.x, source.y, 0f);
+			Vector3 localPosition = new Vector3(source.x, source.y, 0f);
 
 			Vector2 localSize = new Vector2 (source.width * Mathf.Abs(transform.lossyScale.x), source.height * Mathf.Abs(transform.lossyScale.y));
 
 			Rect result = new Rect();
 
-			result.position = transform.TransformPoint(localPostion);
+			result.position = transform.TransformPoint(localPosition);
 			result.size = localSize;
 
 			result.x -= localSize.x / 2;
