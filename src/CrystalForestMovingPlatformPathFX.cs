@@ -45,10 +45,10 @@ namespace Pankapu
 			{
 
 				m_spawnTimer = 0;
-				MonoBehaviour obj = m_pool.GetObject();
+				ParticleSystemController obj = m_pool.GetObject();
 				obj.gameObject.SetActive(true);
 
-				m_activeItems.Add(new Item((ParticleSystemController) obj, Path, Speed));
+				m_activeItems.Add(new Item(obj, Path, Speed));
 			}
 
 		}
@@ -105,7 +105,7 @@ namespace Pankapu
 				float distance = (this.Speed * m_timer);
 				// Fraction of the current edge covered, from 0 to 1; for example, Speed 3 after
 				// 0.5 s on a 6-unit edge gives 0.25.
-				float amount = distance / (float) m_currentEdge.Distance;
+				float amount = distance / m_currentEdge.Distance;
 				switch (this.m_currentEdge.Type)
 				{
 					case MovingPlatformPath.Edge.EType.Line:

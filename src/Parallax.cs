@@ -22,7 +22,7 @@ namespace Pankapu
     {
       base.Awake();
 
-      m_previousCameraPosition = (Vector2)Camera.main.transform.position;
+      m_previousCameraPosition = Camera.main.transform.position;
       // Ratio 1 gives no correction and moves with the world; ratio 0 cancels camera motion,
       // keeping the layer fixed on screen.
       m_positionMultiplier = new Vector2(this.SpeedRatio.x - 1, this.SpeedRatio.y - 1);
@@ -44,7 +44,7 @@ namespace Pankapu
 
       this.UpdatePosition(position);
 
-      m_previousCameraPosition = (Vector2)this.GameCameraTransform.position;
+      m_previousCameraPosition = this.GameCameraTransform.position;
     }
 
     protected virtual void UpdatePosition(Vector3 position)

@@ -66,7 +66,7 @@ namespace Pankapu.Helper
 			{			
 				float t = i / (float)(precision - 1);			
 				Vector2 p = ComputeBezierPosition (p1, controlPoint, p2, t);			
-				points [i] = (Vector2)p;		
+				points [i] = p;		
 			}		
 			return points;	
 		}
