@@ -58,9 +58,9 @@ namespace Pankapu
 				return m_generateUpwards;
 			}
 			set {
-				bool tmp = GenerateUpwards;
+				bool previous = GenerateUpwards;
 				m_generateUpwards = value;
-				if (tmp != GenerateUpwards) {
+				if (previous != GenerateUpwards) {
 					Refresh ();
 				}
 			}
