@@ -72,7 +72,7 @@ namespace Pankapu
 
 		public void Refresh ()
 		{
-			SpriteRenderer sprite = GetComponent<SpriteRenderer> ();
+			SpriteRenderer hostRenderer = GetComponent<SpriteRenderer> ();
 
 			// Backs up the existing tiles' sprites by cell: the children were made row by row,
 			// skipping cell (1,1).
@@ -96,7 +96,7 @@ namespace Pankapu
 			m_childs.Clear ();
 			
 			// Tile spacing is the sprite's world size plus TileOffset, with no scaling applied.
-			Vector2 size = new Vector2 (sprite.sprite.bounds.size.x, sprite.sprite.bounds.size.y);
+			Vector2 size = new Vector2 (hostRenderer.sprite.bounds.size.x, hostRenderer.sprite.bounds.size.y);
 
 			// The loops are 1-based and inclusive: a Tile of (3,2) gives 6 cells, of which the
 			// first is this object itself.
@@ -108,23 +108,23 @@ namespace Pankapu
 						
 						
 					GameObject go = new GameObject ();				
-					SpriteRenderer sprite_renderer = go.AddComponent<SpriteRenderer> ();
-					sprite_renderer.sortingOrder = sprite.sortingOrder;
-					sprite_renderer.sortingLayerID = sprite.sortingLayerID;
-					sprite_renderer.color = sprite.color;
+					SpriteRenderer tileRenderer = go.AddComponent<SpriteRenderer> ();
+					tileRenderer.sortingOrder = hostRenderer.sortingOrder;
+					tileRenderer.sortingLayerID = hostRenderer.sortingLayerID;
+					tileRenderer.color = hostRenderer.color;
 					
 					// The backup is only used for cells inside its bounds; cells outside it fall
 					// through to LoopSprites or the host sprite.
 					if (KeepExistingSprites && m_spritesBackup != null
 						&& i <= m_spritesBackup.GetLength (0) && j <= m_spritesBackup.GetLength (1))
 					
-						sprite_renderer.sprite = m_spritesBackup [i - 1, j - 1];
+						tileRenderer.sprite = m_spritesBackup [i - 1, j - 1];
 					else if (LoopSprites.Count > 0){
-						sprite_renderer.sprite = LoopSprites [Random.Range(0, LoopSprites.Count)];
+						tileRenderer.sprite = LoopSprites [Random.Range(0, LoopSprites.Count)];
 					}
 					else{
 						
-						sprite_renderer.sprite = sprite.sprite;
+						tileRenderer.sprite = hostRenderer.sprite;
 					}
 					
 					
