@@ -54,13 +54,13 @@ namespace Pankapu
 
     protected override void UpdatePosition(Vector3 position)
     {
-      var cameraHeight = Camera.main.orthographicSize;
-      var cameraWidth = cameraHeight * Camera.main.aspect;
+      var cameraHalfHeight = Camera.main.orthographicSize;
+      var cameraHalfWidth = cameraHalfHeight * Camera.main.aspect;
 
       if (this.HorizontalLoop)
       {
         // Negative when the layer's left edge is inside the view's left margin.
-        var deltaLeft = this.GameCameraTransform.position.x - cameraWidth - (position.x - m_spriteSize.x / 2);
+        var deltaLeft = this.GameCameraTransform.position.x - cameraHalfWidth - (position.x - m_spriteSize.x / 2);
 
         if (deltaLeft < 0)
         {
@@ -70,7 +70,7 @@ namespace Pankapu
         }
         else
         {
-          var deltaRight = this.GameCameraTransform.position.x + cameraWidth - (position.x + (m_size.x - m_spriteSize.x / 2));
+          var deltaRight = this.GameCameraTransform.position.x + cameraHalfWidth - (position.x + (m_size.x - m_spriteSize.x / 2));
 
           if (deltaRight > 0)
           {
@@ -81,8 +81,8 @@ namespace Pankapu
 
       if (this.VerticalLoop)
       {
-        // Vertical loop uses orthographicSize, the half-height, where the horizontal one uses the
-        // full width.
+        // Vertical loop uses orthographicSize, the half-height, as the horizontal one uses the
+        // half-width.
         var deltaUp = this.GameCameraTransform.position.y - Camera.main.orthographicSize - (position.y - m_spriteSize.y / 2);
 
         if (deltaUp < 0)
