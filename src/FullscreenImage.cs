@@ -3,14 +3,11 @@ using UnityEngine;
 namespace Pankapu
 {
 	/// <summary>
-	/// FullscreenImage.
+	/// Resizes the image to cover the screen while keeping its InitialSize aspect ratio,
+	/// cropping the overflowing side.
 	/// </summary>
 	public class FullscreenImage : MonoBehaviour
 	{
-		/// <summary>
-		/// Resizes the image to cover the screen while keeping its InitialSize aspect ratio,
-		/// cropping the overflowing side.
-		/// </summary>
 		public RectTransform Transform;
 		public Vector2 InitialSize;
 		private float m_ratio;
