@@ -19,10 +19,10 @@ namespace Pankapu
 				// 1.333.
 				float scale = Mathf.Max( scaleX, scaleY );
 
-				var transform = this.transform.localScale;
-				transform.x = scale;
-				transform.y = scale;
-				this.transform.localScale = transform;
+				var localScale = this.transform.localScale;
+				localScale.x = scale;
+				localScale.y = scale;
+				this.transform.localScale = localScale;
 			}
 			else
 			{

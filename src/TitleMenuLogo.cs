@@ -17,11 +17,11 @@ namespace Pankapu
 				// 0.786) = 0.786.
 				float scale = Mathf.Min( scaleX, scaleY );
 
-				Vector3 transform = new Vector3();;
-				transform.x = scale;
-				transform.y = scale;
-				transform.z = 1;
-				this.transform.localScale = transform;
+				Vector3 localScale = new Vector3();
+				localScale.x = scale;
+				localScale.y = scale;
+				localScale.z = 1;
+				this.transform.localScale = localScale;
 			}
 			else
 			{
