@@ -59,14 +59,14 @@ namespace Pankapu
 		
 		void Update()
 		{
-			float verticalAxis = Input.GetAxisRaw( "Horizontal" );
+			float horizontalAxis = Input.GetAxisRaw( "Horizontal" );
 			// Axis must pass 0.8 and then drop back below it before the next step, so holding the
 			// stick moves one button only.
-			if( Mathf.Abs( verticalAxis ) > 0.8f )
+			if( Mathf.Abs( horizontalAxis ) > 0.8f )
 			{
 				if( !axisResetNeeded )
 				{
-					if( verticalAxis < 0.0f )
+					if( horizontalAxis < 0.0f )
 						SelectPreviousButton();
 					else
 						SelectNextButton();
