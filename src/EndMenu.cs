@@ -21,7 +21,7 @@ namespace Pankapu
 		{
 			get { return m_selectedButton; }
 			// The first assignment has no previous selection, so the deselect step is skipped.
-			set { if( (bool)m_selectedButton ) m_selectedButton.IsSelected = false; m_selectedButton = value; m_selectedButton.IsSelected = true; }
+			set { if( m_selectedButton ) m_selectedButton.IsSelected = false; m_selectedButton = value; m_selectedButton.IsSelected = true; }
 		}
 		
 		void Awake()

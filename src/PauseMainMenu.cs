@@ -23,7 +23,7 @@ namespace Pankapu
 		public PauseMainMenuButton SelectedButton
 		{
 			get { return m_selectedButton; }
-			set { if( (bool)m_selectedButton ) m_selectedButton.IsSelected = false; m_selectedButton = value; m_selectedButton.IsSelected = true; }
+			set { if( m_selectedButton ) m_selectedButton.IsSelected = false; m_selectedButton = value; m_selectedButton.IsSelected = true; }
 		}
 		
 		/// <summary>
