@@ -28,10 +28,10 @@ namespace Pankapu
 		{
 			// Fades in from full black over half a second when the scene loads.
 			iTween.CameraFadeAdd();
-			Hashtable tmpTable = new Hashtable();
-			tmpTable[ "amount" ] = 1.0f;
-			tmpTable[ "time" ] = 0.5f;
-			iTween.CameraFadeFrom( tmpTable );
+			Hashtable fadeArgs = new Hashtable();
+			fadeArgs[ "amount" ] = 1.0f;
+			fadeArgs[ "time" ] = 0.5f;
+			iTween.CameraFadeFrom( fadeArgs );
 		}
 		
 		void Start()
