@@ -19,13 +19,13 @@ namespace Pankapu
         private void OnEnable()
         {
             EventDispatcher.Singleton.addEventHandler(EEventType.LifePointsChange, EventDispatcher.EPriority.Condition, onLifePointsChangeEventHandler);
-            EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, onWeapontHitEventHandler);
+            EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, onWeaponHitEventHandler);
         }
 
         private void OnDisable()
         {
             EventDispatcher.Singleton.removeEventHandler(EEventType.LifePointsChange, EventDispatcher.EPriority.Condition, onLifePointsChangeEventHandler);
-            EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, onWeapontHitEventHandler);
+            EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, onWeaponHitEventHandler);
         }
 
         private void onLifePointsChangeEventHandler(PankapuEventArgs args)
@@ -42,7 +42,7 @@ namespace Pankapu
             }
         }
 
-        private void onWeapontHitEventHandler(PankapuEventArgs args)
+        private void onWeaponHitEventHandler(PankapuEventArgs args)
         {
             var evt = args.Event as WeaponHitEvent;
             if (evt.Target == Gelath)

@@ -33,7 +33,7 @@ namespace Pankapu {
 
             // Hurt sound follows WeaponHit, not life-point loss, so a hit that does no damage
             // still plays it.
-            EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, new PankapuEventHandler(onWeapontHitEventHandler));
+            EventDispatcher.Singleton.addEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, new PankapuEventHandler(onWeaponHitEventHandler));
 
         }
 
@@ -43,7 +43,7 @@ namespace Pankapu {
             EventDispatcher.Singleton.removeEventHandler(EEventType.AttackEnd, EventDispatcher.EPriority.Condition, new PankapuEventHandler(onAttackEndEventHandler));
             EventDispatcher.Singleton.removeEventHandler(EEventType.LifePointsChange, EventDispatcher.EPriority.Condition, new PankapuEventHandler(onLifePointsChangeEventHandler));
 
-            EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, new PankapuEventHandler(onWeapontHitEventHandler));
+            EventDispatcher.Singleton.removeEventHandler(EEventType.WeaponHit, EventDispatcher.EPriority.Condition, new PankapuEventHandler(onWeaponHitEventHandler));
         }
 
 
@@ -83,7 +83,7 @@ namespace Pankapu {
 
         }
 
-        private void onWeapontHitEventHandler(PankapuEventArgs args)
+        private void onWeaponHitEventHandler(PankapuEventArgs args)
         {
             WeaponHitEvent evt = args.Event as WeaponHitEvent;
             if (evt.Target == Zoldate)
