@@ -107,20 +107,20 @@ namespace Pankapu
 		//=============================
 		private void onAttackStartEventHandler(PankapuEventArgs args)
 		{
-			AttackStartEvent attackStartArgs = args.Event as AttackStartEvent;
+			AttackStartEvent attackStartEvent = args.Event as AttackStartEvent;
 
-			if(attackStartArgs.Weapon == Bow)
+			if(attackStartEvent.Weapon == Bow)
 			{
 				// BowArrowSoundDelay needs one entry per combo step, indexed by the combo number.
-				SoundFXPlayer.Singleton.Play(BowArrowSound, BowArrowSoundDelay[attackStartArgs.Combo]);
+				SoundFXPlayer.Singleton.Play(BowArrowSound, BowArrowSoundDelay[attackStartEvent.Combo]);
 			}
 		}
 
 		private void onDodgeStartEventHandler(PankapuEventArgs args)
 		{
-			DodgeStartEvent dodgeStartArgs = args.Event as DodgeStartEvent;
+			DodgeStartEvent dodgeStartEvent = args.Event as DodgeStartEvent;
 
-			if(dodgeStartArgs.Actor == Player)
+			if(dodgeStartEvent.Actor == Player)
 			{
 				SoundFXPlayer.Singleton.Play(DodgeSound);
 			}
