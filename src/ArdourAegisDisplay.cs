@@ -43,14 +43,14 @@ namespace Pankapu
             {
                 // Four instances per hit effect type, so at most four of one type can show at the
                 // same time.
-                GameObject[] a = new GameObject[4];
-                for (int j = 0; j < a.Length; j++)
+                GameObject[] hits = new GameObject[4];
+                for (int j = 0; j < hits.Length; j++)
                 {
                     GameObject go = Instantiate(HitFX[i]) as GameObject;
                     go.SetActive(false);
-                    a[j] = go;
+                    hits[j] = go;
                 }
-                m_hits[i] = a;
+                m_hits[i] = hits;
             }
         }
 
@@ -145,9 +145,9 @@ namespace Pankapu
                 Actor target = e.Target as Actor;
                 if (target != null)
                 {
-                    Bounds b = target.BoxCollider.bounds;
-                    Vector3 size = b.size;
-                    Vector2 pos = b.center;
+                    Bounds bounds = target.BoxCollider.bounds;
+                    Vector3 size = bounds.size;
+                    Vector2 pos = bounds.center;
                     // The effect is moved by up to half the collider size on each axis from its
                     // center, so repeated hits do not stack on one point.
                     pos.x += size.x*(Random.value-0.5f);
