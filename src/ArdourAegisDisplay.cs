@@ -46,7 +46,7 @@ namespace Pankapu
                 GameObject[] hits = new GameObject[4];
                 for (int j = 0; j < hits.Length; j++)
                 {
-                    GameObject go = Instantiate(HitFX[i]) as GameObject;
+                    GameObject go = Instantiate(HitFX[i]);
                     go.SetActive(false);
                     hits[j] = go;
                 }

@@ -34,7 +34,7 @@ namespace Pankapu
                 GameObject[] hits = new GameObject[4];
                 for (int j = 0; j < hits.Length; j++)
                 {
-                    GameObject hit = Instantiate(BraveryHitFX[i]) as GameObject;
+                    GameObject hit = Instantiate(BraveryHitFX[i]);
                     hit.SetActive(false);
                     hits[j] = hit;
                 }
