@@ -298,13 +298,13 @@ namespace Pankapu
             switch (ev.Loot.LootType)
             {
                 case ELootType.Mudjin:
-                    var mlt = ev.Loot as MudjinLoot;
+                    var mudjinLoot = ev.Loot as MudjinLoot;
                     // Same 1-based chapter mapping as HasCaughtMudjin.
-                    CurrentData.MudjinsCaught[mlt.Chapter - 1].Add(mlt.Index);
+                    CurrentData.MudjinsCaught[mudjinLoot.Chapter - 1].Add(mudjinLoot.Index);
                     break;
                 case ELootType.Animyth:
-                    var amlt = ev.Loot as AnimythLoot;
-                    CurrentData.CaughtAnimyths.Add(amlt.Data.ID);
+                    var animythLoot = ev.Loot as AnimythLoot;
+                    CurrentData.CaughtAnimyths.Add(animythLoot.Data.ID);
                     break;
             }
         }
