@@ -125,9 +125,9 @@ namespace Pankapu
                     Directory.CreateDirectory(folder);
                 }
 
-                BinaryWriter file = new BinaryWriter(File.Open(folder + "/pankapu.bin", FileMode.Create));
-                Write(file);
-                file.Close();
+                BinaryWriter writer = new BinaryWriter(File.Open(folder + "/pankapu.bin", FileMode.Create));
+                Write(writer);
+                writer.Close();
             }
 
             /// <summary>
@@ -174,13 +174,13 @@ namespace Pankapu
             /// </summary>
             public static GameData Load()
             {
-                string file = UnityEngine.Application.persistentDataPath + "/save/pankapu.bin";
-                if (File.Exists(file))
+                string path = UnityEngine.Application.persistentDataPath + "/save/pankapu.bin";
+                if (File.Exists(path))
                 {
-                    using (BinaryReader f = new BinaryReader(File.Open(file, FileMode.Open)))
+                    using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open)))
                     {
                         var data = new GameData();
-                        data.Read(f);
+                        data.Read(reader);
                         return data;
                     }
                 }
