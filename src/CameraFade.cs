@@ -28,7 +28,7 @@ namespace Pankapu
 		public float FadeValue
 		{
 			get { return m_image.color.a; }
-			set { Color tmp = m_image.color; tmp.a = value; m_image.color = tmp; }
+			set { Color color = m_image.color; color.a = value; m_image.color = color; }
 		}
 
 		public override void AwakeImpl()

@@ -24,7 +24,7 @@ namespace Pankapu
 													// Only a real change calls the manager, so repeated
 													// assignments each frame do not add duplicate
 													// entries or remove absent ones.
-													set { bool tmp = m_isActive; m_isActive = value; if( tmp != IsActive )
+													set { bool wasActive = m_isActive; m_isActive = value; if( wasActive != IsActive )
 													{
 														if( IsActive ) { UnitySingleton<InGameDialogManager>.Singleton.AddItem(this); }
 														else { UnitySingleton<InGameDialogManager>.Singleton.RemoveItem(this); } } } }
