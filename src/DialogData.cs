@@ -137,13 +137,13 @@ namespace Pankapu
                 }
             }
 
-            var i2 = index == -1 ? Data.Length - 1 : index;
+            var newIndex = index == -1 ? Data.Length - 1 : index;
             var data = new DialogStepData()
             {
                 DialogID = DialogID,
-                Index = i2
+                Index = newIndex
             };
-            Data[i2] = data;
+            Data[newIndex] = data;
                 
             return data;
         }
