@@ -41,10 +41,10 @@ namespace Pankapu
 			m_keys.Clear();
 			m_values.Clear();
 
-			foreach (KeyValuePair< string, LocalizationRowData> achievement in Data)
+			foreach (KeyValuePair< string, LocalizationRowData> row in Data)
 			{
-				m_keys.Add(achievement.Key);
-				m_values.Add(achievement.Value);
+				m_keys.Add(row.Key);
+				m_values.Add(row.Value);
 			}
 		}
 
