@@ -20,20 +20,20 @@ namespace Pankapu
 
         private System.Collections.Generic.SortedDictionary<ELanguage, string> Data = new System.Collections.Generic.SortedDictionary<ELanguage, string>();
 
-        public string this[ELanguage i]
+        public string this[ELanguage language]
         {
             get
             {
                 string value;
                 // A language without an entry reads as an empty string.
-                return Data.TryGetValue(i, out value) ? value : string.Empty;
+                return Data.TryGetValue(language, out value) ? value : string.Empty;
             }
             set
             {
                 // Translated ends true only when the assigned text equals the current text; any
                 // change clears it.
-                var isModified = (value != this[i]);
-                Data[i] = value;
+                var isModified = (value != this[language]);
+                Data[language] = value;
 
                 Translated = !isModified;
             }
