@@ -8,8 +8,8 @@ namespace Pankapu
 		{
 			// Scales up uniformly only when the screen exceeds 1920x1080 on either axis, using the
 			// larger ratio so it covers; e.g. 2560x1080 gives 1.333.
-			float scaleRatioX = (float)Screen.width / 1920.0f;
-			float scaleRatioY = (float)Screen.height / 1080.0f;
+			float scaleRatioX = Screen.width / 1920.0f;
+			float scaleRatioY = Screen.height / 1080.0f;
 
 			
 			if( scaleRatioX > 1.0f || scaleRatioY > 1.0f )
