@@ -127,25 +127,24 @@ namespace Pankapu
 
 			textOverlay.gameObject.SetActive (true);
 
-			TextOverlay txt = textOverlay.GetComponent<TextOverlay> ();
-			txt.Type = type;
+			textOverlay.Type = type;
 			// Stored as an unsigned magnitude, so the sign of the modifier is lost and the type
 			// carries the meaning.
-			txt.Value = (uint)Mathf.Abs(value);
-			txt.OriginalPosition = worldPosition;
-			txt.LifeTime = 0;
+			textOverlay.Value = (uint)Mathf.Abs(value);
+			textOverlay.OriginalPosition = worldPosition;
+			textOverlay.LifeTime = 0;
 
 			// Positioned at once so it does not appear for a frame at a stale pooled position
 			// before the next Update.
-			Vector2 pos = Camera.main.WorldToViewportPoint (txt.OriginalPosition);
+			Vector2 pos = Camera.main.WorldToViewportPoint (textOverlay.OriginalPosition);
 			pos.x -= 0.5f;
 			pos.y -= 0.5f;
 			pos.x *= this.Transform.rect.width;
 			pos.y *= this.Transform.rect.height;
 
-			txt.Transform.anchoredPosition = pos;
+			textOverlay.Transform.anchoredPosition = pos;
 
-			this.m_items.Add (textOverlay.GetComponent<TextOverlay>());
+			this.m_items.Add (textOverlay);
 		}
 	}
 }
