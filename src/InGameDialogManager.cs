@@ -7,7 +7,7 @@ using UnityEngine.UI;
 namespace Pankapu
 {
 	/// <summary>
-	/// Keeps m_items and m_displayedItem as parallel lists; index i of one always pairs with index
+	/// Keeps m_items and m_displayedItems as parallel lists; index i of one always pairs with index
 	/// i of the other, so every add or remove must touch both.
 	/// </summary>
 	public class InGameDialogManager : UnitySingleton<InGameDialogManager>
@@ -19,7 +19,7 @@ namespace Pankapu
 		private MonoBehaviourPool<InGameDialogDisplay>[]	m_pools;
 		
 		List<InGameDialog>					m_items = new List<InGameDialog>();
-		List<InGameDialogDisplay>			m_displayedItem = new List<InGameDialogDisplay>();
+		List<InGameDialogDisplay>			m_displayedItems = new List<InGameDialogDisplay>();
 		
 		public override void AwakeImpl()
 		{
@@ -38,7 +38,7 @@ namespace Pankapu
 			for( int i = 0; i < m_items.Count; ++i )
 			{
 				InGameDialog dialog = m_items[ i ];
-				InGameDialogDisplay display = m_displayedItem[ i ];
+				InGameDialogDisplay display = m_displayedItems[ i ];
 				
 				// Viewport 0..1 shifted to -0.5..0.5 and scaled by the container, giving an
 				// anchored position relative to the container centre.
@@ -57,7 +57,7 @@ namespace Pankapu
 			int index = m_items.IndexOf( item );
 			
 			if( index != -1 )
-				m_displayedItem[ index ].Text = LocalizationManager.Singleton[ item.LocalizationGroup, item.LocalizationKey ];
+				m_displayedItems[ index ].Text = LocalizationManager.Singleton[ item.LocalizationGroup, item.LocalizationKey ];
 		}
 		
 		public void AddItem( InGameDialog item )
@@ -67,7 +67,7 @@ namespace Pankapu
 			InGameDialogDisplay display = m_pools[ (int)item.Type ].GetObject();
 			display.Text = LocalizationManager.Singleton[ item.LocalizationGroup, item.LocalizationKey ];
 			
-			m_displayedItem.Add( display );
+			m_displayedItems.Add( display );
 		}
 		
 		public void RemoveItem( InGameDialog item )
@@ -78,12 +78,12 @@ namespace Pankapu
 			// was registered, so the index is valid there.
 			m_items.Remove( item );
 			
-			InGameDialogDisplay display = m_displayedItem[ index ];
+			InGameDialogDisplay display = m_displayedItems[ index ];
 			// The display fades out and deactivates itself; it leaves the list now so it no longer
 			// follows the anchor.
 			display.FadeOut();
 			
-			m_displayedItem.RemoveAt( index );
+			m_displayedItems.RemoveAt( index );
 		}
 	}
 }
