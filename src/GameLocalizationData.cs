@@ -10,8 +10,8 @@ namespace Pankapu
         #region Path
 
         /// <summary>
-        /// Language is lower-cased and the group kept as named, e.g. a language "English" with
-        /// group "Menu" gives english/Menu.
+        /// Language is lower-cased and the group kept as named, e.g. language fr with group
+        /// Common gives fr/Common.
         /// </summary>
         public static string GenerateResourcePath(ELanguage language, ELocalizationGroup group)
         {
