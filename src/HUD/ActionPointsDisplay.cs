@@ -165,11 +165,11 @@ namespace Pankapu.HUD
             this.m_barMaterial.SetFloat("_Fill", (float)currentActionPoints / (float)this.MaxActionPoints);
             this.m_barMaterial.SetFloat("_Width", value);
 
-            Vector2 vector = Border.sizeDelta;
+            Vector2 borderSize = Border.sizeDelta;
             // The offsets are always kept and only the middle part scales: with defaults and value
             // 0.5, 89 + 0.5 * 2759 = 1468.5.
-            vector.x = this.LeftOffset + this.RightOffset + value * (this.MaxWidth - (this.LeftOffset + this.RightOffset));
-            this.Border.sizeDelta = vector;
+            borderSize.x = this.LeftOffset + this.RightOffset + value * (this.MaxWidth - (this.LeftOffset + this.RightOffset));
+            this.Border.sizeDelta = borderSize;
 
             // Shows delimiters below floor(value * count) - 1; with 12 delimiters and value 0.5,
             // index 5 shows delimiters 0 to 4.
