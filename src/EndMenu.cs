@@ -21,17 +21,17 @@ namespace Pankapu
 		{
 			get { return m_selectedButton; }
 			// The first assignment has no previous selection, so the deselect step is skipped.
-			set { if( (bool)m_selectedButton ) m_selectedButton.IsSelected = false; m_selectedButton = value; m_selectedButton.IsSelected = true; }
+			set { if( m_selectedButton ) m_selectedButton.IsSelected = false; m_selectedButton = value; m_selectedButton.IsSelected = true; }
 		}
 		
 		void Awake()
 		{
 			// Fades in from full black over half a second when the scene loads.
 			iTween.CameraFadeAdd();
-			Hashtable tmpTable = new Hashtable();
-			tmpTable[ "amount" ] = 1.0f;
-			tmpTable[ "time" ] = 0.5f;
-			iTween.CameraFadeFrom( tmpTable );
+			Hashtable fadeArgs = new Hashtable();
+			fadeArgs[ "amount" ] = 1.0f;
+			fadeArgs[ "time" ] = 0.5f;
+			iTween.CameraFadeFrom( fadeArgs );
 		}
 		
 		void Start()
@@ -59,14 +59,14 @@ namespace Pankapu
 		
 		void Update()
 		{
-			float verticalAxis = Input.GetAxisRaw( "Horizontal" );
+			float horizontalAxis = Input.GetAxisRaw( "Horizontal" );
 			// Axis must pass 0.8 and then drop back below it before the next step, so holding the
 			// stick moves one button only.
-			if( Mathf.Abs( verticalAxis ) > 0.8f )
+			if( Mathf.Abs( horizontalAxis ) > 0.8f )
 			{
 				if( !axisResetNeeded )
 				{
-					if( verticalAxis < 0.0f )
+					if( horizontalAxis < 0.0f )
 						SelectPreviousButton();
 					else
 						SelectNextButton();

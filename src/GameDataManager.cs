@@ -125,9 +125,9 @@ namespace Pankapu
                     Directory.CreateDirectory(folder);
                 }
 
-                BinaryWriter file = new BinaryWriter(File.Open(folder + "/pankapu.bin", FileMode.Create));
-                Write(file);
-                file.Close();
+                BinaryWriter writer = new BinaryWriter(File.Open(folder + "/pankapu.bin", FileMode.Create));
+                Write(writer);
+                writer.Close();
             }
 
             /// <summary>
@@ -174,13 +174,13 @@ namespace Pankapu
             /// </summary>
             public static GameData Load()
             {
-                string file = UnityEngine.Application.persistentDataPath + "/save/pankapu.bin";
-                if (File.Exists(file))
+                string path = UnityEngine.Application.persistentDataPath + "/save/pankapu.bin";
+                if (File.Exists(path))
                 {
-                    using (BinaryReader f = new BinaryReader(File.Open(file, FileMode.Open)))
+                    using (BinaryReader reader = new BinaryReader(File.Open(path, FileMode.Open)))
                     {
                         var data = new GameData();
-                        data.Read(f);
+                        data.Read(reader);
                         return data;
                     }
                 }
@@ -298,13 +298,13 @@ namespace Pankapu
             switch (ev.Loot.LootType)
             {
                 case ELootType.Mudjin:
-                    var mlt = ev.Loot as MudjinLoot;
+                    var mudjinLoot = ev.Loot as MudjinLoot;
                     // Same 1-based chapter mapping as HasCaughtMudjin.
-                    CurrentData.MudjinsCaught[mlt.Chapter - 1].Add(mlt.Index);
+                    CurrentData.MudjinsCaught[mudjinLoot.Chapter - 1].Add(mudjinLoot.Index);
                     break;
                 case ELootType.Animyth:
-                    var amlt = ev.Loot as AnimythLoot;
-                    CurrentData.CaughtAnimyths.Add(amlt.Data.ID);
+                    var animythLoot = ev.Loot as AnimythLoot;
+                    CurrentData.CaughtAnimyths.Add(animythLoot.Data.ID);
                     break;
             }
         }
